@@ -1,0 +1,7 @@
+namespace Common.SolmetorParam.Conversions
+{
+    public interface IConversion
+    {
+        int Priority { get; }
+    }
+}

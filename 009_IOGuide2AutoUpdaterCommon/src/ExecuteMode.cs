@@ -1,0 +1,8 @@
+namespace IOGuide2.AutoUpdater.Common
+{
+    public enum ExecuteMode
+    {
+        ReleaseNote,
+        Update
+    }
+}

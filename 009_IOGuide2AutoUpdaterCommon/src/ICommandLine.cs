@@ -1,0 +1,7 @@
+namespace IOGuide2.AutoUpdater.Common
+{
+    public interface ICommandLine
+    {
+        string ToString();
+    }
+}

@@ -1,0 +1,7 @@
+namespace IOGuide2.AutoUpdater.Common.Model
+{
+    public interface IManifest
+    {
+        string Serialize();
+    }
+}

@@ -1,0 +1,8 @@
+namespace IOGuide2.AutoUpdater.Common.Model
+{
+    public enum UpdateType
+    {
+        App,
+        Data
+    }
+}

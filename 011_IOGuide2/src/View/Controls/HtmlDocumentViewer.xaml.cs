@@ -1,0 +1,30 @@
+/*
+ * A user control that exposes the HTML text as the HtmlDocument dependency property so a view
+ * model can bind to it. The property defaults to null, and InitializeComponent loads the control's
+ * markup.
+ */
+using System.Windows;
+using System.Windows.Controls;
+
+namespace IOGuide2.View.Controls
+{
+    /// <summary>
+    /// Interaction logic for HtmlDocumentViewer.xaml
+    /// </summary>
+    public partial class HtmlDocumentViewer : UserControl
+    {
+        public static readonly DependencyProperty HtmlDocumentProperty = DependencyProperty.Register(
+            nameof(HtmlDocument), typeof(string), typeof(HtmlDocumentViewer), new PropertyMetadata(null));
+
+        public string HtmlDocument
+        {
+            get { return (string)GetValue(HtmlDocumentProperty); }
+            set { SetValue(HtmlDocumentProperty, value); }
+        }
+
+        public HtmlDocumentViewer()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Linq;
+using System.Windows;
+
+using IOGuide2.Core.Services;
+
+namespace IOGuide2.View.Windows
+{
+    public partial class CancellableSplashWindow : Window, IDialog
+    {
+        public CancellableSplashWindow()
+        {
+            this.InitializeComponent();
+            this.Owner = Application.Current?.Windows?
+                .OfType<Window>()?.SingleOrDefault(x => x.IsActive);
+        }
+    }
+}

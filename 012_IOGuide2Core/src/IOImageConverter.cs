@@ -1,0 +1,23 @@
+using System.Linq;
+using Common.SolmetorParam;
+using Common.SolmetorParam.Converters;
+using Common.SolmetorParam.Utilities;
+
+namespace IOGuide2.Core
+{
+    public class IOImageConverter : SingletonConverter<IOImageConverter, byte[], string>
+    {
+        public override string Convert(IParam param, byte[] value, object rawValue)
+        {
+            if (param is IOImage converter) value = value.Take((int)converter.ImageLength).ToArray();
+            return ParamUtility.ByteArrayToHexString(value);
+        }
+        public override byte[] ConvertBack(IParam param, string value, object rawValue)
+        {
+            var data = ParamUtility.HexStringToByteArray(value);
+            if (param is IOImage converter) data = ParamUtility.Resize(data, ((Param)converter).Length);
+            return data;
+        }
+    }
+
+}

@@ -1,0 +1,10 @@
+using Common.SolmetorParam;
+using System.Collections.Generic;
+
+namespace IOGuide2.Core.Models
+{
+    public interface IHasParameter
+    {
+        IEnumerable<IParam> GetParameters();
+    }
+}

@@ -1,0 +1,7 @@
+namespace IOGuide2.Core.Models
+{
+    public interface IModbusMessageWithData
+    {
+        RegisterCollection Data { get; }
+    }
+}

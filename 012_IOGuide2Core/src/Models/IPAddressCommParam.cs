@@ -1,0 +1,10 @@
+using Common.SolmetorParam;
+
+namespace IOGuide2.Core.Models;
+
+public class IPAddressCommParam : ByteArrayCommParam
+{
+    public IPAddressCommParam(string name, byte[] defaultValue) : base(name, defaultValue)
+    {
+    }
+}
