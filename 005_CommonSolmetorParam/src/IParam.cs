@@ -39,6 +39,9 @@ namespace Common.SolmetorParam
         [JsonProperty]
         string Description { get; set; }
 
+        [JsonIgnore]
+        string DisplayName { get; }
+
         [JsonProperty]
         object Tag { get; set; }
 

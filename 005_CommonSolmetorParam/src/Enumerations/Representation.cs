@@ -9,6 +9,17 @@ namespace Common.SolmetorParam.Enumerations
         ByteArray,
         RTC,
         FontSelector,
-        Command
+        Command,
+        Action,
+        ActionRead,
+        ActionWrite,
+        Dropdown = ComboBox,
+        ReadWrite_Combobox = ComboBox,
+        Enumeration = ComboBox,
+        Enum = ComboBox,
+        COMBO = ComboBox,
+        EnumUI = ComboBox,
+        HexaDecimal = ComboBox,
+        FolderBrowsable = Command
     }
 }

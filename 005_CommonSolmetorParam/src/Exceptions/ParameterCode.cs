@@ -13,6 +13,7 @@ namespace Common.SolmetorParam.Exceptions
         SetOnlineValueFailed,
         GetProjectValueFailed,
         SetProjectValueFailed,
-        ByteArrayLengthMismatch
+        ByteArrayLengthMismatch,
+        InvalidData = InvalidValue
     }
 }

@@ -1,0 +1,6 @@
+namespace Common.SolmetorParam.CommBus
+{
+    public interface ICommBus
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.SolmetorParam.CommInfos
+{
+    public interface ICommInfo
+    {
+    }
+}
