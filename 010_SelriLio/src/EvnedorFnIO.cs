@@ -36,16 +36,16 @@ namespace SelriLio
         public const short IO_UPDATE_PERIODIC = 0;
         public const short IO_UPDATE_EVENT = 1;
 
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short LibInitSystem(ref IntPtr phSystem);
 
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short LibFreeSystem(IntPtr phSystem);
 
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short DevOpenDevice(IntPtr hSystem, IntPtr pDeviceInfo, short DeviceType, ref IntPtr phDevice);
 
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short DevCloseDevice(IntPtr hDevice);
 
         /// <summary>
@@ -53,35 +53,35 @@ namespace SelriLio
         /// pDataSize is passed by reference, so the native call can both read the size and update
         /// it.
         /// </summary>
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short DevGetParam(IntPtr phDevice, FNIO_DEV_CMD Cmd, FNIO_DATA_INFO Info, IntPtr pData, ref short pDataSize);
 
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short DevSetParam(IntPtr phDevice, FNIO_DEV_CMD Cmd, IntPtr pData, ref short pDataSize);
 
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short IoGetIoModule(IntPtr phDevice, short SlotIndex, ref IntPtr phSlot);
 
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short IoGetParam(IntPtr hSlot, FNIO_IO_CMD Cmd, FNIO_DATA_INFO Info, IntPtr pData, ref short DataSize);
 
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short IoSetParam(IntPtr hSlot, FNIO_IO_CMD Cmd, IntPtr pData, ref short DataSize);
 
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short DevIoUpdateStart(IntPtr phDevice, short IoUpdateType);
 
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short DevIoUpdateStop(IntPtr phDevice);
 
         /// <summary>
         /// pBuffer is passed by reference to a single byte, so a caller hands over an array as ref
         /// arr[0]; the array must hold at least Len bytes from that element onward.
         /// </summary>
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short DevWriteOutputImage(IntPtr phDevice, short Addr, ref Byte pBuffer, short Len);
 
-        [DllImport(@"\resource\DLL\EvnedorFnIO20.dll")]
+        [DllImport(@"resource\DLL\EvnedorFnIO20.dll")]
         public static extern short DevReadInputImage(IntPtr phDevice, short Addr, ref Byte pBuffer, short Len);
 
         /// <summary>
@@ -163,13 +163,13 @@ namespace SelriLio
             return _result;
         }
         /// <summary>
-        /// The block is sized at SystemDefaultCharSize bytes per character, which is 2 on Windows,
-        /// so a 32-character array gives a 64-byte block.
+        /// The block is sized at two bytes per character, as Marshal.Copy copies them, so a
+        /// 32-character array gives a 64-byte block.
         /// </summary>
         public short FNIO_GetParamToObject(IntPtr phDevice, FNIO_DEV_CMD Cmd, ref Char[] str, ref short Datasize)
         {
             short _result = 0;
-            IntPtr pData = Marshal.AllocHGlobal(Marshal.SystemDefaultCharSize * str.Length);
+            IntPtr pData = Marshal.AllocHGlobal(sizeof(char) * str.Length);
             Marshal.Copy(str, 0, pData, str.Length);
             _result = FNIO_DevGetParam(phDevice, Cmd, FNIO_DATA_INFO.DATA_VALUE, pData, ref Datasize);
             Marshal.Copy(pData, str, 0, str.Length);
@@ -242,7 +242,7 @@ namespace SelriLio
         public short FNIO_GetIoParamToObject(IntPtr hSlot, FNIO_IO_CMD Cmd, ref Char[] str, ref short Datasize)
         {
             short _result = 0;
-            IntPtr pData = Marshal.AllocHGlobal(Marshal.SystemDefaultCharSize * str.Length);
+            IntPtr pData = Marshal.AllocHGlobal(sizeof(char) * str.Length);
             Marshal.Copy(str, 0, pData, str.Length);
             _result = FNIO_IoGetParam(hSlot, Cmd, FNIO_DATA_INFO.DATA_VALUE, pData, ref Datasize);
 
@@ -292,23 +292,20 @@ namespace SelriLio
                 var result = FNIO_IoGetParam(hSlot, Cmd, FNIO_DATA_INFO.DATA_VALUE, pData, ref Datasize);
 
                 val = (short)value;
+                return result;
             }
-            return val;
         }
         public short FNIO_IoSetParam(IntPtr hSlot, FNIO_IO_CMD Cmd, ref short val, ref short Datasize)
         {
             unsafe
             {
-                UInt16 value = new UInt16();
+                UInt16 value = (UInt16)val;
                 void* pVal = &value;
 
                 IntPtr pData = new IntPtr(pVal);
 
-                var result = FNIO_IoGetParam(hSlot, Cmd, FNIO_DATA_INFO.DATA_VALUE, pData, ref Datasize);
-
-                val = (short)value;
+                return IoSetParam(hSlot, Cmd, pData, ref Datasize);
             }
-            return val;
         }
         /// <summary>
         /// pData is neither copied nor freed here, so the caller allocates it, fills it and keeps

@@ -591,8 +591,10 @@ namespace Register_Configuration
                         // Output size also arrives in bits; divided by 8 it gives the byte count
                         // handed to DEV_SetIoParam.
                         var outputSize = Convert.ToInt16(BitConverter.ToInt32(datasize, 0) / 8);
+                        var TxSlot = new byte[outputSize];
+                        Array.Copy(TxBYTE, 0, TxSlot, OutputPos, TxBYTE.Length);
                         var ptr = Marshal.AllocHGlobal(outputSize);
-                        Marshal.Copy(TxBYTE, OutputPos, ptr, TxBYTE.Length);
+                        Marshal.Copy(TxSlot, 0, ptr, TxSlot.Length);
 
                         // The unmanaged buffer is freed on both the failure and the success path.
                         if (FNIO.DEV_SetIoParam(ref handle, FNIO_IO_CMD.IO_OUTPUT_SLOT_DATA, ptr, ref outputSize) != 0)
@@ -622,7 +624,7 @@ namespace Register_Configuration
                         var SlotSize = new byte[ViewModel.Size];
                         // SlotSize holds the module's part of the input image starting at
                         // InputPos, laid out with the same offsets as IODatas.
-                        Array.Copy(InputSlotData, InputPos, SlotSize, 0, outputSize);
+                        Array.Copy(InputSlotData, InputPos, SlotSize, 0, SlotSize.Length);
 
                         foreach (var data in ViewModel.IODatas)
                         {
@@ -744,7 +746,7 @@ namespace Register_Configuration
                                 }
                                 else
                                 {
-                                    var dataBit = new BitArray(BitConverter.GetBytes(Convert.ToInt32(data.Value)));
+                                    var dataBit = new BitArray(BitConverter.GetBytes(Convert.ToInt32(data.InputValue == string.Empty ? "0" : data.InputValue)));
                                     for (int i = 0; i < data.Length; i++)
                                     {
                                         TxBIT.Set((ByteOffset * 8) + BitOffset + i, dataBit[i]);
@@ -794,8 +796,10 @@ namespace Register_Configuration
                     }
                     Thread.Sleep(30);
                     var outputSize = Convert.ToInt16(BitConverter.ToInt32(datasize, 0) / 8);
+                    var TxSlot = new byte[outputSize];
+                    Array.Copy(TxBYTE, 0, TxSlot, OutputPos, TxBYTE.Length);
                     var ptr = Marshal.AllocHGlobal(outputSize);
-                    Marshal.Copy(TxBYTE, OutputPos, ptr, TxBYTE.Length);
+                    Marshal.Copy(TxSlot, 0, ptr, TxSlot.Length);
                     if (FNIO.DEV_SetIoParam(ref handle, FNIO_IO_CMD.IO_OUTPUT_SLOT_DATA, ptr, ref outputSize) != 0)
                     {
                         Marshal.FreeHGlobal(ptr);

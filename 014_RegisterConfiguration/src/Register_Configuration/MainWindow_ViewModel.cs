@@ -85,8 +85,8 @@ namespace Register_Configuration
         private XmlParser xml;
         /// <summary>
         /// InputPos is the offset of this module's bytes in the input slot data, and Size the byte
-        /// length of every frame built and decoded; OutputPos is passed as the start index when a
-        /// frame is copied out.
+        /// length of every frame built and decoded; OutputPos is where a frame is placed in the output
+        /// slot data.
         /// </summary>
         private int inputPose;
         private int outputPos;
@@ -161,7 +161,7 @@ namespace Register_Configuration
             set
             {
                 this.currentSlotPos = value;
-                this.NotifyPropertyChanged("currentSlotPos");
+                this.NotifyPropertyChanged("CurrentSlotPos");
             }
         }
 

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Register_Configuration
+{
+    public partial class App : Application
+    {
+    }
+}
