@@ -5,14 +5,6 @@ namespace Common.SolmetorParam.Enumerations
     {
         TextBox,
         ComboBox,
-        IpAddress,
-        ByteArray,
-        RTC,
-        FontSelector,
-        Command,
-        Action,
-        ActionRead,
-        ActionWrite,
         Dropdown = ComboBox,
         ReadWrite_Combobox = ComboBox,
         Enumeration = ComboBox,
@@ -20,6 +12,14 @@ namespace Common.SolmetorParam.Enumerations
         COMBO = ComboBox,
         EnumUI = ComboBox,
         HexaDecimal = ComboBox,
-        FolderBrowsable = Command
+        IpAddress,
+        ByteArray,
+        RTC,
+        FontSelector,
+        Command,
+        FolderBrowsable = Command,
+        Action,
+        ActionRead,
+        ActionWrite
     }
 }
