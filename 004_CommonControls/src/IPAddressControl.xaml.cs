@@ -36,7 +36,7 @@ public partial class IPAddressControl : UserControl, INotifyPropertyChanged
         set { SetValue(IsReadOnlyProperty, value); }
     }
     public static readonly DependencyProperty IsReadOnlyProperty =
-        DependencyProperty.Register(nameof(IsReadOnly), typeof(bool), typeof(UserControl), new PropertyMetadata(false));
+        DependencyProperty.Register(nameof(IsReadOnly), typeof(bool), typeof(IPAddressControl), new PropertyMetadata(false));
 
     private string ipAddressPart1;
 

@@ -349,10 +349,9 @@ namespace Common.Controls
 			InvokeTreeModelChanged();
 		}
 		/// <summary>
-		/// A newly visible node goes right after its parent's row, offset by its position among the
-		/// parent's visible children. CreateRows then adds its own descendants. For example, with
-		/// the parent at row 3 and nodeIndex 1, the node goes to row 5. Under a hidden root, index
-		/// is -1, so nodeIndex 0 lands at row 0.
+		/// A newly visible node and its visible descendants are inserted by CreateRows, which walks
+		/// the parent's visible descendants in order, so the node lands after the rows of its
+		/// earlier siblings' subtrees. Under a hidden root, index is -1 and the walk starts at row 0.
 		/// </summary>
 		internal void SetNodeVisible(TreeNode node)
 		{
@@ -361,12 +360,7 @@ namespace Common.Controls
 				var index = this.Rows.IndexOf(node.Parent);
 				if (index > -1 || (node.Parent == Root))
 				{
-					var nodeIndex = node.Parent.AllVisibleChildren.ToList().IndexOf(node);
-					if (nodeIndex > -1)
-					{
-						_rows.Insert(index + nodeIndex + 1, node);
-						CreateRows(node);
-					}
+					CreateRows(node);
 				}
 			}
 			else DropRows(node);

@@ -471,8 +471,20 @@ namespace Common.Controls.TreeGridControl
                     MoveChild(node, e.OldStartingIndex, e.NewStartingIndex);
                     break;
 
-                // Both actions remove and release every child, one at a time from the front.
+                // The old items' nodes are removed and the new items' nodes inserted in their
+                // place.
                 case NotifyCollectionChangedAction.Replace:
+                    foreach (var i in e.OldItems)
+                    {
+                        RemoveChild(GetChildNode(i));
+                    }
+                    for (int i = 0; i < e.NewItems.Count; i++)
+                    {
+                        InsertChild(Tree.CreateNode(e.NewItems[i]), e.NewStartingIndex + i);
+                    }
+                    break;
+
+                // Removes and releases every child, one at a time from the front.
                 case NotifyCollectionChangedAction.Reset:
                     while (Children.Count > 0)
                     {
