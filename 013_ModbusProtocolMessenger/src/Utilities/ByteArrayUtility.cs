@@ -28,7 +28,7 @@ namespace ModbusProtocolMessenger.Utilities
         /// Returns a swapped copy and leaves the input untouched; on an odd length the last byte
         /// stays put, so 01 02 03 becomes 02 01 03.
         /// </summary>
-        public static byte[] SwapWord(byte[] source)
+        public static byte[] SwapWord(this byte[] source)
         {
             int length = source.Length;
             byte[] ret = new byte[length];
@@ -42,7 +42,7 @@ namespace ModbusProtocolMessenger.Utilities
             return ret;
         }
 
-        public static ushort[] ToUShortArray(byte[] source)
+        public static ushort[] ToUShortArray(this byte[] source)
         {
             source = SwapWord(source);
             // Rounding up lets an odd trailing byte fill the low half of a last word: 01 02 03

@@ -46,8 +46,8 @@ namespace ModbusProtocolMessenger.ValueConverters
                 _logService.Error("Invalid Value", ex.Message);
             }
 
-            // Reached on a failed parse or a non-string value; the boxed result is an int 0.
-            return 0;
+            // Reached on a failed parse or a non-string value; a ushort 0, so that a ushort source takes it.
+            return (ushort)0;
         }
     }
 }

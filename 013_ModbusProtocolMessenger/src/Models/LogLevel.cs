@@ -1,0 +1,8 @@
+namespace ModbusProtocolMessenger.Models
+{
+    public enum LogLevel
+    {
+        Info,
+        Error,
+    }
+}

@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+using ModbusProtocolMessenger.Models;
+
+namespace ModbusProtocolMessenger.Services
+{
+    public interface ICommService
+    {
+        Task<CommResult> CommunicateAsync(ICommSetting commSetting, ModbusFunction modbusFunction, byte slaveAddress, ushort startAddress, ushort numberOfPoints, byte[] sendData);
+    }
+}

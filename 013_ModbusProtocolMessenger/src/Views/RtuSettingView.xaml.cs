@@ -1,0 +1,17 @@
+using System.Windows;
+using ModbusProtocolMessenger.ViewModels;
+
+namespace ModbusProtocolMessenger.Views
+{
+    public partial class RtuSettingView
+    {
+        public RtuSettingView()
+        {
+            InitializeComponent();
+        }
+
+        private void OnUpdate(object sender, RoutedEventArgs e) => ((RtuSettingViewModel)DataContext).OnUpdate();
+
+        private void OnSerialSetting(object sender, RoutedEventArgs e) => ((RtuSettingViewModel)DataContext).OnSerialSetting();
+    }
+}

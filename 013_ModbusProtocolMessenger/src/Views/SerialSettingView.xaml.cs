@@ -1,0 +1,15 @@
+using System.Windows;
+using ModbusProtocolMessenger.ViewModels;
+
+namespace ModbusProtocolMessenger.Views
+{
+    public partial class SerialSettingView
+    {
+        public SerialSettingView()
+        {
+            InitializeComponent();
+        }
+
+        private void OnOK(object sender, RoutedEventArgs e) => ((SerialSettingViewModel)DataContext).OnOK();
+    }
+}

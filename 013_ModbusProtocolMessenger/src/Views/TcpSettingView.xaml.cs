@@ -1,0 +1,10 @@
+namespace ModbusProtocolMessenger.Views
+{
+    public partial class TcpSettingView
+    {
+        public TcpSettingView()
+        {
+            InitializeComponent();
+        }
+    }
+}
