@@ -162,12 +162,12 @@ namespace AutoUpdater.Client.Model
                 }
                 catch (Exception ex)
                 {
-                    // Cancellation shows a fixed localized text; any other failure shows its own
-                    // message, which for stage failures is the localized wrapper text from the
-                    // stage method.
+                    // Cancellation shows a fixed localized text; any other failure shows the
+                    // localized wrapper text of the stage with its inner exceptions' text, so the
+                    // cause reaches the relaunched app.
                     updateError = ex is OperationCanceledException
                         ? LocalizationManager.This["UpdateCanceled"]
-                        : ex.Message;
+                        : MessageBoxUtility.GetMessageWithInnerException(ex);
                     // ShowError blocks until the box is dismissed, so restoration starts only
                     // after the user acknowledges the message.
                     MessageBoxUtility.ShowError(s_logger, updateError + "\n" + LocalizationManager.This["StartingBackupRestoration"], ex);
@@ -644,9 +644,16 @@ namespace AutoUpdater.Client.Model
                     {
                         if (linkedCts.IsCancellationRequested) break;
 
-                        // If the linked token fires while waiting for a slot, this throws
-                        // OperationCanceledException out of the method.
-                        await semaphore.WaitAsync(linkedToken);
+                        // If the linked token fires while waiting for a slot, no more downloads
+                        // start, and the running ones are still awaited below.
+                        try
+                        {
+                            await semaphore.WaitAsync(linkedToken);
+                        }
+                        catch (OperationCanceledException)
+                        {
+                            break;
+                        }
 
                         downloadTasks.Add(Task.Run(async () =>
                         {

@@ -1,0 +1,10 @@
+namespace AutoUpdater.Client.Views
+{
+    public partial class MainWindow
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}
