@@ -9,19 +9,26 @@ namespace Register_Configuration.Tests
 {
     public class XmlParserTests
     {
-        // The parser looks in BaseDirectory + "\resource\XML\MODULE": on Linux one folder of that name.
+        // FindFile lists the folder BaseDirectory + "\resource\XML\MODULE", on Linux one folder of that
+        // name, while XmlDocument.Load on Mono reads '\' as '/': a module file is put in both.
         private static readonly string ModuleDir = AppDomain.CurrentDomain.BaseDirectory + "\\resource\\XML\\MODULE";
+        private static readonly string LoadDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resource", "XML", "MODULE");
         private readonly MainWindow_ViewModel vm;
 
         public XmlParserTests()
         {
-            Directory.CreateDirectory(ModuleDir);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resource", "XML", "MODULE", "GT-1234.xml"),
-                Path.Combine(ModuleDir, "GT-1234.xml"), true);
+            PutModuleFile("GT-1234.xml", File.ReadAllText(Path.Combine(LoadDir, "GT-1234.xml")));
             var window = new MainWindow();
             vm = window.ViewModel = new MainWindow_ViewModel(window);
             vm.InitializeViewModel();
             MessageBox.LastText = null;
+        }
+
+        private static void PutModuleFile(string name, string xml)
+        {
+            Directory.CreateDirectory(ModuleDir);
+            File.WriteAllText(Path.Combine(ModuleDir, name), xml);
+            File.WriteAllText(Path.Combine(LoadDir, name), xml);
         }
 
         [Fact]
@@ -50,12 +57,13 @@ namespace Register_Configuration.Tests
         [Fact]
         public void RowWithoutLengthFailsTheParse()
         {
-            File.WriteAllText(Path.Combine(ModuleDir, "GT-BEEF.xml"),
+            PutModuleFile("GT-BEEF.xml",
                 "<Module Name=\"GT-BEEF\" Description=\"d\"><IOData Count=\"1\">" +
                 "<Row Name=\"A\" Attribute=\"0\" InitValue=\"0\" ByteOffset=\"2\" BitOffset=\"0\" DataType=\"Data\" ValueType=\"Byte\" />" +
                 "</IOData></Module>");
 
             Assert.False(vm.XML.XML_PARSE(new[] { "BEEF", "GT-BEEF" }));
+            Assert.Equal("GT-BEEF", vm.Name);
             Assert.NotNull(MessageBox.LastText);
             Assert.Empty(vm.IODatas);
         }

@@ -129,7 +129,7 @@ namespace SelriLio {
         public void Read(IOData data, bool IsOutput = false)
         {
             // Repeats ReadData's request, but waits 200 ms instead of 30 after it, then decodes
-            // the reply into data. BIT fields become an EntryList entry in Value, ADD records fill
+            // the reply into data. Enum fields become an EntryList entry in Value, ADD records fill
             // ValueList, and any other type becomes Value through ConvByteArrayToString.
             try
             {
@@ -198,7 +198,7 @@ namespace SelriLio {
                 byte[] m_RReadBuffer = data.ValueType == ValueType.Bit ? new byte[1] : new byte[m_rSize];
                 Array.Copy(m_wBuffer, data.ByteOffset, m_RReadBuffer, 0, m_RReadBuffer.Length);
 
-                if (data.DataType == DataType.BIT)
+                if (data.DataType == DataType.Enum)
                 {
                     BitArray m_ba = new BitArray(m_RReadBuffer);
                 
@@ -282,14 +282,14 @@ namespace SelriLio {
 
                     for (int i = 0; i < data.NameList.Length; i++)
                     {
-                        // Empty inputs are set to "0" for DECIMAL representation or "00"
+                        // Empty inputs are set to "0" for PURE representation or "00"
                         // otherwise, so the conversion has text. Their indexes are recorded so
                         // that the loop after conversion can restore them to empty, leaving the
                         // user's entries as they were.
                         if (data.InputValueList[i] == null || data.InputValueList[i] == string.Empty)
                         {
                             m_ZeroIndex.Add(i);
-                            data.InputValueList[i] = data.Representation == Representation.DECIMAL ? "0" : "00";
+                            data.InputValueList[i] = data.Representation == Representation.PURE ? "0" : "00";
                         }
 
                         // A fixed-length field gets a zero-filled buffer of LengthList[i] bytes
@@ -396,7 +396,7 @@ namespace SelriLio {
                 Array.Copy(m_ChannelNumber, 0, m_wBuffer, 1, 1);
 
                 #region Fixed Length Data
-                if (data.DataType == DataType.BIT)
+                if (data.DataType == DataType.Enum)
                 {
                     if (data.ValueType == ValueType.Bit)
                     {
@@ -459,7 +459,7 @@ namespace SelriLio {
                         for (int i = 0; i < data.NameList.Length; i++)
                         {
                             if (data.InputValueList[i] == null || data.InputValueList[i] == string.Empty)
-                                data.InputValueList[i] = data.Representation == Representation.DECIMAL ? "0" : "00";
+                                data.InputValueList[i] = data.Representation == Representation.PURE ? "0" : "00";
 
                             byte[] m_W = this.Main.ConvStr2ByteArr(data, data.InputValueList[i], data.LengthList[i]);
 

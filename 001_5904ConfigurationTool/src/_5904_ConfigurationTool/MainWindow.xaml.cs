@@ -28,8 +28,8 @@ namespace _5904_ConfigurationTool
         // ThreadCtrlBlock
         private Thread actionThread;                            // 쓰레드
         /// <summary>
-        /// Holds the last WaitAny result of the worker loop. The value 1 ends ActionProc, and
-        /// Window_Close sets it to 1 to ask the thread to stop; -1 means no wait has returned yet.
+        /// Holds the last WaitAny result of the worker loop. The value 1, the StopEvent that
+        /// Window_Close sets, ends ActionProc; -1 means no wait has returned yet.
         /// </summary>
         private int actionThreadStopToken = -1;                  // 쓰레드 종료
 
@@ -99,11 +99,11 @@ namespace _5904_ConfigurationTool
                     // WaitAny returns the index of the signaled handle in EventArray, or
                     // WaitHandle.WaitTimeout (258) after 500 ms. Index 0 runs one queued action,
                     // index 1 leaves the loop, and a timeout simply waits again.
+                    // Reset before the action, so a click made while it runs signals again.
                     if (actionThreadStopToken == 0)
                     {
-                        this.ActionLoop();
-                        // ViewModel에서 MESSAGE_ACT가 Enqueue되지 않을때까지 Reset
                         ViewModel.EventMsg.NewItemEvent.Reset();
+                        this.ActionLoop();
                     }
                 }
             }
@@ -126,7 +126,9 @@ namespace _5904_ConfigurationTool
             try
             {
                 // Enqueue MESSAGE_ACT*
-                MESSAGE_ACT msg = ViewModel.EventMsg.Q.Dequeue();
+                MESSAGE_ACT msg;
+                lock (ViewModel.EventMsg.Q)
+                    msg = ViewModel.EventMsg.Q.Count > 0 ? ViewModel.EventMsg.Q.Dequeue() : MESSAGE_ACT.END;
                 switch (msg)
                 {
                     // Acts on CurrentIOData as set by ReadClick. IsAll defaults to false, so only
@@ -510,7 +512,7 @@ namespace _5904_ConfigurationTool
             try
             {
                 // 변환할 숫자 진수 정하기
-                int FromBase = data.Representation == Representation.PURE ? 16 : 10;
+                int FromBase = data.Representation == Representation.HEX ? 16 : 10;
                 byte[] DataBuffer;
                 int i = 0;
 
@@ -988,11 +990,11 @@ namespace _5904_ConfigurationTool
 
         private void Window_Close(object sender, EventArgs e)
         {
-            // Sets the stop token and waits up to 500 ms for the worker; if it has not ended by
+            // Signals the worker to stop and waits up to 500 ms for it; if it has not ended by
             // then, it is aborted and the reference dropped.
             try
             {
-                this.actionThreadStopToken = 1;
+                ViewModel.EventMsg.StopEvent.Set();
                 if (this.actionThread != null && !this.actionThread.Join(500))
                 {
                     this.actionThread.Abort();
@@ -1335,11 +1337,14 @@ namespace _5904_ConfigurationTool
                 // Clearing first keeps only the latest action pending, so a quick second click
                 // replaces the first if the worker has not dequeued it yet. CurrentIOData is set
                 // before the event is signaled so the worker acts on this button's row.
-                ViewModel.EventMsg.Q.Clear();
+                lock (ViewModel.EventMsg.Q)
+                {
+                    ViewModel.EventMsg.Q.Clear();
 
-                // Enqueue MESSAGE_ACT*
-                ViewModel.EventMsg.Q.Enqueue(MESSAGE_ACT.READ);
-                this.CurrentIOData = (IOData)(sender as Button).Tag;         // 버튼이 눌려진 데이터행을 Set
+                    // Enqueue MESSAGE_ACT*
+                    ViewModel.EventMsg.Q.Enqueue(MESSAGE_ACT.READ);
+                    this.CurrentIOData = (IOData)(sender as Button).Tag;         // 버튼이 눌려진 데이터행을 Set
+                }
                 ViewModel.EventMsg.NewItemEvent.Set();
             }
             catch (Exception ex)
@@ -1360,11 +1365,14 @@ namespace _5904_ConfigurationTool
             {
                 // Follows the same sequence as ReadClick with WRITE; the row's inputs are read
                 // when the worker runs, not at click time.
-                ViewModel.EventMsg.Q.Clear();
+                lock (ViewModel.EventMsg.Q)
+                {
+                    ViewModel.EventMsg.Q.Clear();
 
-                // Enqueue MESSAGE_ACT*
-                ViewModel.EventMsg.Q.Enqueue(MESSAGE_ACT.WRITE);
-                this.CurrentIOData = (IOData)(sender as System.Windows.Controls.Button).Tag;     // 버튼이 눌려진 데이터행을 Set
+                    // Enqueue MESSAGE_ACT*
+                    ViewModel.EventMsg.Q.Enqueue(MESSAGE_ACT.WRITE);
+                    this.CurrentIOData = (IOData)(sender as System.Windows.Controls.Button).Tag;     // 버튼이 눌려진 데이터행을 Set
+                }
                 ViewModel.EventMsg.NewItemEvent.Set();
             }
             catch (Exception ex)
@@ -1419,10 +1427,13 @@ namespace _5904_ConfigurationTool
             try
             {
                 // No row is needed; the worker clears every shown value and then calls ALL_Read.
-                ViewModel.EventMsg.Q.Clear();
+                lock (ViewModel.EventMsg.Q)
+                {
+                    ViewModel.EventMsg.Q.Clear();
 
-                // Enqueue MESSAGE_ACT*
-                ViewModel.EventMsg.Q.Enqueue(MESSAGE_ACT.ALL_READ);
+                    // Enqueue MESSAGE_ACT*
+                    ViewModel.EventMsg.Q.Enqueue(MESSAGE_ACT.ALL_READ);
+                }
                 ViewModel.EventMsg.NewItemEvent.Set();
             }
             catch (Exception ex)
@@ -1443,10 +1454,13 @@ namespace _5904_ConfigurationTool
             {
                 // No row is needed; the worker clears the shown values, keeps the inputs and then
                 // calls ALL_Write.
-                ViewModel.EventMsg.Q.Clear();
+                lock (ViewModel.EventMsg.Q)
+                {
+                    ViewModel.EventMsg.Q.Clear();
 
-                // Enqueue MESSAGE_ACT*
-                ViewModel.EventMsg.Q.Enqueue(MESSAGE_ACT.ALL_WRITE);
+                    // Enqueue MESSAGE_ACT*
+                    ViewModel.EventMsg.Q.Enqueue(MESSAGE_ACT.ALL_WRITE);
+                }
                 ViewModel.EventMsg.NewItemEvent.Set();
             }
             catch (Exception ex)

@@ -53,9 +53,10 @@ namespace _5904_ConfigurationTool
 
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw;
+                MessageBox.Show(ex.Message);
+                return false;
             }
         }
 
@@ -294,6 +295,7 @@ namespace _5904_ConfigurationTool
 
                     foreach (XmlNode node in EnumNode.ChildNodes)
                     {     
+                        if (node.NodeType == XmlNodeType.Comment) continue;
                         // Enum Name
                         string _Enum_Name = string.Empty;
                         XmlAttribute enumName = node.Attributes["Name"];
@@ -307,6 +309,7 @@ namespace _5904_ConfigurationTool
                         Dictionary<int, Dictionary<int, string>> _Enum_Child_Dictionary = new Dictionary<int, Dictionary<int, string>>();
                         foreach (XmlNode child in node.ChildNodes)
                         {                            
+                            if (child.NodeType == XmlNodeType.Comment) continue;
                             XmlAttribute child_Node_Value = child.Attributes["Value"];
                             if (child_Node_Value != null)
                             {
@@ -315,6 +318,7 @@ namespace _5904_ConfigurationTool
                             Dictionary<int, string> _Inner_Child = new Dictionary<int, string>();
                             foreach (XmlNode sub_Child in child.ChildNodes)
                             {
+                                if (sub_Child.NodeType == XmlNodeType.Comment) continue;
                                 int _child_Key = 0;
                                 string _child_Value = string.Empty;
 

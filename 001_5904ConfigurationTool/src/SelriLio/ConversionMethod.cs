@@ -1,0 +1,14 @@
+/*
+ * How typed values are turned into bytes and shown: LOW writes from the low byte and shows bytes in
+ * pairs, SWAP swaps each pair of bytes. MainWindow names the same enum POINTVALUE.
+ */
+global using POINTVALUE = SelriLio.ConversionMethod;
+
+namespace SelriLio
+{
+    public enum ConversionMethod
+    {
+        LOW = 0,
+        SWAP
+    }
+}

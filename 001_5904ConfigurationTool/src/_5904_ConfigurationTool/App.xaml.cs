@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace _5904_ConfigurationTool
+{
+    public partial class App : Application
+    {
+    }
+}
