@@ -5,10 +5,21 @@ namespace Common.SolmetorParam.Enumerations
     {
         TextBox,
         ComboBox,
+        Dropdown = ComboBox,
+        ReadWrite_Combobox = ComboBox,
+        Enumeration = ComboBox,
+        Enum = ComboBox,
+        COMBO = ComboBox,
+        EnumUI = ComboBox,
+        HexaDecimal = ComboBox,
         IpAddress,
         ByteArray,
         RTC,
         FontSelector,
-        Command
+        Command,
+        FolderBrowsable = Command,
+        Action,
+        ActionRead,
+        ActionWrite
     }
 }
