@@ -28,6 +28,7 @@ using IOGuide2.Core.Utilities;
 using IOGuide2.Managers;
 using IOGuide2.Utilities;
 using IOGuide2.Properties;
+using Settings = IOGuide2.Properties.Settings;
 using Common.SolmetorParam;
 using Common.Controls.AttachedProperties;
 using System.Security.AccessControl;
@@ -178,20 +179,20 @@ namespace IOGuide2.Bootstrappers
 
                     if (!string.IsNullOrWhiteSpace(CommandLine.UpdateError))
                     {
-                        LogService.This.AddLogWithException(AutoUpdateCode.AutoUpdateFailed, new Exception(CommandLine.UpdateError));
+                        LogService.This.AddLogWithException(AutoUpdateCode.UpdateFailed, new Exception(CommandLine.UpdateError));
                     }
                     else
                     {
                         if (CommandLine.AppVersion < AppManager.This.AppVersion)
                         {
                             // アプリケーションがアップグレードされた
-                            LogService.This.AddLog(AutoUpdateCode.AppUpgraded, CommandLine.AppVersion.ToSemanticString(), AppManager.This.AppVersion.ToSemanticString());
+                            LogService.This.AddLog(AutoUpdateCode.AppUpdated, CommandLine.AppVersion.ToSemanticString(), AppManager.This.AppVersion.ToSemanticString());
                         }
 
                         if (CommandLine.DataVersion < AppManager.This.DataVersion)
                         {
                             // 部品マスタがアップグレードされた
-                            LogService.This.AddLog(AutoUpdateCode.DataUpgraded, CommandLine.DataVersion.ToFormattedString(), AppManager.This.DataVersion.ToFormattedString());
+                            LogService.This.AddLog(AutoUpdateCode.DataUpdated, CommandLine.DataVersion.ToFormattedString(), AppManager.This.DataVersion.ToFormattedString());
                         }
                     }
                 }
@@ -248,7 +249,7 @@ namespace IOGuide2.Bootstrappers
                     var process = FileAssociationManager.This.GetRunningProcess();
                     if (process is not null)
                     {
-                        Win32Utility.SendDataMessage(process.MainWindowHandle, ProcessType.Application, commandLine.ToString());
+                        Win32Utility.SendDataMessage(process.MainWindowHandle, ProcessType.IOGuide2, commandLine.ToString());
                     }
                 }
 
@@ -275,17 +276,17 @@ namespace IOGuide2.Bootstrappers
                     }
                     else
                     {
-                        LogService.This.AddLog(AutoUpdateCode.AutoUpdateCancelled);
+                        LogService.This.AddLog(AutoUpdateCode.UpdateSkipped);
                     }
                 }
                 else
                 {
-                    LogService.This.AddLog(AutoUpdateCode.AlreadyLatest);
+                    LogService.This.AddLog(AutoUpdateCode.LatestVersion);
                 }
             }
             catch (Exception ex)
             {
-                LogService.This.AddLogWithException(AutoUpdateCode.AutoUpdateFailed, ex);
+                LogService.This.AddLogWithException(AutoUpdateCode.UpdateFailed, ex);
             }
         }
 
@@ -473,7 +474,7 @@ namespace IOGuide2.Bootstrappers
             if (old != changed)
             {
                 // CVSが更新された(初期値→ユーザ設定値など)場合に記録
-                LogService.This.AddLog(ProductServiceCode.SOLMETORUpdated, io.DisplayName, old, changed);
+                LogService.This.AddLog(ProductServiceCode.IODataChanged, io.DisplayName, old, changed);
             }
         }
 
@@ -500,14 +501,8 @@ namespace IOGuide2.Bootstrappers
                     var commandLine = Win32Utility.GetDataMessage(copyDataStruct);
                     switch (processType)
                     {
-                        case ProcessType.Application:
+                        case ProcessType.IOGuide2:
                             FileAssociationManager.This.WndProc(commandLine);
-                            break;
-
-                        case ProcessType.GenericIO:
-                            break;
-
-                        case ProcessType.JazzServer:
                             break;
                     }
                 }

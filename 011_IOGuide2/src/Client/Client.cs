@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 
 using Common.SolmetorParam.Clients;
 
-namespace IOGuide2.Client;
+namespace IOGuide2.Models;
 
 /// <summary>
 /// <see cref="Common.SolmetorParam.Clients.IClient"/> シリアライズして扱えるような実装を提供する。

@@ -6,7 +6,7 @@ using IOGuide2.Core.Models;
 
 using Common.SolmetorParam.Clients;
 
-namespace IOGuide2.Client;
+namespace IOGuide2.Models;
 
 public class ClientContainer
 {

@@ -72,7 +72,7 @@ internal class ClipboardManager : SingletonBase<ClipboardManager>
             if (copyValue != null)
             {
                 ParameterCopyValue = new CopyValue(module.RepositoryValue, module.CompatibleRevision, copyValue);
-                SingletonBase<LogService>.This.AddLog(SolutionManagerCode.CopyParameter, module.DisplayName);
+                SingletonBase<LogService>.This.AddLog(SolutionManagerCode.ParameterCopied, module.DisplayName);
             }
         }
         catch (Exception e)
@@ -117,7 +117,7 @@ internal class ClipboardManager : SingletonBase<ClipboardManager>
             if (GetCloneValue(io?.Output?.ProjectRawValue) is byte[] raw)
             {
                 ProcessImageCopyValue = new CopyValue(io.RepositoryValue, io.CompatibleRevision, raw);
-                SingletonBase<LogService>.This.AddLog(SolutionManagerCode.CopyProcessImage, io.DisplayName);
+                SingletonBase<LogService>.This.AddLog(SolutionManagerCode.ProcessImageCopied, io.DisplayName);
             }
         }
         catch (Exception e)
@@ -135,7 +135,7 @@ internal class ClipboardManager : SingletonBase<ClipboardManager>
             if (ProcessImageCopyValue?.CanPaste(io) == true)
             {
                 io.Output.SetProjectRawValue(ProcessImageCopyValue.Value);
-                SingletonBase<LogService>.This.AddLog(SolutionManagerCode.PasteProcessImage, io.DisplayName);
+                SingletonBase<LogService>.This.AddLog(SolutionManagerCode.ProcessImagePasted, io.DisplayName);
                 SingletonBase<ViewManager>.This.ProcessImageViewModel.IsActive = true;
             }
         }
@@ -186,7 +186,7 @@ internal class ClipboardManager : SingletonBase<ClipboardManager>
                 index++;
             }
 
-            SingletonBase<LogService>.This.AddLog(SolutionManagerCode.PasteParameter, na.DisplayName);
+            SingletonBase<LogService>.This.AddLog(SolutionManagerCode.ParameterPasted, na.DisplayName);
 
             if (na.IsSynchronizing == true)
             {
@@ -215,7 +215,7 @@ internal class ClipboardManager : SingletonBase<ClipboardManager>
                 index++;
             }
 
-            SingletonBase<LogService>.This.AddLog(SolutionManagerCode.PasteParameter, io.DisplayName);
+            SingletonBase<LogService>.This.AddLog(SolutionManagerCode.ParameterPasted, io.DisplayName);
 
             if (isCommunicating == false)
             {

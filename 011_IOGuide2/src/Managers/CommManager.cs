@@ -1,4 +1,5 @@
 using IOGuide2.AppResources;
+using IOGuide2.Core;
 using IOGuide2.Core.Extensions;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Models;
@@ -211,7 +212,7 @@ namespace IOGuide2.Managers
                 var comparisonItem = AppManager.This.OpenOnlineComparisonSplashWindow(project, ComparisonOptions.Configuration);
 
                 // モデル違い／入出力構成・順序違いであるかを判定
-                if (comparisonItem is null || comparisonItem.OnlineComparisonCode != OnlineComparisonCode.None)
+                if (comparisonItem is null || comparisonItem.OnlineComparisonCode != OnlineComparisonCode.Matched)
                 {
                     // NAに設定した通信ポートを解除
                     await ReleaseCommPorts(project.NAList);
@@ -288,7 +289,7 @@ namespace IOGuide2.Managers
                     }
                 }
 
-                if (naComparisonItem.OnlineComparisonCode == OnlineComparisonCode.None)
+                if (naComparisonItem.OnlineComparisonCode == OnlineComparisonCode.Matched)
                 {
                     foreach (var ioItem in naComparisonItem.IOItems)
                     {
@@ -377,7 +378,7 @@ namespace IOGuide2.Managers
                 // 比較終了したら編集中フラグを落とす。
                 // NullReferenceExceptionがスローされている報告があったので
                 // nullチェック追加
-                na?.Parameters?.SetParameterOffline();
+                na?.SetParameterOffline();
             }
         }
 
@@ -457,7 +458,7 @@ namespace IOGuide2.Managers
                     await Task.WhenAll(tasks);
 
                     // 機種違い・相違で引っかかったら終了
-                    if (comparisonItem.OnlineComparisonCode != OnlineComparisonCode.None)
+                    if (comparisonItem.OnlineComparisonCode != OnlineComparisonCode.Matched)
                     {
                         return comparisonItem;
                     }
@@ -484,7 +485,7 @@ namespace IOGuide2.Managers
             }
             finally
             {
-                comparisonItem.OnlineValue = comparisonItem.OnlineComparisonCode == OnlineComparisonCode.None;
+                comparisonItem.OnlineValue = comparisonItem.OnlineComparisonCode == OnlineComparisonCode.Matched;
             }
 
             return comparisonItem;
@@ -504,7 +505,7 @@ namespace IOGuide2.Managers
                     await CompareConfigurationAsync(comparisonItem, cancelToken);
 
                     // 機種違い・相違で引っかかったら終了
-                    if (comparisonItem.OnlineComparisonCode != OnlineComparisonCode.None)
+                    if (comparisonItem.OnlineComparisonCode != OnlineComparisonCode.Matched)
                     {
                         return comparisonItem;
                     }
@@ -541,7 +542,7 @@ namespace IOGuide2.Managers
                     await CompareConfigurationAsync(comparisonItem, cancelToken);
 
                     // 機種違い・相違で引っかかったら終了
-                    if (comparisonItem.OnlineComparisonCode != OnlineComparisonCode.None)
+                    if (comparisonItem.OnlineComparisonCode != OnlineComparisonCode.Matched)
                     {
                         throw new ConfigMismatchException(comparisonItem);
                     }
@@ -576,7 +577,7 @@ namespace IOGuide2.Managers
             {
                 na.SetProcessImageOffline();
 
-                LogService.This.AddLogWithException(CommManagerCode.ProcessImage_DownloadFailed, e, na.DisplayName);
+                LogService.This.AddLogWithException(CommManagerCode.ProcessImageDownloadFailed, e, na.DisplayName);
                 throw;
             }
         }
@@ -598,7 +599,7 @@ namespace IOGuide2.Managers
             {
                 na.SetProcessImageOffline();
 
-                LogService.This.AddLogWithException(CommManagerCode.ProcessImage_UploadFailed, e, na.DisplayName);
+                LogService.This.AddLogWithException(CommManagerCode.ProcessImageUploadFailed, e, na.DisplayName);
                 throw;
             }
         }
@@ -638,7 +639,7 @@ namespace IOGuide2.Managers
             {
                 module.SetParameterOffline();
 
-                LogService.This.AddLogWithException(CommManagerCode.Parameter_DownloadFailed, e, module.DisplayName);
+                LogService.This.AddLogWithException(CommManagerCode.ParameterDownloadFailed, e, module.DisplayName);
                 throw;
             }
         }
@@ -678,7 +679,7 @@ namespace IOGuide2.Managers
             {
                 module.SetParameterOffline();
 
-                LogService.This.AddLogWithException(CommManagerCode.Parameter_UploadFailed, e, module.DisplayName);
+                LogService.This.AddLogWithException(CommManagerCode.ParameterUploadFailed, e, module.DisplayName);
                 throw;
             }
         }
@@ -720,7 +721,7 @@ namespace IOGuide2.Managers
             {
                 module.SetParameterOffline();
 
-                LogService.This.AddLogWithException(CommManagerCode.Parameter_CopyFailed, e, module.DisplayName);
+                LogService.This.AddLogWithException(CommManagerCode.ParameterCopyOnlineValueFailed, e, module.DisplayName);
                 throw;
             }
         }
@@ -741,7 +742,7 @@ namespace IOGuide2.Managers
             catch (Exception e)
             {
                 na.SetProcessImageOffline();
-                LogService.This.AddLogWithException(CommManagerCode.ProcessImage_CopyFailed, e, na.DisplayName);
+                LogService.This.AddLogWithException(CommManagerCode.ProcessImageCopyOnlineValueFailed, e, na.DisplayName);
                 throw;
             }
         }
@@ -787,7 +788,7 @@ namespace IOGuide2.Managers
                     // 機器へのSynchroTimeのWriteが失敗した場合はここに来る
 
                     // オンライン同期中にエラーが続き2000ダイアログ表示が連投されてシャットダウンもスタートも不可
-                    LogService.This.AddLogWithException(CommManagerCode.Parameter_SynchronizationFailed, e, commParam.Name);
+                    LogService.This.AddLogWithException(CommManagerCode.ParameterSynchronizeFailed, e, commParam.Name);
                 }
             }
         }
@@ -826,7 +827,7 @@ namespace IOGuide2.Managers
             }
             catch (Exception e)
             {
-                LogService.This.AddLogWithException(CommManagerCode.Parameter_SynchronizationFailed, e, target);
+                LogService.This.AddLogWithException(CommManagerCode.ParameterSynchronizeFailed, e, target);
             }
         }
 

@@ -18,7 +18,6 @@ using IOGuide2.AutoUpdater.Common.Utilities;
 using IOGuide2.AutoUpdater.Common.Model;
 using GalaSoft.MvvmLight.Messaging;
 using IOGuide2.Core.Managers;
-using IOGuide2.Protocol.CCLink.Map;
 using IOGuide2.ViewModel.ViewModels;
 using IOGuide2.ViewModel;
 
@@ -700,7 +699,14 @@ namespace IOGuide2.Managers
 
         private void OnRenameExecuted(object obj)
         {
-            SolutionManager.This.Rename(obj as ISolmetorModule);
+            if (obj is TreeNode tree)
+            {
+                OnRenameExecuted(tree.Tag);
+            }
+            else
+            {
+                SolutionManager.This.Rename(obj as ISolmetorModule);
+            }
         }
 
         private void OnChangeIPAddressExecuted(object obj)
@@ -1174,9 +1180,13 @@ namespace IOGuide2.Managers
                             _autoUpdateService.AutoUpdate(viewModel.VersionManifest);
                         }
                     }
+                    else if (_autoUpdateService.IsUpdateAvailable(viewModel.VersionManifest))
+                    {
+                        LogService.This.AddLogWithMessageBox(AutoUpdateCode.ReleaseNotesRetrieveFailed);
+                    }
                     else
                     {
-                        LogService.This.AddLogWithMessageBox(AutoUpdateCode.DownloadReleaseManifestFailed);
+                        LogService.This.AddLogWithMessageBox(AutoUpdateCode.LatestVersion);
                     }
                 }
             }

@@ -1,3 +1,4 @@
+using Common.SolmetorParam;
 using CommonServiceLocator;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
@@ -131,7 +132,7 @@ namespace IOGuide2.Managers
                     new NAParser(),
                     new ProjectParser(),
                     new TempControllerComponentParser(),
-                    new VersionJsonConverter(),
+                    new Core.Models.VersionJsonConverter(),
                     new IPAddressJsonConverter(),
                     new ByteArrayJsonConverter(),
                 }
@@ -209,11 +210,11 @@ namespace IOGuide2.Managers
                     filePath = filePath.Trim('"');
                     if (IsProjectOverlapped(filePath))
                     {
-                        throw new SolmetorException(SolutionManagerCode.LoadProjectFailed_ProjectFileOverlap, filePath);
+                        throw new SolmetorException(SolutionManagerCode.ProjectAlreadyExists, filePath);
                     }
                     else if (!File.Exists(filePath))
                     {
-                        throw new SolmetorException(AppCode.FilePathNotFound, filePath);
+                        throw new SolmetorException(AppCode.FileNotFound, filePath);
                     }
                     else
                     {
@@ -231,11 +232,11 @@ namespace IOGuide2.Managers
                                 na.IsSelected = true;
                             }
                             SingletonBase<ViewManager>.This.ProjectExplorerViewModel.IsActive = true;
-                            SingletonBase<LogService>.This.AddLog(SolutionManagerCode.LoadProjectSucceeded, project.Name, filePath);
+                            SingletonBase<LogService>.This.AddLog(SolutionManagerCode.ProjectOpened, project.Name, filePath);
                         }
                         catch (Exception exp)
                         {
-                            throw new SolmetorException(exp, SolutionManagerCode.LoadFailed, filePath);
+                            throw new SolmetorException(exp, SolutionManagerCode.ProjectOpenFailed, filePath);
                         }
                     }
                 }
@@ -258,11 +259,11 @@ namespace IOGuide2.Managers
                     File.WriteAllText(path, json);
                     project.Update(path, json);
                     UpdateRecentFiles(path);
-                    SingletonBase<LogService>.This.AddLog(SolutionManagerCode.SaveProjectSucceeded, project.Name, path);
+                    SingletonBase<LogService>.This.AddLog(SolutionManagerCode.ProjectSaved, project.Name, path);
                 }
                 catch (Exception exp)
                 {
-                    throw new SolmetorException(exp, SolutionManagerCode.SaveFailed, path);
+                    throw new SolmetorException(exp, SolutionManagerCode.ProjectSaveFailed, path);
                 }
             }
             catch (Exception exp)
@@ -441,7 +442,7 @@ namespace IOGuide2.Managers
 
                 int index = Solution.Projects.IndexOf(project);
                 Solution.Projects.Remove(project);
-                SingletonBase<LogService>.This.AddLog(SolutionManagerCode.CloseProjectSucceeded, project.Name);
+                SingletonBase<LogService>.This.AddLog(SolutionManagerCode.ProjectClosed, project.Name);
 
                 if (updateSelection)
                 {
@@ -781,13 +782,13 @@ namespace IOGuide2.Managers
         {
             if (string.IsNullOrEmpty(name))
             {
-                throw new SolmetorException(AppCode.NameEmpty);
+                throw new SolmetorException(AppCode.EmptyName);
             }
 
             char[] invalidChars = Path.GetInvalidFileNameChars();
             if (name.Length > MaxNameLength || name.IndexOfAny(invalidChars) >= 0)
             {
-                throw new SolmetorException(AppCode.NameLengthInvalid, MaxNameLength);
+                throw new SolmetorException(AppCode.InvalidName, MaxNameLength);
             }
         }
 

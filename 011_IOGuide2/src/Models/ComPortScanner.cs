@@ -49,7 +49,7 @@ namespace IOGuide2.Models
             catch (OperationCanceledException) { }
             catch (Exception e)
             {
-                LogService.This.AddLogWithException(AutoScanCode.SCAN_NA, e, Name);
+                LogService.This.AddLogWithException(AutoScanCode.ScanFailed, e, Name);
             }
             finally
             {

@@ -1,6 +1,5 @@
 using CommonServiceLocator;
 using IOGuide2.Core.Models;
-using IOGuide2.Core.Models.ExtensionCard;
 using IOGuide2.Core.Services;
 using IOGuide2.Core.Utilities;
 using IOGuide2.Managers;
@@ -10,7 +9,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
-using static IOGuide2.Core.Models.NonPublicResourceValue;
 
 namespace IOGuide2.Models
 {
@@ -109,12 +107,12 @@ namespace IOGuide2.Models
                 }
                 else
                 {
-                    throw new SolmetorException(ProductServiceCode.CannotFindModelCode, ModuleUtility.ToFormattedString(modelName, firmwareVersion));
+                    throw new SolmetorException(ProductServiceCode.NANotFound, ModuleUtility.ToFormattedString(modelName, firmwareVersion));
                 }
             }
             catch (Exception ex)
             {
-                throw new SolmetorException(ex, SolutionManagerCode.NALoadFailCode, modelName);
+                throw new SolmetorException(ex, SolutionManagerCode.NAParseFailed, modelName);
             }
         }
 
@@ -172,7 +170,7 @@ namespace IOGuide2.Models
 
                 if (commParams.Count != solmetorParams.Length)
                 {
-                    throw new SolmetorException(SolutionManagerCode.ParameterDataSizeMismatchCode, na.DisplayName);
+                    throw new SolmetorException(SolutionManagerCode.ParamLengthMismatch, na.DisplayName);
                 }
 
                 foreach (var (token, index) in commParams.Select((token, index) => (token, index)) )
@@ -255,12 +253,12 @@ namespace IOGuide2.Models
                 }
                 else
                 {
-                    throw new SolmetorException(ProductServiceCode.CannotFindIOModelCode, ModuleUtility.ToFormattedString(modelName, firmwareVersion));
+                    throw new SolmetorException(ProductServiceCode.IONotFound, ModuleUtility.ToFormattedString(modelName, firmwareVersion));
                 }
             }
             catch (Exception ex)
             {
-                throw new SolmetorException(ex, SolutionManagerCode.IOLoadFailCode, modelName);
+                throw new SolmetorException(ex, SolutionManagerCode.IOParseFailed, modelName);
             }
         }
 
@@ -331,7 +329,7 @@ namespace IOGuide2.Models
             {
                 if (paramData.Length != io.Parameters.Length)
                 {
-                    throw new SolmetorException(SolutionManagerCode.ParameterDataSizeMismatchCode, io.DisplayName);
+                    throw new SolmetorException(SolutionManagerCode.ParamLengthMismatch, io.DisplayName);
                 }
 
                 io.Parameters.ProjectRawValue = paramData;
@@ -348,7 +346,7 @@ namespace IOGuide2.Models
             {
                 if (io.Output?.Length != outputData.Length)
                 {
-                    throw new SolmetorException(SolutionManagerCode.OutputDataSizeMismatchCode, io.DisplayName);
+                    throw new SolmetorException(SolutionManagerCode.OutputLengthMismatch, io.DisplayName);
                 }
 
                 io.Output.ProjectRawValue = outputData;

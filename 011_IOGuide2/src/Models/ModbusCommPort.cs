@@ -160,7 +160,7 @@ namespace IOGuide2.Models
         {
             // The request carries the slave address and the read function code, with no payload.
             var request = Protocol.GetRequestPacket(SlaveAddress, commInfo.ReadFunctionCode, commInfo, null);
-            return await SendAndReceiveAsync(request, commInfo, CommManagerCode.ReadFail, cancelToken);
+            return await SendAndReceiveAsync(request, commInfo, CommManagerCode.ReadFailed, cancelToken);
         }
 
         private async Task<byte[]> InternalWriteAsync(IModbusCommInfo commInfo, byte[] value, CancellationToken cancelToken)
@@ -168,7 +168,7 @@ namespace IOGuide2.Models
             // Writes send the chunk's slice of the value as the payload, using the write function
             // code.
             var request = Protocol.GetRequestPacket(SlaveAddress, commInfo.WriteFunctionCode, commInfo, value);
-            return await SendAndReceiveAsync(request, commInfo, CommManagerCode.WriteFail, cancelToken);
+            return await SendAndReceiveAsync(request, commInfo, CommManagerCode.WriteFailed, cancelToken);
         }
 
         private async Task<byte[]> SendAndReceiveAsync(IModbusPacket request, IModbusCommInfo commInfo, CommManagerCode failCode, CancellationToken cancelToken)
@@ -179,7 +179,7 @@ namespace IOGuide2.Models
                 // A send length of -1 is treated as a lost connection.
                 if (sendLen == -1)
                 {
-                    throw new SolmetorException(CommManagerCode.Disconnection, new object[] { Client.ToString(), commInfo.ToString() });
+                    throw new SolmetorException(CommManagerCode.Disconnected, new object[] { Client.ToString(), commInfo.ToString() });
                 }
 
                 var totalLen = 0;
@@ -225,7 +225,7 @@ namespace IOGuide2.Models
 
             // This line is reached only when receiving ends without a complete response and no
             // cancellation was requested.
-            throw new SolmetorException(CommManagerCode.Unknown, new object[] { Client.ToString(), commInfo.ToString() });
+            throw new SolmetorException(CommManagerCode.CommunicationAborted, new object[] { Client.ToString(), commInfo.ToString() });
         }
 
         /// <summary>

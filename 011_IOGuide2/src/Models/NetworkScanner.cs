@@ -44,7 +44,7 @@ namespace IOGuide2.Models
             catch (OperationCanceledException) { return; }
             catch (Exception e)
             {
-                LogService.This.AddLogWithException(AutoScanCode.SCAN_NA, e, Name);
+                LogService.This.AddLogWithException(AutoScanCode.ScanFailed, e, Name);
             }
             finally { if (!cancelToken.IsCancellationRequested) progress.Report(this, 1.0f); }
         }

@@ -73,7 +73,7 @@ namespace IOGuide2.Models
             }
             else
             {
-                Add(AppCode.UnexpectedError, ex);
+                Add(AppCode.UnhandledError, ex);
             }
         }
 

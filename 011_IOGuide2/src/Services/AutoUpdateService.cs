@@ -63,7 +63,7 @@ namespace IOGuide2.Services
             }
             catch (Exception e)
             {
-                throw new SolmetorException(e, AutoUpdateCode.ReleaseNoteManifestDownloadUnknownFail);
+                throw new SolmetorException(e, AutoUpdateCode.ReleaseNotesRetrieveFailed);
             }
         }
 
@@ -76,7 +76,7 @@ namespace IOGuide2.Services
             }
             catch (Exception e)
             {
-                throw new SolmetorException(e, AutoUpdateCode.VersionManifestDownloadUnknownFail);
+                throw new SolmetorException(e, AutoUpdateCode.VersionRetrieveFailed);
             }
         }
 

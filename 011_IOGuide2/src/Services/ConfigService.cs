@@ -83,7 +83,7 @@ namespace IOGuide2.Services
                 string json = JsonUtility.SerializeObject(Config, Formatting.Indented);
 
                 // The target directory is ensured before writing.
-                DirectoryUtility.EnsureDirectoryExists(PathUtility.ConfigFilePath);
+                DirectoryUtility.EnsureFileDirectoryExists(PathUtility.ConfigFilePath);
 
                 File.WriteAllText(PathUtility.ConfigFilePath, json);
             }

@@ -128,7 +128,7 @@ public class DialogService : IDialogService, IDisposable
     }
     catch (Exception e)
     {
-      LogService.This.AddLog(e, writeOut: false);
+      LogService.This.AddLog(e, displayMessage: false);
     }
   }
 

@@ -2,8 +2,6 @@ using Common.SolmetorParam;
 using IOGuide2.Core.Models;
 using IOGuide2.Core.Services;
 using IOGuide2.Models;
-using IOGuide2.Services.Xml;
-using IOGuide2.Utils;
 using IOGuide2.ViewModels;
 using log4net;
 using MigraDoc.Rendering;

@@ -4,8 +4,6 @@ using IOGuide2.AppResources;
 using IOGuide2.Core;
 using IOGuide2.Core.Models;
 using IOGuide2.Core.Services;
-using IOGuide2.Core.Util;
-using IOGuide2.Util;
 
 using Microsoft.Office.Interop.Excel;
 

@@ -1,7 +1,6 @@
 using IOGuide2.AppResources;
 using IOGuide2.Core.Models;
 using IOGuide2.Core.Services;
-using IOGuide2.Utils;
 using IOGuide2.View.Controls;
 using System;
 using System.Reflection;
@@ -24,6 +23,7 @@ namespace IOGuide2.Services
         public const int NAME_COLUMN_WIDTH = 50;
         public const int DESC_COLUMN_WIDTH = 70;
         public const int COLUMN_INDENT_WIDTH = 2;
+        public const int COLUMN_HEADER_COLOR = 0x80FFFF;
         #endregion
 
         [DllImport("User32.Dll", EntryPoint = "PostMessage")]
@@ -49,7 +49,7 @@ namespace IOGuide2.Services
                 }
                 catch (Exception ex)
                 {
-                    throw new SolmetorException(ex, DocumentServiceCode.WordNotInstalled);
+                    throw new SolmetorException(ex, DocumentServiceCode.ExcelNotInstalled);
                 }
                 
                 

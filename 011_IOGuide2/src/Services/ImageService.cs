@@ -45,7 +45,7 @@ public class ImageService : ILoadableService, IImageService
     }
     catch (Exception e)
     {
-      LogService.This.AddLogWithException(ImageServiceCode.LoadIconsError, e);
+      LogService.This.AddLogWithException(ImageServiceCode.IconImportFailed, e);
     }
   }
 
@@ -57,7 +57,7 @@ public class ImageService : ILoadableService, IImageService
       {
         if (string.IsNullOrEmpty(module.Image))
         {
-          throw new SolmetorException(ImageServiceCode.ImageNameIsEmpty, module.DisplayName);
+          throw new SolmetorException(ImageServiceCode.ImageNotDefined, module.DisplayName);
         }
         if (dictionary.ContainsKey(module.Image))
           continue;
@@ -77,7 +77,7 @@ public class ImageService : ILoadableService, IImageService
       }
       catch (Exception e)
       {
-        LogService.This.AddLogWithException(ImageServiceCode.LoadImageError, e, ModuleUtility.ToFormattedString(module.ModelName, module.FirmwareVersion));
+        LogService.This.AddLogWithException(ImageServiceCode.ImageImportFailed, e, ModuleUtility.ToFormattedString(module.ModelName, module.FirmwareVersion));
       }
     }
   }
@@ -93,7 +93,7 @@ public class ImageService : ILoadableService, IImageService
     }
     catch (Exception e)
     {
-      LogService.This.AddLogWithException(ImageServiceCode.LoadHomepageImageError, e);
+      LogService.This.AddLogWithException(ImageServiceCode.HomepageImageLoadFailed, e);
     }
   }
 
@@ -115,7 +115,7 @@ public class ImageService : ILoadableService, IImageService
       }
       catch (Exception e)
       {
-        LogService.This.AddLogWithException(ImageServiceCode.LoadIconError, e, file);
+        LogService.This.AddLogWithException(ImageServiceCode.IconLoadFailed, e, file);
       }
     }
   }

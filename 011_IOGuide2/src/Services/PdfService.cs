@@ -1,3 +1,4 @@
+using Common.SolmetorParam;
 using IOGuide2.Core.Extensions;
 using IOGuide2.Core.Models;
 using IOGuide2.Core.Services;

@@ -98,7 +98,7 @@ namespace IOGuide2.Services
          }
          catch (Exception ex)
          {
-            LogService.This.AddLogWithException (ProductServiceCode.Service_LoadNASeriesFailed, ex);
+            LogService.This.AddLogWithException (ProductServiceCode.NASeriesLoadFailed, ex);
          }
       }
 
@@ -110,7 +110,7 @@ namespace IOGuide2.Services
          }
          catch (Exception ex)
          {
-            LogService.This.AddLogWithException (ProductServiceCode.Service_LoadIOSeriesFailed, ex);
+            LogService.This.AddLogWithException (ProductServiceCode.IOSeriesLoadFailed, ex);
          }
       }
 
@@ -122,7 +122,7 @@ namespace IOGuide2.Services
          }
          catch (Exception ex)
          {
-            LogService.This.AddLogWithException (ProductServiceCode.Service_LoadNAListFailed, ex);
+            LogService.This.AddLogWithException (ProductServiceCode.NAListLoadFailed, ex);
             return null;
          }
       }
@@ -135,7 +135,7 @@ namespace IOGuide2.Services
          }
          catch (Exception ex)
          {
-            LogService.This.AddLogWithException (ProductServiceCode.Service_LoadIOListFailed, ex);
+            LogService.This.AddLogWithException (ProductServiceCode.IOListLoadFailed, ex);
             return null;
          }
       }
@@ -160,7 +160,7 @@ namespace IOGuide2.Services
                      solmetor.SpecFileInfo = new SpecFileInfo (import.SpecFileName, import.StartPage);
 
                      var series = NASeriesRepository.GetSeries (solmetor.Series)
-                        ?? throw new SolmetorException (ProductServiceCode.Service_MissingNASeries, solmetor.Series);
+                        ?? throw new SolmetorException (ProductServiceCode.NASeriesNotFound, solmetor.Series);
 
                      NARepository.Add (solmetor, series);
                      series.Children.Add (solmetor);
@@ -169,7 +169,7 @@ namespace IOGuide2.Services
                   }
                   catch (Exception ex)
                   {
-                     LogService.This.AddLogWithException (ProductServiceCode.Service_LoadNAFileFailed, ex, path);
+                     LogService.This.AddLogWithException (ProductServiceCode.NAImportFailed, ex, path);
                      errorCount++;
                   }
                }
@@ -177,11 +177,11 @@ namespace IOGuide2.Services
 
             NARepository.Build ();
 
-            LogService.This.AddLog (ProductServiceCode.Service_LoadNASucceeded, validCount, errorCount);
+            LogService.This.AddLog (ProductServiceCode.NALoaded, validCount, errorCount);
          }
          catch (Exception ex) //General error
          {
-            LogService.This.AddLogWithException (ProductServiceCode.Service_LoadNAFailed, ex);
+            LogService.This.AddLogWithException (ProductServiceCode.NALoadFailed, ex);
          }
       }
 
@@ -205,7 +205,7 @@ namespace IOGuide2.Services
                      solmetor.SpecFileInfo = new SpecFileInfo (import.SpecFileName, import.StartPage);
 
                      var series = IOSeriesRepository.GetSeries (solmetor.Series)
-                        ?? throw new SolmetorException (ProductServiceCode.Service_MissingIOSeries, solmetor.Series);
+                        ?? throw new SolmetorException (ProductServiceCode.IOSeriesNotFound, solmetor.Series);
 
                      IORepository.Add (solmetor, series);
                      series.Children.Add (solmetor);
@@ -214,7 +214,7 @@ namespace IOGuide2.Services
                   }
                   catch (Exception ex)
                   {
-                     LogService.This.AddLogWithException (ProductServiceCode.Service_LoadIOFileFailed, ex, path);
+                     LogService.This.AddLogWithException (ProductServiceCode.IOImportFailed, ex, path);
                      errorCount++;
                   }
                }
@@ -222,11 +222,11 @@ namespace IOGuide2.Services
 
             IORepository.Build ();
 
-            LogService.This.AddLog (ProductServiceCode.Service_LoadIOSucceeded, validCount, errorCount);
+            LogService.This.AddLog (ProductServiceCode.IOLoaded, validCount, errorCount);
          }
          catch (Exception ex) //General error
          {
-            LogService.This.AddLogWithException (ProductServiceCode.Service_LoadIOFailed, ex);
+            LogService.This.AddLogWithException (ProductServiceCode.IOLoadFailed, ex);
          }
       }
 
@@ -252,14 +252,14 @@ namespace IOGuide2.Services
 
             if (string.IsNullOrWhiteSpace (fileName))
             {
-               LogService.This.AddLog (ProductServiceCode.Warning_MissingSpecificationInfo, module.ModelName.ToFormattedString (module.FirmwareVersion));
+               LogService.This.AddLog (ProductServiceCode.SpecificationNotDefined, ModuleUtility.ToFormattedString (module.ModelName, module.FirmwareVersion));
                continue;
             }
 
             var filePath = _specificationService.GetPath (module);
 
             if (!File.Exists (filePath))
-               LogService.This.AddLog (ProductServiceCode.Warning_MissingSpecificationFile, module.ModelName.ToFormattedString (module.FirmwareVersion), fileName);
+               LogService.This.AddLog (ProductServiceCode.SpecificationNotExist, ModuleUtility.ToFormattedString (module.ModelName, module.FirmwareVersion), fileName);
          }
       }
 

@@ -42,7 +42,7 @@ public class SettingsService : ObservableObject, ISettingsService, ILoadableServ
     }
     catch (Exception e)
     {
-      LogService.This.AddLogWithException(AppCode.SettingsServiceLoadError, e);
+      LogService.This.AddLogWithException(AppCode.SettingsLoadFailed, e);
     }
 
     if (Settings == null)
@@ -61,7 +61,7 @@ public class SettingsService : ObservableObject, ISettingsService, ILoadableServ
     }
     catch (Exception e)
     {
-      LogService.This.AddLogWithException(AppCode.SettingsServiceSaveError, e);
+      LogService.This.AddLogWithException(AppCode.SettingsSaveFailed, e);
     }
   }
 

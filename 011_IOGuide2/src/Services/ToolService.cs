@@ -55,7 +55,7 @@ namespace IOGuide2.Services
          }
          catch (Exception ex)
          {
-            throw new SolmetorException (ex, ToolServiceCode.Deserialize);
+            throw new SolmetorException (ex, ToolServiceCode.LoadFailed);
          }
       }
 
@@ -76,7 +76,8 @@ namespace IOGuide2.Services
             }
             if (Save)
             {
-               File.WriteAllText (PathUtility.ExternalToolsFilePath, jToken.ToString());
+               AutoUpdater.Common.Utilities.DirectoryUtility.EnsureFileDirectoryExists (path);
+               File.WriteAllText (path, jToken.ToString());
             }
          }
          catch (Exception ex)
@@ -103,7 +104,7 @@ namespace IOGuide2.Services
          }
          catch (Exception ex)
          {
-            var exception = new SolmetorException (ex, ToolServiceCode.MissingTool, toolItem.Name, toolItem.FullPath);
+            var exception = new SolmetorException (ex, ToolServiceCode.ExecuteFailed, toolItem.Name, toolItem.FullPath);
             LogService.This.AddLog (exception, false);
          }
       }

@@ -40,13 +40,13 @@ namespace IOGuide2.Utilities
             MessageLevel level = SingletonBase<LogService>.This.GetLevel(messageCode);
             switch (level)
             {
-                case MessageLevel.INFORMATION:
+                case MessageLevel.Info:
                     icon = MessageBoxImage.Asterisk;
                     break;
-                case MessageLevel.WARNING:
+                case MessageLevel.Warning:
                     icon = MessageBoxImage.Exclamation;
                     break;
-                case MessageLevel.ERROR:
+                case MessageLevel.Error:
                     icon = MessageBoxImage.Hand;
                     break;
             }

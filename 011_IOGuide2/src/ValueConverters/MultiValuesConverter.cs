@@ -70,11 +70,11 @@ namespace IOGuide2.ValueConverters
             // null, so the converter returns null.
             if (value is NAValidationCodes naCodes)
             {
-                messages = LanguageManager.This.GetFlagsMessages(naCodes);
+                messages = LanguageManager.This.GetValidationFlags(LanguageManager.This.Message, naCodes).Values.ToList();
             }
             else if (value is IOValidationCodes ioCodes)
             {
-                messages = LanguageManager.This.GetFlagsMessages(ioCodes);
+                messages = LanguageManager.This.GetValidationFlags(LanguageManager.This.Message, ioCodes).Values.ToList();
             }
 
             if (messages != null)
@@ -102,11 +102,11 @@ namespace IOGuide2.ValueConverters
             List<string> messages = null;
             if (value is NAValidationCodes naCodes)
             {
-                messages = LanguageManager.This.GetFlagsMessages(naCodes);
+                messages = LanguageManager.This.GetValidationFlags(LanguageManager.This.Message, naCodes).Values.ToList();
             }
             else if (value is IOValidationCodes ioCodes)
             {
-                messages = LanguageManager.This.GetFlagsMessages(ioCodes);
+                messages = LanguageManager.This.GetValidationFlags(LanguageManager.This.Message, ioCodes).Values.ToList();
             }
 
             if (messages != null)

@@ -33,7 +33,7 @@ namespace IOGuide2.ValueConverters
         {
             return level switch
             {
-                Core.Models.ValidationLevel.Warn => WarningBrush,
+                Core.Models.ValidationLevel.Warning => WarningBrush,
                 Core.Models.ValidationLevel.Error => ErrorBrush,
                 _ => DefaultBrush,
             };

@@ -12,9 +12,9 @@ namespace IOGuide2.ValueConverters
             {
                 string resourceKey = level switch
                 {
-                    Core.Models.ValidationLevel.Ok => "CheckIcon",
+                    Core.Models.ValidationLevel.Valid => "CheckIcon",
                     Core.Models.ValidationLevel.Error => "ErrorIcon",
-                    Core.Models.ValidationLevel.Warn => "WarningIcon",
+                    Core.Models.ValidationLevel.Warning => "WarningIcon",
                     _ => null,
                 };
 

@@ -40,7 +40,7 @@ namespace IOGuide2.ViewModel
                     }
                     catch (Exception ex)
                     {
-                        InitializeException = new SolmetorException(ex, ComponentCode.ConfigComponentInitializeFailed, _componentViewModel.Title);
+                        InitializeException = new SolmetorException(ex, ComponentCode.InitializeFailed, _componentViewModel.Title);
                     }
                 }
                 finally

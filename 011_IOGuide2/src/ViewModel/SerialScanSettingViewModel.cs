@@ -4,6 +4,7 @@ using GalaSoft.MvvmLight;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Models;
 using IOGuide2.Properties;
+using Settings = IOGuide2.Properties.Settings;
 
 namespace IOGuide2.ViewModel
 {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 
 using IOGuide2.Core.Models;
+using IOGuide2.Models;
 using IOGuide2.Services;
 
 namespace IOGuide2.ViewModels;

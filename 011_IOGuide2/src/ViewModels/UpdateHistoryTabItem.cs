@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using IOGuide2.AutoUpdater.Common.Model;
+using IOGuide2.Models;
 using IOGuide2.Utilities;
 
 using GalaSoft.MvvmLight;

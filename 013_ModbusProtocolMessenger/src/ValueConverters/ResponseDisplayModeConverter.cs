@@ -14,6 +14,7 @@ using System.Globalization;
 using System.Text;
 using ModbusProtocolMessenger.Models;
 using ModbusProtocolMessenger.Utilities;
+using Common.Controls.ValueConverters;
 
 namespace ModbusProtocolMessenger.ValueConverters
 {

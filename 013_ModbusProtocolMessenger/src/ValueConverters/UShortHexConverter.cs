@@ -7,6 +7,7 @@ using System;
 using System.Globalization;
 using Caliburn.Micro;
 using ModbusProtocolMessenger.Services;
+using Common.Controls.ValueConverters;
 
 namespace ModbusProtocolMessenger.ValueConverters
 {

@@ -10,6 +10,7 @@
 using Common.Controls.TreeGridControl;
 using Common.SolmetorParam;
 using Common.SolmetorParam.Enumerations;
+using IOGuide2.Core;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Models;
 using System;
@@ -262,7 +263,7 @@ namespace IOGuide2.View.Controls
                 // by HexConvert of ProjectRawValue, with the width taken from the raw value's
                 // runtime type: for an int that is Marshal.SizeOf = 4; the source is unchanged
                 // until commit.
-                if (SingletonBase<DisplayModeManager>.This.DisplayMode == DisplayMode.Hex)
+                if (SingletonBase<DisplayModeManager>.This.DisplayMode == DisplayMode.HexaDecimal)
                 {
                     if(textBox.DataContext is TreeNode node)
                     {

@@ -5,6 +5,7 @@ using IOGuide2.Core.Managers;
 using IOGuide2.Core.Models;
 using IOGuide2.Managers;
 using IOGuide2.Properties;
+using Settings = IOGuide2.Properties.Settings;
 using IOGuide2.ViewModel.ViewModels;
 using System;
 using System.Windows;
@@ -64,12 +65,12 @@ namespace IOGuide2.ViewModel.ViewModels
 
         public void OnAppVersionRequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            AppManager.This.OpenUpdateHistoryWindow(UpdateType.AutoUpdater);
+            AppManager.This.OpenUpdateHistoryWindow(UpdateType.App);
         }
 
         public void OnDataVersionRequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            AppManager.This.OpenUpdateHistoryWindow(UpdateType.DataUpdater);
+            AppManager.This.OpenUpdateHistoryWindow(UpdateType.Data);
         }
 
         public void OnIconsRequestNavigate(object sender, RequestNavigateEventArgs e)

@@ -11,7 +11,9 @@ using IOGuide2.Core.Services;
 using IOGuide2.Managers;
 using IOGuide2.Models;
 using IOGuide2.Properties;
+using Settings = IOGuide2.Properties.Settings;
 using IOGuide2.Utilities;
+using IOGuide2.ViewModels;
 
 namespace IOGuide2.ViewModel.ViewModels
 {
@@ -169,7 +171,7 @@ namespace IOGuide2.ViewModel.ViewModels
                 return;
             }
 
-            DescTreeModel = new AddIOPropertyTreeModel(TargetNANode, SourceIO, showDescription: false, showIconPrefix: true);
+            DescTreeModel = new AddIOPropertyTreeModel(TargetNANode, SourceIO, isVersionEditable: false, isPropertiesEditable: true);
         }
 
         private SolmetorIO GetIOModulesToAdd()
@@ -307,7 +309,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
             else if (obj is SolmetorIO solmetorIO)
             {
-                var treeTree = new AddIOPropertyTreeModel(TargetNANode, solmetorIO, showDescription: true, showIconPrefix: true);
+                var treeTree = new AddIOPropertyTreeModel(TargetNANode, solmetorIO, isVersionEditable: true, isPropertiesEditable: true);
                 var result = SingletonBase<AppManager>.This.OpenPropertyWindow(treeTree);
                 if (result is true)
                 {

@@ -9,6 +9,7 @@ using IOGuide2.Core.Services;
 using IOGuide2.Managers;
 using IOGuide2.Models;
 using IOGuide2.Properties;
+using Settings = IOGuide2.Properties.Settings;
 using IOGuide2.Utilities;
 
 using System;

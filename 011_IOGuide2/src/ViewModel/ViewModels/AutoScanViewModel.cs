@@ -251,14 +251,14 @@ namespace IOGuide2.ViewModel.ViewModels
         private SolmetorNA AddNA(Project project, NAScanItem scannedNAItem)
         {
             var na = GetNAClone(scannedNAItem);
-            SingletonBase<SolutionManager>.This.AddNA(project, na, raiseEvent: false);
+            SingletonBase<SolutionManager>.This.AddNA(project, na, selectionUpdate: false);
 
             foreach (var scanIO in scannedNAItem.IOList)
             {
                 if (scanIO.RepositoryValue != null)
                 {
                     var io = GetIOClone(scanIO);
-                    SingletonBase<SolutionManager>.This.AddIO(na, io, raiseEvent: false);
+                    SingletonBase<SolutionManager>.This.AddIO(na, io, selectionUpdate: false);
                 }
             }
 
@@ -276,7 +276,7 @@ namespace IOGuide2.ViewModel.ViewModels
             {
                 var io = _productService.IOGetClone(scanIO.RepositoryValue, scanIO.FirmwareVersion);
                 if (io != null)
-                    SingletonBase<SolutionManager>.This.AddIO(na, io, raiseEvent: false);
+                    SingletonBase<SolutionManager>.This.AddIO(na, io, selectionUpdate: false);
             }
         }
         private SolmetorNA GetNAClone(NAScanItem scannedNAItem)
@@ -329,7 +329,7 @@ namespace IOGuide2.ViewModel.ViewModels
         {
             try
             {
-                SingletonBase<LogService>.This.AddLog(AutoScanCode.StartScan);
+                SingletonBase<LogService>.This.AddLog(AutoScanCode.ScanStarted);
 
                 IsAsyncWorking = true;
                 var result = SingletonBase<AppManager>.This.OpenAutoScanSplashWindow(ScanOptions);
@@ -345,7 +345,7 @@ namespace IOGuide2.ViewModel.ViewModels
                     ScanResult = result.Result;
                     exception = result.Result == null ?
                         new SolmetorException(AutoScanCode.ScanFailed) :
-                        new SolmetorException(AutoScanCode.ScanComplete, ScanResult.GetScannedNACount());
+                        new SolmetorException(AutoScanCode.ScanCompleted, ScanResult.GetScannedNACount());
                 }
 
                 SingletonBase<LogService>.This.AddLog(exception, displayMessage: false);
@@ -401,11 +401,11 @@ namespace IOGuide2.ViewModel.ViewModels
                     await SingletonBase<CommManager>.This.ProcessImageCopyOnlineValueAsync(na, cancelToken);
                 cancelToken.ThrowIfCancellationRequested();
 
-                SingletonBase<LogService>.This.AddLog(AutoScanCode.ApplyOnlineValueComplete, na.DisplayName);
+                SingletonBase<LogService>.This.AddLog(AutoScanCode.ApplyCompleted, na.DisplayName);
             }
             catch (Exception ex)
             {
-                SingletonBase<LogService>.This.AddLogWithException(AutoScanCode.ApplyOnlineValueFailed, ex, na.DisplayName);
+                SingletonBase<LogService>.This.AddLogWithException(AutoScanCode.ApplyFailed, ex, na.DisplayName);
             }
             finally
             {
@@ -487,7 +487,7 @@ namespace IOGuide2.ViewModel.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        SingletonBase<LogService>.This.AddLogWithException(AutoScanCode.ApplyItemFailed, ex, ipolNA.Name);
+                        SingletonBase<LogService>.This.AddLogWithException(AutoScanCode.CopyConfigurationFailed, ex, ipolNA.Name);
                     }
                 }
             }

@@ -15,9 +15,7 @@ using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using GalaSoft.MvvmLight.Messaging;
 using IOGuide2.Core.Attributes;
-using IOGuide2.Core.Messaging;
 using IOGuide2.Core.Models;
-using IOGuide2.Core.Modules;
 using IOGuide2.Managers;
 
 namespace IOGuide2.ViewModel.ViewModels

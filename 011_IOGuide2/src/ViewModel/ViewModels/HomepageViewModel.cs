@@ -1,9 +1,7 @@
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Services;
 using IOGuide2.Core.Utilities;
-using IOGuide2.Core.ViewModels;
 using IOGuide2.Services;
-using IOGuide2.Views.Homepages;
 
 namespace IOGuide2.ViewModel.ViewModels
 {

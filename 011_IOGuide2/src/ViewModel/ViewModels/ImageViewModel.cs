@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
-using IOGuide2.Core.Layout;
 using IOGuide2.Core.Models;
 using IOGuide2.Core.Services;
 using IOGuide2.Managers;

@@ -5,6 +5,7 @@ using IOGuide2.Core.Models;
 using IOGuide2.Managers;
 using IOGuide2.Models;
 using IOGuide2.Services;
+using IOGuide2.ViewModels;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

@@ -31,7 +31,7 @@ namespace IOGuide2.ViewModel.ViewModels
 
         public int InfoLogCount => GetLogCount(MessageLevel.Info);
 
-        public int WarnLogCount => GetLogCount(MessageLevel.Warn);
+        public int WarnLogCount => GetLogCount(MessageLevel.Warning);
 
         public int ErrorLogCount => GetLogCount(MessageLevel.Error);
 
@@ -122,7 +122,7 @@ namespace IOGuide2.ViewModel.ViewModels
                         e.Accepted = EnableInfoLog;
                         break;
 
-                    case MessageLevel.Warn:
+                    case MessageLevel.Warning:
                         e.Accepted = EnableWarnLog;
                         break;
 

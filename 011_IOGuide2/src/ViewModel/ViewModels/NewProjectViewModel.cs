@@ -67,7 +67,7 @@ namespace IOGuide2.ViewModel.ViewModels
                 var filePath = FilePath;
                 if (SingletonBase<SolutionManager>.This.IsProjectOverlapped(filePath))
                 {
-                    MessageBoxUtility.Show(SolutionManagerCode.ProjectOverlapped, MessageBoxButton.OK, filePath);
+                    MessageBoxUtility.Show(SolutionManagerCode.ProjectAlreadyExists, MessageBoxButton.OK, filePath);
                     return;
                 }
 

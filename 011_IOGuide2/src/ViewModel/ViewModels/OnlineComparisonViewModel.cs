@@ -6,6 +6,7 @@ using IOGuide2.Core.Managers;
 using IOGuide2.Managers;
 using IOGuide2.Models;
 using IOGuide2.Properties;
+using Settings = IOGuide2.Properties.Settings;
 using IOGuide2.Services;
 
 using System;
@@ -176,7 +177,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
             catch (Exception ex)
             {
-                throw new SolmetorException(OnlineComparisonCode.Failure, ex, project.Name);
+                throw new SolmetorException(OnlineComparisonCode.Failed, ex, project.Name);
             }
             finally
             {
@@ -197,7 +198,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
             catch (Exception ex)
             {
-                throw new SolmetorException(OnlineComparisonCode.Failure, ex, na.DisplayName);
+                throw new SolmetorException(OnlineComparisonCode.Failed, ex, na.DisplayName);
             }
             finally
             {

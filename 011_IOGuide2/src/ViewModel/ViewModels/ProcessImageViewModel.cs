@@ -7,7 +7,6 @@ using IOGuide2.Commands;
 using IOGuide2.Managers;
 using IOGuide2.Messages;
 using IOGuide2.Models;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using IOGuide2.Core.Utilities;
 using IOGuide2.Properties;
 using System.Windows;

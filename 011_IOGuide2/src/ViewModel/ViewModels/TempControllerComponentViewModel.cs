@@ -7,6 +7,7 @@ using IOGuide2.Core.Utilities;
 using IOGuide2.Managers;
 using IOGuide2.Models;
 using IOGuide2.Properties;
+using Settings = IOGuide2.Properties.Settings;
 using IOGuide2.Services;
 using IOGuide2.Utilities;
 using Microsoft.Win32;
@@ -23,10 +24,11 @@ using static IOGuide2.Core.Utilities.PathUtility;
 using static IOGuide2.Utilities.JsonParserUtility;
 using static IOGuide2.Utilities.MessageBoxUtility;
 using Comm = IOGuide2.Core.Models.TempControllerComponent;
-using Commands = IOGuide2.Core.Models.TempControllerComponentCode;
 
 namespace IOGuide2.ViewModel.ViewModels
 {
+    using Commands = IOGuide2.Core.Models.TempControllerComponentCode;
+
     [ManualHyperlink("ko-KR", "온도 제어기 컴포넌트")]
     [ManualHyperlink("en-US", "Temp-Controller Component")]
     public class TempControllerComponentViewModel : ComponentViewModel<Core.Models.TempControllerComponent>
@@ -555,7 +557,7 @@ namespace IOGuide2.ViewModel.ViewModels
 
                 foreach (var commandProvider in Component.CommandProviders)
                 {
-                    await commandProvider.ReadAsync(CancellationToken, stopIfException: true);
+                    await commandProvider.ReadAsync(CancellationToken, throwException: true);
                 }
             }
             catch (Exception ex)
@@ -626,12 +628,12 @@ namespace IOGuide2.ViewModel.ViewModels
                             break;
 
                         default:
-                            throw new SolmetorException(Commands.TempControllerComponent_OpenFile_Failed_InvalidExtension, Path.GetExtension(filePath).ToLower());
+                            throw new SolmetorException(Commands.NotSupportedExtension, Path.GetExtension(filePath).ToLower());
                     }
 
                     SingletonBase<SolutionManager>.This.RecentTempControllerFiles.Insert(0, new RecentFile(filePath));
 
-                    AddLogWithMessageBox(Commands.TempControllerComponent_OpenFile_Succeed, filePath);
+                    AddLogWithMessageBox(Commands.FileOpened, filePath);
                 }
             }
             catch (Exception ex)
@@ -641,7 +643,7 @@ namespace IOGuide2.ViewModel.ViewModels
                     SingletonBase<SolutionManager>.This.RecentTempControllerFiles.Remove(filePath);
                 }
 
-                var criticalException = new SolmetorException(ex, Commands.TempControllerComponent_OpenFile_Failed, filePath);
+                var criticalException = new SolmetorException(ex, Commands.FileOpenFailed, filePath);
                 ExceptionHandler(criticalException);
             }
         }
@@ -668,7 +670,7 @@ namespace IOGuide2.ViewModel.ViewModels
                         break;
 
                     default:
-                        throw new SolmetorException(Commands.TempControllerComponent_OpenFile_Failed_InvalidExtension, Path.GetExtension(savePath).ToLower());
+                        throw new SolmetorException(Commands.NotSupportedExtension, Path.GetExtension(savePath).ToLower());
                 }
 
                 EnsureFileDirectoryExists(savePath);
@@ -676,11 +678,11 @@ namespace IOGuide2.ViewModel.ViewModels
 
                 SingletonBase<SolutionManager>.This.RecentTempControllerFiles.Insert(0, new RecentFile(savePath));
 
-                AddLogWithMessageBox(Commands.TempControllerComponent_SaveFile_Succeed, savePath);
+                AddLogWithMessageBox(Commands.FileSaved, savePath);
             }
             catch (Exception ex)
             {
-                var criticalException = new SolmetorException(ex, Commands.TempControllerComponent_SaveFile_Failed, savePath);
+                var criticalException = new SolmetorException(ex, Commands.FileSaveFailed, savePath);
                 ExceptionHandler(criticalException);
             }
         }
@@ -761,7 +763,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
             catch (Exception ex)
             {
-                throw new SolmetorException(ex, Commands.TempControllerComponent_Exception);
+                throw new SolmetorException(ex, Commands.CriticalError);
             }
             finally
             {
@@ -799,7 +801,7 @@ namespace IOGuide2.ViewModel.ViewModels
                 {
                     await PullOnlineValuesAllChannelsParameterAsync(CancellationToken);
 
-                    LogCollection.Add(Commands.TempControllerComponent_PullOnlineValuesAllChannelsParameter_Succeed);
+                    LogCollection.Add(Commands.ReadAllChannelsCompleted);
                     SaveFile(savePath);
                 });
             }
@@ -860,7 +862,7 @@ namespace IOGuide2.ViewModel.ViewModels
                 await ActionAsync(async () =>
                 {
                     await WriteAllChannelsParameterAsync(CancellationToken);
-                    AddLogWithMessageBox(Commands.TempControllerComponent_WriteAllChannelsParameter_Succeed);
+                    AddLogWithMessageBox(Commands.WriteAllChannelsCompleted);
                 });
             }
             catch (Exception ex)
@@ -898,7 +900,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
             catch (Exception ex)
             {
-                throw new SolmetorException(ex, Commands.TempControllerComponent_PullOnlineValuesAllChannelsParameter_Failed);
+                throw new SolmetorException(ex, Commands.ReadAllChannelsFailed);
             }
         }
 
@@ -919,7 +921,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
             catch (Exception ex)
             {
-                throw new SolmetorException(ex, Commands.TempControllerComponent_WriteAllChannelsParameter_Failed);
+                throw new SolmetorException(ex, Commands.WriteAllChannelsFailed);
             }
         }
         #endregion
@@ -1178,7 +1180,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
             catch (Exception ex)
             {
-                var criticalException = new SolmetorException(ex, Commands.TempControllerComponent_Monitoring_Failed);
+                var criticalException = new SolmetorException(ex, Commands.MonitoringAborted);
                 ExceptionHandler(criticalException);
             }
         }
@@ -1296,13 +1298,13 @@ namespace IOGuide2.ViewModel.ViewModels
                     if (completed)
                     {
                         AutoTuningMessage = SingletonBase<LanguageManager>.This.UI["Component.TempController.Text.Completed"];
-                        AddLogWithMessageBox(Commands.TempControllerComponent_AutoTuning_Completed);
+                        AddLogWithMessageBox(Commands.AutoTuningCompleted);
                     }
                 }
             }
             catch (Exception ex)
             {
-                var criticalException = new SolmetorException(ex, Commands.TempControllerComponent_AutoTuning_Failed);
+                var criticalException = new SolmetorException(ex, Commands.AutoTuningAborted);
                 ExceptionHandler(criticalException);
             }
         }
@@ -1523,7 +1525,7 @@ namespace IOGuide2.ViewModel.ViewModels
         private void OnCopyExecuted()
         {
             SingletonBase<ClipboardManager>.This.CopyTempController(Component);
-            LogCollection.Add(Commands.TempControllerComponent_Copy_Succeed);
+            LogCollection.Add(Commands.Copied);
             NotifyCanExecuteChangedAllCommands();
         }
 
@@ -1535,7 +1537,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
 
             SingletonBase<ClipboardManager>.This.PasteTempController(Component);
-            LogCollection.Add(Commands.TempControllerComponent_Paste_Succeed);
+            LogCollection.Add(Commands.Pasted);
         }
 
         #endregion

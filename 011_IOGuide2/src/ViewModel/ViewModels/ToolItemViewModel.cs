@@ -65,7 +65,7 @@ namespace IOGuide2.ViewModel.ViewModels
         {
             try
             {
-                _ = SolutionManager.This.ValidateName(ToolName);
+                SolutionManager.This.ValidateName(ToolName);
                 SetDialogResult(true);
             }
             catch (SolmetorException ex)

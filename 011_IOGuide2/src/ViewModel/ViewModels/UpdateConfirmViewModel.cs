@@ -6,6 +6,7 @@ using IOGuide2.Core.Services;
 using IOGuide2.Managers;
 using IOGuide2.Models;
 using IOGuide2.Utilities;
+using IOGuide2.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,6 +3,7 @@ using IOGuide2.Core.Attributes;
 using IOGuide2.Core.Managers;
 using IOGuide2.Managers;
 using IOGuide2.Models;
+using IOGuide2.ViewModels;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;

@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Markup;
 
-namespace ModbusProtocolMessenger.ValueConverters
+namespace Common.Controls.ValueConverters
 {
     public abstract class ValueConverterMarkupExtension<T> : MarkupExtension, IValueConverter
         where T : class, new()

@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Markup;
 
-namespace ModbusProtocolMessenger.ValueConverters
+namespace Common.Controls.ValueConverters
 {
     public abstract class MultiValueConverterMarkupExtension<T> : MarkupExtension, IMultiValueConverter
         where T : class, new()
