@@ -1,6 +1,6 @@
 /*
- * Sets the title from a resource string, reports UI-thread exceptions in an error box instead of
- * crashing, and saves user settings on exit.
+ * Sets the title from a resource string, starts the bootstrapper, reports UI-thread exceptions in
+ * an error box instead of crashing, and saves user settings on exit.
  */
 using System.Windows;
 using System.Windows.Threading;
@@ -13,7 +13,7 @@ namespace BootpServer
     {
         static App()
         {
-            Title = "Evnedor " + Properties.Resources.Title;
+            Title = "Evnedor " + BootpServer.Properties.Resources.Title;
         }
 
         public App()
@@ -23,6 +23,12 @@ namespace BootpServer
         }
 
         public static string Title { get; }
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            new AppBootstrapper().Start();
+        }
 
         protected override void OnExit(ExitEventArgs e)
         {

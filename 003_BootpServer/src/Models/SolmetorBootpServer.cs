@@ -32,6 +32,7 @@ namespace BootpServer.Models
 		{
 			// The received length is passed along with the buffer to build the packet.
 			var clientPacket = new DhcpPacket(data, dataLength);
+			clientPacket.RemoteEndPoint = remoteEndPoint;
 			PacketReceived(this, remoteEndPoint, clientPacket);
 		}
 

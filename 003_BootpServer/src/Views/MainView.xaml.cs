@@ -1,12 +1,14 @@
 /*
  * Builds the main window, hands its snackbar presenter to the shared snackbar service from the IoC
- * container, and starts an endless rotation on a transform resource.
+ * container, starts an endless rotation on a transform resource, and passes its Closed event to the
+ * view model.
  */
 using System;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
+using BootpServer.ViewModels;
 using Caliburn.Micro;
 using Wpf.Ui;
 using Wpf.Ui.Controls;
@@ -37,5 +39,7 @@ namespace BootpServer.Views
                 rotateTransform.BeginAnimation(RotateTransform.AngleProperty, rotateAnimation);
             }
         }
+
+        private void OnWindowClosed(object sender, EventArgs e) => ((MainViewModel)DataContext).OnWindowClosed(sender, e);
     }
 }

@@ -1,0 +1,8 @@
+namespace BootpServer.Models
+{
+	public enum BootpType
+	{
+		BOOTP,
+		DHCP
+	}
+}
