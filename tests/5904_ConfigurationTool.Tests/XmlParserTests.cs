@@ -1,33 +1,21 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Windows;
 using SelriLio;
+using SelriLio.Tests;
 using Xunit;
 
 namespace _5904_ConfigurationTool.Tests
 {
     public class XmlParserTests
     {
-        // FindFile lists the folder BaseDirectory + "\resource\XML\MODULE", on Linux one folder of that
-        // name, while XmlDocument.Load on Mono reads '\' as '/': a module file is put in both.
-        private static readonly string ModuleDir = AppDomain.CurrentDomain.BaseDirectory + "\\resource\\XML\\MODULE";
-        private static readonly string LoadDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resource", "XML", "MODULE");
         private readonly MainWindow window = new MainWindow();
         private readonly XmlParser parser;
 
         public XmlParserTests()
         {
-            PutModuleFile("GT-5904.xml", File.ReadAllText(Path.Combine(LoadDir, "GT-5904.xml")));
+            ModuleFolder.PutShipped("GT-5904.xml");
             parser = new XmlParser(window);
             MessageBox.LastText = null;
-        }
-
-        private static void PutModuleFile(string name, string xml)
-        {
-            Directory.CreateDirectory(ModuleDir);
-            File.WriteAllText(Path.Combine(ModuleDir, name), xml);
-            File.WriteAllText(Path.Combine(LoadDir, name), xml);
         }
 
         [Fact]
@@ -63,7 +51,7 @@ namespace _5904_ConfigurationTool.Tests
         [Fact]
         public void CommentsInsideEnumListAreSkipped()
         {
-            PutModuleFile("GT-5905.xml",
+            ModuleFolder.Put("GT-5905.xml",
                 "<Configuration><IOData><Row Name=\"Mode\" Attribute=\"0\" ValueType=\"Bit\" Length=\"1\" Enum=\"Mode\" /></IOData>" +
                 "<EnumList><!-- e --><Enum Name=\"Mode\"><!-- s --><Set Value=\"1\"><!-- i --><Item Content=\"0\" Value=\"Off\" /></Set></Enum></EnumList>" +
                 "</Configuration>");

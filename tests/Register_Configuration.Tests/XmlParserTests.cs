@@ -1,34 +1,22 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Windows;
 using SelriLio;
+using SelriLio.Tests;
 using Xunit;
 
 namespace Register_Configuration.Tests
 {
     public class XmlParserTests
     {
-        // FindFile lists the folder BaseDirectory + "\resource\XML\MODULE", on Linux one folder of that
-        // name, while XmlDocument.Load on Mono reads '\' as '/': a module file is put in both.
-        private static readonly string ModuleDir = AppDomain.CurrentDomain.BaseDirectory + "\\resource\\XML\\MODULE";
-        private static readonly string LoadDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resource", "XML", "MODULE");
         private readonly MainWindow_ViewModel vm;
 
         public XmlParserTests()
         {
-            PutModuleFile("GT-1234.xml", File.ReadAllText(Path.Combine(LoadDir, "GT-1234.xml")));
+            ModuleFolder.PutShipped("GT-1234.xml");
             var window = new MainWindow();
             vm = window.ViewModel = new MainWindow_ViewModel(window);
             vm.InitializeViewModel();
             MessageBox.LastText = null;
-        }
-
-        private static void PutModuleFile(string name, string xml)
-        {
-            Directory.CreateDirectory(ModuleDir);
-            File.WriteAllText(Path.Combine(ModuleDir, name), xml);
-            File.WriteAllText(Path.Combine(LoadDir, name), xml);
         }
 
         [Fact]
@@ -57,7 +45,7 @@ namespace Register_Configuration.Tests
         [Fact]
         public void RowWithoutLengthFailsTheParse()
         {
-            PutModuleFile("GT-BEEF.xml",
+            ModuleFolder.Put("GT-BEEF.xml",
                 "<Module Name=\"GT-BEEF\" Description=\"d\"><IOData Count=\"1\">" +
                 "<Row Name=\"A\" Attribute=\"0\" InitValue=\"0\" ByteOffset=\"2\" BitOffset=\"0\" DataType=\"Data\" ValueType=\"Byte\" />" +
                 "</IOData></Module>");
