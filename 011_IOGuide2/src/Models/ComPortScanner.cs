@@ -31,10 +31,10 @@ namespace IOGuide2.Models
                 serialCommBus = _scanSetting.CreateSerialCommBus(_comPort, minNode);
                 if (CommManager.This.AllocateCommPort(serialCommBus) is ModbusSerialCommPort commPort)
                 {
-                    for (byte nodeAddress = minNode; nodeAddress <= maxNode; nodeAddress++)
+                    for (int nodeAddress = minNode; nodeAddress <= maxNode; nodeAddress++)
                     {
-                        commPort.SlaveAddress = nodeAddress;
-                        serialCommBus.NodeAddress = nodeAddress;
+                        commPort.SlaveAddress = (byte)nodeAddress;
+                        serialCommBus.NodeAddress = (byte)nodeAddress;
 
                         var naScanItem = await CommManager.This.ScanAsync(commPort, serialCommBus, cancelToken);
                         if(naScanItem != null)

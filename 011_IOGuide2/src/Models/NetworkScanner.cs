@@ -117,7 +117,7 @@ namespace IOGuide2.Models
                     {
                         var naScanItem = await CommManager.This.ScanAsync(commPort, tcpCommBus, cancelToken);
                         if(naScanItem != null)
-                            ScannedNAList.Add(naScanItem);
+                            lock (ScannedNAList) ScannedNAList.Add(naScanItem);
                     }
                 }
             }

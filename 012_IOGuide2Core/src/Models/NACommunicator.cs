@@ -141,15 +141,10 @@ namespace IOGuide2.Core.Models
         }
         private async Task MonitoringAsync(CancellationToken cancelToken)
         {
-            // If the network adapter is disconnected before uploading RemoteIO's parameters,
-            // logs for successful parameter uploads may be missed when connection is restored
-            // Explanation: RemoteIO parameters cannot be uploaded until the network port is connected
-            // If disconnection happens prior, parameters are not re-uploaded, leading to missing upload logs on reconnection
-            // To resolve this, a parameter upload flag needs to be introduced
-            bool parameterUploaded = true;
-
             while (!cancelToken.IsCancellationRequested)
             {
+                // RemoteIO parameters are uploaded once per monitoring cycle, so again after a reconnection.
+                bool parameterUploaded = true;
                 try
                 {
                     lock (this._lockObject)
