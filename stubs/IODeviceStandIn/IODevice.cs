@@ -42,7 +42,7 @@ namespace IODeviceStandIn
         private readonly ushort[,] _tcBanks;
         private readonly DateTime[] _tuningEnds;
         private readonly int _inputBits, _outputBits;
-        private readonly IPAddress _address;
+        private IPAddress _address;
         private readonly List<TcpClient> _clients = new();
         private TcpListener _listener;
         private UdpClient _udp;
@@ -107,24 +107,45 @@ namespace IODeviceStandIn
 
         public void Start()
         {
-            _listener = new TcpListener(_address, _port);
-            _listener.Start();
+            Listen();
             _udp = new UdpClient(new IPEndPoint(IPAddress.Any, _discoveryPort));
-            _port = Port;
             _discoveryPort = DiscoveryPort;
-            new Thread(Accept) { IsBackground = true }.Start();
             new Thread(Discover) { IsBackground = true }.Start();
         }
 
         public void Stop()
         {
-            _listener.Stop();
+            StopListening();
             _udp.Close();
+        }
+
+        private void Listen()
+        {
+            _listener = new TcpListener(_address, _port);
+            _listener.Start();
+            _port = Port;
+            new Thread(Accept) { IsBackground = true }.Start();
+        }
+
+        private void StopListening()
+        {
+            _listener.Stop();
             lock (_clients)
             {
                 _clients.ForEach(x => x.Close());
                 _clients.Clear();
             }
+        }
+
+        /// <summary>Restarting communications drops the connections and listens again on the IP address parameter.</summary>
+        private void Restart()
+        {
+            lock (_registers)
+            {
+                _address = new IPAddress(new[] { 0, 1 }.SelectMany(i => BitConverter.GetBytes(_registers[NAParameters + i])).ToArray());
+            }
+            StopListening();
+            Listen();
         }
 
         private void Hold(int start, int count, byte access)
@@ -178,10 +199,11 @@ namespace IODeviceStandIn
                         frame[6] = header[6];
                         reply.CopyTo(frame, 7);
                         stream.Write(frame, 0, frame.Length);
+                        if (header[6] == UnitId && pdu.Length > 2 && pdu[0] == 8 && (pdu[1] << 8 | pdu[2]) == 1) Restart();
                     }
                 }
             }
-            catch (Exception e) when (e is IOException or ObjectDisposedException) { }
+            catch (Exception e) when (e is IOException or ObjectDisposedException or SocketException) { }
             finally
             {
                 lock (_clients) _clients.Remove(client);
@@ -343,9 +365,9 @@ namespace IODeviceStandIn
 
         private void Discover()
         {
-            var address = _address.GetAddressBytes();
             while (true)
             {
+                var address = _address.GetAddressBytes();
                 var remote = new IPEndPoint(IPAddress.Any, 0);
                 byte[] request;
                 try
