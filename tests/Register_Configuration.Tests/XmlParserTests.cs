@@ -1,23 +1,18 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Windows;
 using SelriLio;
+using SelriLio.Tests;
 using Xunit;
 
 namespace Register_Configuration.Tests
 {
     public class XmlParserTests
     {
-        // The parser looks in BaseDirectory + "\resource\XML\MODULE": on Linux one folder of that name.
-        private static readonly string ModuleDir = AppDomain.CurrentDomain.BaseDirectory + "\\resource\\XML\\MODULE";
         private readonly MainWindow_ViewModel vm;
 
         public XmlParserTests()
         {
-            Directory.CreateDirectory(ModuleDir);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resource", "XML", "MODULE", "GT-1234.xml"),
-                Path.Combine(ModuleDir, "GT-1234.xml"), true);
+            ModuleFolder.PutShipped("GT-1234.xml");
             var window = new MainWindow();
             vm = window.ViewModel = new MainWindow_ViewModel(window);
             vm.InitializeViewModel();
@@ -50,12 +45,13 @@ namespace Register_Configuration.Tests
         [Fact]
         public void RowWithoutLengthFailsTheParse()
         {
-            File.WriteAllText(Path.Combine(ModuleDir, "GT-BEEF.xml"),
+            ModuleFolder.Put("GT-BEEF.xml",
                 "<Module Name=\"GT-BEEF\" Description=\"d\"><IOData Count=\"1\">" +
                 "<Row Name=\"A\" Attribute=\"0\" InitValue=\"0\" ByteOffset=\"2\" BitOffset=\"0\" DataType=\"Data\" ValueType=\"Byte\" />" +
                 "</IOData></Module>");
 
             Assert.False(vm.XML.XML_PARSE(new[] { "BEEF", "GT-BEEF" }));
+            Assert.Equal("GT-BEEF", vm.Name);
             Assert.NotNull(MessageBox.LastText);
             Assert.Empty(vm.IODatas);
         }
