@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using Common.SolmetorParam;
+using IOGuide2.Core.Models;
 
 namespace IOGuide2.Core
 {

@@ -13,7 +13,7 @@ namespace IOGuide2.Core
     /// <summary>
     /// has multiple bit It displays the mapping of data and bit index.
     /// </summary>
-    public class BitIndexerConverter : Converter<byte[], string>, ILocalizable
+    public class BitIndexerConverter : Common.SolmetorParam.Converters.Converter<byte[], string>, ILocalizable
     {
         public const string NAME = "BitIndexer";
 

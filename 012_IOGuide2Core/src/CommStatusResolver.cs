@@ -6,6 +6,7 @@ using Common.SolmetorParam.Converters;
 using Common.SolmetorParam.DependencyResolvers;
 using Common.SolmetorParam.Utilities;
 using System.Linq;
+using IOGuide2.Core.Models;
 
 namespace IOGuide2.Core
 {

@@ -1,5 +1,6 @@
 using IOGuide2.Core.Utilities;
 using System;
+using IOGuide2.Core.Models;
 
 namespace IOGuide2.Core
 {

@@ -1,5 +1,6 @@
 using Common.SolmetorParam;
 using Common.SolmetorParam.Converters;
+using IOGuide2.Core.Models;
 
 namespace IOGuide2.Core
 {

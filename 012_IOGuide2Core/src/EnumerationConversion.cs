@@ -3,6 +3,7 @@ using Common.SolmetorParam.Conversions;
 using Common.SolmetorParam.EnumEntries;
 using Common.SolmetorParam.Localizes;
 using System;
+using IOGuide2.Core.Models;
 
 namespace IOGuide2.Core
 {

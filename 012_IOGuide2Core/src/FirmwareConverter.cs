@@ -4,7 +4,7 @@ using Common.SolmetorParam.Converters;
 
 namespace IOGuide2.Core
 {
-    public class FirmwareConverter : Converter<byte[], string>
+    public class FirmwareConverter : Common.SolmetorParam.Converters.Converter<byte[], string>
     {
         public const string NAME = "Firmware";
 

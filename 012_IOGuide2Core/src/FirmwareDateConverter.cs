@@ -4,7 +4,7 @@ using Common.SolmetorParam.Converters;
 
 namespace IOGuide2.Core
 {
-    public class FirmwareDateConverter : Converter<byte[], string>
+    public class FirmwareDateConverter : Common.SolmetorParam.Converters.Converter<byte[], string>
     {
         public const string NAME = "FirmwareDate";
 

@@ -1,4 +1,5 @@
 using Common.SolmetorParam.Conversions;
+using IOGuide2.Core.Models;
 
 namespace IOGuide2.Core
 {

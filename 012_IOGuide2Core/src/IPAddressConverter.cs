@@ -5,7 +5,7 @@ using Common.SolmetorParam.Converters;
 
 namespace IOGuide2.Core
 {
-    public class IPAddressConverter : Converter<byte[], string>
+    public class IPAddressConverter : Common.SolmetorParam.Converters.Converter<byte[], string>
     {
         public const string NAME = "IPAddress";
 

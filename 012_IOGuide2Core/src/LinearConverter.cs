@@ -3,6 +3,7 @@ using Common.SolmetorParam.Converters;
 using Common.SolmetorParam.Exceptions;
 using Newtonsoft.Json;
 using System;
+using IOGuide2.Core.Models;
 
 namespace IOGuide2.Core
 {
@@ -12,6 +13,7 @@ namespace IOGuide2.Core
     public class LinearConverter : DisplayModeConverter<int>
     {
         public const string NAME = "Linear";
+        private const string HEXA_PREFIX = "0x";
 
         private int _bitShift;
         private readonly string _floatFormat;

@@ -5,7 +5,7 @@ using Common.SolmetorParam.Converters;
 
 namespace IOGuide2.Core
 {
-    public class MACAddressConverter : Converter<byte[], string>
+    public class MACAddressConverter : Common.SolmetorParam.Converters.Converter<byte[], string>
     {
         public const string NAME = "MACAddress";
         public const string SEPARATOR = ":";

@@ -1,6 +1,7 @@
 using Common.SolmetorParam;
 using Common.SolmetorParam.Converters;
 using System;
+using IOGuide2.Core.Models;
 
 namespace IOGuide2.Core
 {

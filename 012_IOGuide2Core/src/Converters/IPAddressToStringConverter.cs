@@ -5,7 +5,7 @@ using System.Net;
 
 namespace IOGuide2.Core.Converters
 {
-    public class IPAddressToStringConverter : Converter<IPAddress, string>
+    public class IPAddressToStringConverter : Common.SolmetorParam.Converters.Converter<IPAddress, string>
     {
         public override string Convert(IParam param, IPAddress value, object rawValue)
         {

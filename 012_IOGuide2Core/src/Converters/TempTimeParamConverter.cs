@@ -5,7 +5,7 @@ using System.Text;
 
 namespace IOGuide2.Core.Converters
 {
-    public class TempTimeParamConverter : Converter<byte[], ushort>
+    public class TempTimeParamConverter : Common.SolmetorParam.Converters.Converter<byte[], ushort>
     {
         public override ushort Convert(IParam param, byte[] value, object rawValue)
         {

@@ -5,7 +5,6 @@
  * actually changed. HasError is true for any value other than Operating.
  */
 using GalaSoft.MvvmLight;
-using IOGuide2.Core.Serializations;
 using Newtonsoft.Json;
 
 namespace IOGuide2.Core.Models

@@ -1,6 +1,5 @@
 using Common.SolmetorParam;
 using IOGuide2.Core.Extensions;
-using IOGuide2.Core.Resources;
 using IOGuide2.Core.Utilities;
 using System;
 using System.Collections.Generic;

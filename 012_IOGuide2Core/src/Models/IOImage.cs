@@ -2,7 +2,6 @@ using CommonServiceLocator;
 using Common.SolmetorParam;
 using Common.SolmetorParam.Converters;
 using IOGuide2.Core.Extensions;
-using IOGuide2.Core.Models.ExtraParams;
 using IOGuide2.Core.Utilities;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -51,7 +50,7 @@ namespace IOGuide2.Core.Models
 
         public IOImage(string name, byte[] projectRawValue, bool isEditable, string channelType) : base(name, projectRawValue, isEditable)
         {
-            Tag = new ParamInfo(channelType);
+            Tag = new ParamInfo(channelType, null, 0, null, null, null);
             Converter = SingletonConverter<IOImageConverter, byte[], string>.This;
         }
 

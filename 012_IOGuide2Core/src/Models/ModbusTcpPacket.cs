@@ -32,6 +32,8 @@ namespace IOGuide2.Core.Models
                     TransactionID = (ushort)IPAddress.NetworkToHostOrder(BitConverter.ToInt16(frame, 0));
                     ProtocolID = (ushort)IPAddress.NetworkToHostOrder(BitConverter.ToInt16(frame, 2));
                     Length = (ushort)IPAddress.NetworkToHostOrder(BitConverter.ToInt16(frame, 4));
+                    if (frame.Length < MinimumFrameLength + Length)
+                        return false;
                     byte[] frameToParse = frame.Skip(6).ToArray();
 
                     Message = BuildMessage(frameToParse);

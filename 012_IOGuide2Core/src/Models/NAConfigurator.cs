@@ -275,7 +275,7 @@ namespace IOGuide2.Core.Models
         {
             // Supply and total dissipation come from the last distributed configurator. With none,
             // they fall back to the adapter's CurrentForIO and IOPowerDissipation.
-            var configurator = ModuleUtility.GetLastDistributedIOConfigurator(IOConfigurators, powerIsolated: powerIsolated);
+            var configurator = ModuleUtility.GetLastDistributedIOConfigurator(IOConfigurators, null, powerIsolated: powerIsolated);
             PowerDissipation = NA.IOPowerDissipation;
             TotalPowerSupply = configurator?.TotalPowerSupply ?? NA.CurrentForIO;
             TotalPowerDissipation = configurator?.PowerDissipation ?? PowerDissipation;

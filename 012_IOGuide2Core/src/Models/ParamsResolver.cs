@@ -2,7 +2,6 @@ using Common.SolmetorParam;
 using Common.SolmetorParam.Conversions;
 using Common.SolmetorParam.DependencyResolvers;
 using Common.SolmetorParam.Extensions;
-using IOGuide2.Core.Dictionaries;
 using IOGuide2.Core.Extensions;
 using System;
 using System.Collections.Generic;
@@ -119,7 +118,7 @@ namespace IOGuide2.Core.Models
     private IEnumerable<ParamsResolver> GetDependentParamsResolvers(ICommParam param, ICommParam target)
     {
       return param?.DependencyResolvers?
-        .Cast<ParamsResolver>()
+        .OfType<ParamsResolver>()
         .Where(x => x.Sources.Contains(target));
     }
 

@@ -1,6 +1,7 @@
 using Common.SolmetorParam;
 using Common.SolmetorParam.Converters;
 using IOGuide2.Core.Managers;
+using IOGuide2.Core.Converters;
 
 namespace IOGuide2.Core.Models;
 

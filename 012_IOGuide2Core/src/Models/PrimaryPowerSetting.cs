@@ -6,6 +6,7 @@ namespace IOGuide2.Core.Models
     public enum PrimaryPowerSetting
     {
         Reset,
-        Set
+        Set,
+        Invalid
     }
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace IOGuide2.Core.Models
 {
-  public class RTCConverter : Converter<byte[], string>
+  public class RTCConverter : Common.SolmetorParam.Converters.Converter<byte[], string>
   {
     public const string NAME = "RTC";
 

@@ -15,7 +15,6 @@ using Common.SolmetorParam.Utilities;
 using IOGuide2.Core.Extensions;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Properties;
-using IOGuide2.Core.Serializations;
 using IOGuide2.Core.Utilities;
 using Newtonsoft.Json;
 

@@ -44,6 +44,7 @@ namespace IOGuide2.Core.Models
         public byte ByteCount => (byte)(Count * 2);
 
         public RegisterCollection() { }
+        public RegisterCollection(IList<ushort> list) : base(list) { }
 
         public static RegisterCollection FromBytes(byte[] bytes)
         {

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight;
 using IOGuide2.Core.Extensions;
-using IOGuide2.Core.Interfaces;
 using IOGuide2.Core.Properties;
 using System;
 using System.Collections;

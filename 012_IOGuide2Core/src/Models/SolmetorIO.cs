@@ -1,11 +1,8 @@
-using AppResources;
 using Common.SolmetorParam;
 using Common.SolmetorParam.CommInfos;
 using Common.SolmetorParam.Localizes;
 using Common.SolmetorParam.Ports;
 using IOGuide2.Core.Extensions;
-using IOGuide2.Core.Frame;
-using IOGuide2.Core.Services.Logging;
 using IOGuide2.Core.Utilities;
 using Newtonsoft.Json;
 using System;

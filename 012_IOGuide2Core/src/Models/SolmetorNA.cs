@@ -3,14 +3,9 @@ using Common.SolmetorParam.CommInfos;
 using Common.SolmetorParam.Collections;
 using Common.SolmetorParam.Localizes;
 using Common.SolmetorParam.Ports;
-using Common.Utilities;
 using IOGuide2.Core.Extensions;
-using IOGuide2.Core.Interfaces;
-using IOGuide2.Core.InterModuleParameters;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Properties;
-using IOGuide2.Core.Properties.Json;
-using IOGuide2.Core.Properties.Spec;
 using IOGuide2.Core.Utilities;
 using Newtonsoft.Json;
 using System;
@@ -115,15 +110,15 @@ namespace IOGuide2.Core.Models {
         public string TotalIOCurrentDescription {
             get {
                 if (RepositoryValue?.NASeriesCategory?.PowerIsolated ?? false) {
-                    var total = new List<string> { SingletonBase<LanguageManager>.This?.GetTotalIOCurrent(this, isPowerExpansionIO: true) };
+                    var total = new List<string> { SingletonBase<LanguageManager>.This?.GetTotalIOCurrent(this, displayName: true) };
                     foreach (var io in IOExpansionSlot) {
                         if (io.IsPowerExpansionIO) {
-                            total.Add(SingletonBase<LanguageManager>.This?.GetTotalIOCurrent(io, isPowerExpansionIO: true));
+                            total.Add(SingletonBase<LanguageManager>.This?.GetTotalIOCurrent(io, displayName: true));
                         }
                     }
                     return string.Join("\n", total);
                 } else {
-                    return SingletonBase<LanguageManager>.This?.GetTotalIOCurrent(this, isPowerExpansionIO: false);
+                    return SingletonBase<LanguageManager>.This?.GetTotalIOCurrent(this, displayName: false);
                 }
             }
         }
@@ -265,9 +260,9 @@ namespace IOGuide2.Core.Models {
         }
 
         private void SetConfigurationError(NAValidationCodes configurationError) {
-            ValidationError &= ~(NAValidationCodes.PowerSupplyError);
-            ValidationError &= ~(NAValidationCodes.PowerDissipationError);
-            ValidationError &= ~(NAValidationCodes.ExpansionCountError);
+            ValidationError &= ~(NAValidationCodes.IOValidationError);
+            ValidationError &= ~(NAValidationCodes.MaxPowerExceeded | NAValidationCodes.IOPowerSupplyRequired);
+            ValidationError &= ~(NAValidationCodes.PowerConfigurationError);
             ValidationError |= configurationError;
         }
 

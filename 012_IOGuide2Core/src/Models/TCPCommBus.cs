@@ -7,6 +7,7 @@ using Common.SolmetorParam.Converters;
 using Common.SolmetorParam.Parameters;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Utilities;
+using IOGuide2.Core.Converters;
 using Newtonsoft.Json;
 
 namespace IOGuide2.Core.Models

@@ -16,6 +16,7 @@ using Common.SolmetorParam.Validators;
 using IOGuide2.Core.Extensions;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Utilities;
+using IOGuide2.Core.Converters;
 using Newtonsoft.Json;
 
 namespace IOGuide2.Core.Models
@@ -497,7 +498,7 @@ namespace IOGuide2.Core.Models
         Representation = Enumerations.Representation.HexaDecimal,
         Tag = new ModbusCommInfo(0x4084, 2),
       });
-      sensorTemperatureSettings.Children.Add(TemperatureSettingsParam = new ByteArrayCommParam("Temperature Settings", new byte[1])
+      sensorTemperatureSettings.Children.Add(TemperatureSettingsParam = new ByteArrayCommParam("Temperature Settings", new byte[2])
       {
         Tag = new ModbusCommInfo(0x4085, 2),
       });

@@ -18,7 +18,7 @@ public class TempTimeParamCommandProvider : TempParamCommandProvider
         IModbusCommInfo commInfo = (IModbusCommInfo)commParam.CommInfo;
         try
         {
-            commParam.CommInfo = (ICommInfo)commInfo.Clone(address: commInfo.Address, size: 2);
+            commParam.CommInfo = (ICommInfo)commInfo.Clone(address: commInfo.Address, length: 2);
             await base.InternalWriteAsync(commParam, cancellationToken);
         }
         finally

@@ -3,7 +3,7 @@ using System;
 
 namespace IOGuide2.Core.Models
 {
-  public class ValueToUnitStringConverter : Converter<object, string>
+  public class ValueToUnitStringConverter : Common.SolmetorParam.Converters.Converter<object, string>
   {
     public bool Space { get; }
     public string Unit { get; }

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 
-using IOGuide2.AutoUpdater.Common.JsonConverters;
-
 using IOGuide2.Core.Models;
 using IOGuide2.Core.SerializationBinders;
 

@@ -8,18 +8,18 @@ public static class MODBUSCommInfo
 {
     public static ModbusCommInfo GetIOCommInfo(int index, ushort address, ushort size)
     {
-        return new(address: (ushort)(address + 32 * index), size: size);
+        return new(address: (ushort)(address + 32 * index), length: size);
     }
 
-    public static readonly ModbusCommInfo ProductCode = new(address: 0x1002, size: sizeof(ushort));
+    public static readonly ModbusCommInfo ProductCode = new(address: 0x1002, length: sizeof(ushort));
 
-    public static readonly ModbusCommInfo Revision = new(address: 0x1003, size: sizeof(ushort));
+    public static readonly ModbusCommInfo Revision = new(address: 0x1003, length: sizeof(ushort));
 
-    public static readonly ModbusCommInfo InputImageBitSize = new(address: 0x1108, size: sizeof(ushort));
+    public static readonly ModbusCommInfo InputImageBitSize = new(address: 0x1108, length: sizeof(ushort));
 
-    public static readonly ModbusCommInfo OutputImageBitSize = new(address: 0x1109, size: sizeof(ushort));
+    public static readonly ModbusCommInfo OutputImageBitSize = new(address: 0x1109, length: sizeof(ushort));
 
-    public static readonly ModbusCommInfo ExpansionSlotNo = new(address: 0x1110, size: sizeof(ushort));
+    public static readonly ModbusCommInfo ExpansionSlotNo = new(address: 0x1110, length: sizeof(ushort));
 }
 
 public static class ModbusUtility

@@ -1,0 +1,7 @@
+namespace IOGuide2.Core.Models
+{
+    public enum IO
+    {
+        FieldPower,
+    }
+}

@@ -1,0 +1,9 @@
+namespace IOGuide2.Core.Models
+{
+    public enum LogLevel
+    {
+        Info,
+        Warning,
+        Error,
+    }
+}

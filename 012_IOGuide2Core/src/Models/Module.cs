@@ -1,0 +1,8 @@
+namespace IOGuide2.Core.Models
+{
+    public enum Module
+    {
+        ModuleSize,
+        IOPowerDissipation,
+    }
+}

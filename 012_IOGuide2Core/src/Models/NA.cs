@@ -1,0 +1,10 @@
+namespace IOGuide2.Core.Models
+{
+    public enum NA
+    {
+        MaxExpansion,
+        CurrentForIO,
+        InputMaxSize,
+        OutputMaxSize,
+    }
+}

@@ -1,0 +1,6 @@
+namespace IOGuide2.Core.Services
+{
+    public interface IExcelService : IDocumentService
+    {
+    }
+}

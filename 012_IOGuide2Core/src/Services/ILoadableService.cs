@@ -1,0 +1,7 @@
+namespace IOGuide2.Core.Services
+{
+    public interface ILoadableService
+    {
+        void Load();
+    }
+}

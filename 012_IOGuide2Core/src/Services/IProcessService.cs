@@ -1,0 +1,8 @@
+using System;
+
+namespace IOGuide2.Core.Services
+{
+    public interface IProcessService : IDisposable
+    {
+    }
+}

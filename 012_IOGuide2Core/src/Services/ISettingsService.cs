@@ -1,0 +1,11 @@
+using IOGuide2.Core.Models;
+
+namespace IOGuide2.Core.Services
+{
+    public interface ISettingsService : ILoadableService
+    {
+        Settings Settings { get; }
+
+        void Save();
+    }
+}
