@@ -2,6 +2,7 @@ using System.Linq;
 using Common.SolmetorParam;
 using Common.SolmetorParam.Converters;
 using Common.SolmetorParam.Utilities;
+using IOGuide2.Core.Models;
 
 namespace IOGuide2.Core
 {

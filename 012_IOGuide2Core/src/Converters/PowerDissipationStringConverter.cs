@@ -2,6 +2,7 @@ using Common.SolmetorParam;
 using Common.SolmetorParam.Converters;
 using IOGuide2.Core.Managers;
 using System;
+using IOGuide2.Core.Models;
 
 namespace IOGuide2.Core.Converters
 {

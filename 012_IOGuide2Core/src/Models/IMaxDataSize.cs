@@ -1,4 +1,3 @@
-using Common.SolmetorParam.ExtraProperties;
 using Common.SolmetorParam;
 using System.Collections.Generic;
 

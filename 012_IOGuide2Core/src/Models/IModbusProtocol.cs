@@ -1,5 +1,4 @@
 using Common.SolmetorParam;
-using Common.SolmetorParam.ExtraProperties;
 using Common.SolmetorParam.Ports;
 
 namespace IOGuide2.Core.Models

@@ -1,5 +1,4 @@
 using Common.SolmetorParam;
-using Common.SolmetorParam.ConstraintCollections;
 using Common.SolmetorParam.Converters;
 using IOGuide2.Core.Converters;
 using IOGuide2.Core.Managers;

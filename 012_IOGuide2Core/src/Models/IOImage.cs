@@ -9,7 +9,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Newtonsoft.Json;
 using Common.SolmetorParam.Localizes;
 using IOGuide2.Core.Converters;
-using Common.SolmetorParam.Modifies;
 
 namespace IOGuide2.Core.Models
 {

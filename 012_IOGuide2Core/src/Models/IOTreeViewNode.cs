@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Common.SolmetorParam.Collections;
 using Common.SolmetorParam.Converters;
-using Common.SolmetorParam.Parameters;
 using IOGuide2.Core.Managers;
 
 namespace IOGuide2.Core.Models

@@ -1,6 +1,5 @@
 using System.Linq;
 using Common.SolmetorParam;
-using Common.SolmetorParam.Parameters;
 using IOGuide2.Core.Extensions;
 using IOGuide2.Core.Managers;
 

@@ -1,5 +1,4 @@
 using Common.SolmetorParam.CommInfos;
-using Common.SolmetorParam.Enums;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Utilities;
 using Newtonsoft.Json;

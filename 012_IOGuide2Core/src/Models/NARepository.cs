@@ -1,4 +1,3 @@
-using Common.SolmetorParam.Foundations.Modules;
 using System.Collections.Generic;
 using System.Linq;
 

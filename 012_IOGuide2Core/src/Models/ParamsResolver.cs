@@ -1,7 +1,6 @@
 using Common.SolmetorParam;
 using Common.SolmetorParam.Conversions;
 using Common.SolmetorParam.DependencyResolvers;
-using Common.SolmetorParam.Extensions;
 using IOGuide2.Core.Extensions;
 using System;
 using System.Collections.Generic;

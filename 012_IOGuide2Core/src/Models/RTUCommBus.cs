@@ -9,7 +9,6 @@
 using System;
 using Common.SolmetorParam;
 using Common.SolmetorParam.CommBus;
-using Common.SolmetorParam.CommBus.ModbusRTU;
 using Common.SolmetorParam.Localizes;
 using Common.SolmetorParam.Utilities;
 using IOGuide2.Core.Extensions;

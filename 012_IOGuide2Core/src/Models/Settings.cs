@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Common.SolmetorParam;
-using Common.SolmetorParam.Parameters;
 using IOGuide2.Core.Extensions;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Utilities;

@@ -4,7 +4,6 @@ using System.Net;
 using Common.SolmetorParam;
 using Common.SolmetorParam.CommBus;
 using Common.SolmetorParam.Converters;
-using Common.SolmetorParam.Parameters;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Utilities;
 using IOGuide2.Core.Converters;

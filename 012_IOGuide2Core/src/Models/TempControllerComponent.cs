@@ -18,6 +18,7 @@ using IOGuide2.Core.Managers;
 using IOGuide2.Core.Utilities;
 using IOGuide2.Core.Converters;
 using Newtonsoft.Json;
+using Enumerations = Common.SolmetorParam.Enumerations;
 
 namespace IOGuide2.Core.Models
 {

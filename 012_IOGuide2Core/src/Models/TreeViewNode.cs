@@ -1,5 +1,4 @@
 using System;
-using Common.SolmetorParam.Parameters;
 using IOGuide2.Core.Managers;
 
 namespace IOGuide2.Core.Models

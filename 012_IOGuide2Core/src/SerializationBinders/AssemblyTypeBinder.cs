@@ -25,7 +25,20 @@ public class AssemblyTypeBinder : ISerializationBinder
 
     private Type? GetType(string typeName)
     {
-        return assemblies.SelectMany(assembly => assembly.GetTypes(), (assembly, type) => new { assembly, type }).Where(a => a.type.Name == typeName).Select(a => a.type).SingleOrDefault();
+        return assemblies.SelectMany(GetLoadableTypes, (assembly, type) => new { assembly, type }).Where(a => a.type.Name == typeName).Select(a => a.type).SingleOrDefault();
+    }
+
+    // Types whose base type lives in an assembly that is not installed (a WPF type under Mono) are skipped.
+    private static Type[] GetLoadableTypes(Assembly assembly)
+    {
+        try
+        {
+            return assembly.GetTypes();
+        }
+        catch (ReflectionTypeLoadException ex)
+        {
+            return ex.Types.Where(type => type != null).ToArray();
+        }
     }
 
     private bool IsAllowedType(Type type)

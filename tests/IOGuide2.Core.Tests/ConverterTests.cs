@@ -1,0 +1,37 @@
+using Common.SolmetorParam;
+using Common.SolmetorParam.Exceptions;
+using IOGuide2.Core.Utilities;
+using Xunit;
+
+namespace IOGuide2.Core.Tests
+{
+    public class ConverterTests
+    {
+        [Fact]
+        public void LinearConverterBothWays()
+        {
+            var param = new ShortCommParam("Offset", 0) { Converter = ConverterUtility.Parse("Linear(1,0,1000,0,100)") };
+
+            param.ProjectValue = "25.0";
+            Assert.Equal((short)250, param.ProjectRawValue);
+            Assert.Equal("25.0", param.ProjectValue);
+
+            param.ProjectRawValue = 1001;
+            Assert.Equal("[OVERRUN]", param.ProjectValue);
+            Assert.Throws<SolmetorParamException>(() => param.ProjectValue = "100.5");
+        }
+
+        [Fact]
+        public void ResolutionConverterBothWays()
+        {
+            var param = new ShortCommParam("Temperature", 0) { Converter = ConverterUtility.Parse("Resolution(1,0.1)") };
+
+            param.ProjectValue = "-12.3";
+            Assert.Equal((short)-123, param.ProjectRawValue);
+            Assert.Equal("-12.3", param.ProjectValue);
+
+            param.ProjectRawValue = -32768;
+            Assert.Equal("[OPEN or OVER-RANGED]", param.ProjectValue);
+        }
+    }
+}
