@@ -2,7 +2,6 @@ using CommonServiceLocator;
 using Common.SolmetorParam;
 using Common.SolmetorParam.Converters;
 using IOGuide2.Core.Extensions;
-using IOGuide2.Core.Models.ExtraParams;
 using IOGuide2.Core.Utilities;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -10,7 +9,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Newtonsoft.Json;
 using Common.SolmetorParam.Localizes;
 using IOGuide2.Core.Converters;
-using Common.SolmetorParam.Modifies;
 
 namespace IOGuide2.Core.Models
 {
@@ -51,7 +49,7 @@ namespace IOGuide2.Core.Models
 
         public IOImage(string name, byte[] projectRawValue, bool isEditable, string channelType) : base(name, projectRawValue, isEditable)
         {
-            Tag = new ParamInfo(channelType);
+            Tag = new ParamInfo(channelType, null, 0, null, null, null);
             Converter = SingletonConverter<IOImageConverter, byte[], string>.This;
         }
 
