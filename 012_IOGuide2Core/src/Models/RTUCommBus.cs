@@ -9,13 +9,11 @@
 using System;
 using Common.SolmetorParam;
 using Common.SolmetorParam.CommBus;
-using Common.SolmetorParam.CommBus.ModbusRTU;
 using Common.SolmetorParam.Localizes;
 using Common.SolmetorParam.Utilities;
 using IOGuide2.Core.Extensions;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Properties;
-using IOGuide2.Core.Serializations;
 using IOGuide2.Core.Utilities;
 using Newtonsoft.Json;
 

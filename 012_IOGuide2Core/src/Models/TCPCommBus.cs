@@ -4,9 +4,9 @@ using System.Net;
 using Common.SolmetorParam;
 using Common.SolmetorParam.CommBus;
 using Common.SolmetorParam.Converters;
-using Common.SolmetorParam.Parameters;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Utilities;
+using IOGuide2.Core.Converters;
 using Newtonsoft.Json;
 
 namespace IOGuide2.Core.Models
