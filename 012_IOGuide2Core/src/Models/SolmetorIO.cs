@@ -447,6 +447,11 @@ namespace IOGuide2.Core.Models
         }
 
         ///<inheritdoc/>
+        /// <summary>
+        /// The parameters hold values read from the device, until SetParameterOffline.
+        /// </summary>
+        public bool IsEditing => Parameters?.IsOnline == true;
+
         public override void SetParameterOffline()
         {
             if (Parameters != null)

@@ -277,6 +277,11 @@ namespace IOGuide2.Core.Models {
             foreach (var io in IOExpansionSlot) io.SetParameterOffline();
         }
 
+        /// <summary>
+        /// The parameters hold values read from the device, until SetParameterOffline.
+        /// </summary>
+        public bool IsEditing => Parameters.Any(x => x.IsOnline);
+
         public override void SetProcessImageOffline() {
             foreach (var param in MonitoringParameters) param.IsOnline = false;
             foreach (var io in IOExpansionSlot) io.SetProcessImageOffline();

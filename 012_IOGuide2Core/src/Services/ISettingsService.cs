@@ -7,5 +7,7 @@ namespace IOGuide2.Core.Services
         Settings Settings { get; }
 
         void Save();
+
+        void Update(Settings settings);
     }
 }
