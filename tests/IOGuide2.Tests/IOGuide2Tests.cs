@@ -111,6 +111,18 @@ namespace IOGuide2.Tests
         }
 
         [Fact]
+        public void AdapterMissingFromTheCatalogIsLoggedAndLeftOut()
+        {
+            var settings = SolutionManager.This.ProjectParserSettings;
+            var json = JsonConvert.SerializeObject(NewProject("/projects/Unknown.IOGP"), settings).Replace("\"NA-MT01\"", "\"NA-XX99\"");
+
+            var project = JsonConvert.DeserializeObject<Project>(json, settings);
+
+            Assert.Empty(project.NAList);
+            Assert.Equal(SolutionManagerCode.NAParseFailed, LogService.This.Logs.Last().MessageCode);
+        }
+
+        [Fact]
         public void ToolListKeepsItsOrderWhenMovedAndSaved()
         {
             var path = Path.Combine(Path.GetTempPath(), "IOGuide2 tests", Guid.NewGuid().ToString(), "ExternalTools");
