@@ -80,6 +80,16 @@ namespace IOGuide2.Tests
         }
 
         [Fact]
+        public void DataVersionAndReleaseNotesAreReadFromTheDataVersionFile()
+        {
+            var notes = AppManager.This.DataReleaseNotes;
+
+            Assert.Equal(new Version(1, 0, 0, 0), AppManager.This.DataVersion);
+            Assert.Equal(new DateTime(2026, 4, 3), notes.LatestReleaseNote.DateTime);
+            Assert.StartsWith("Product data:", notes.LatestReleaseNote.Content);
+        }
+
+        [Fact]
         public void ProjectPathForwardedToTheRunningInstanceOpensTheProject()
         {
             var directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "IOGuide2 tests", Guid.NewGuid().ToString()));

@@ -1,7 +1,8 @@
 /*
  * Test-only stand-in for the few PresentationFramework types that IOGuide2's non-WPF logic touches on its way, since
  * Mono has no WPF: an Application per thread, whose dispatcher (Mono's WindowsBase) is that thread, so work handed to
- * the UI thread runs in place, and collection synchronization that does nothing. Mono loads it (and the PresentationCore
+ * the UI thread runs in place, collection synchronization that does nothing, and the theme attribute of the program's
+ * assembly (read by log4net). Mono loads it (and the PresentationCore
  * beside it) from the test folder in place of the framework's assemblies.
  */
 using System.Collections;
@@ -37,6 +38,14 @@ namespace System.Windows
     public enum MessageBoxResult { }
 
     public enum MessageBoxImage { }
+
+    public enum ResourceDictionaryLocation { None, SourceAssembly }
+
+    [AttributeUsage(AttributeTargets.Assembly)]
+    public sealed class ThemeInfoAttribute : Attribute
+    {
+        public ThemeInfoAttribute(ResourceDictionaryLocation themeDictionaryLocation, ResourceDictionaryLocation genericDictionaryLocation) { }
+    }
 }
 
 namespace System.Windows.Data
