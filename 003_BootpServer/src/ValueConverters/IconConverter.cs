@@ -2,6 +2,7 @@
  * Picks a tree-row icon from the application resources based on what the row holds.
  */
 using Common.Controls.TreeGridControl;
+using Common.Controls.ValueConverters;
 using System;
 using System.Globalization;
 using System.Net.NetworkInformation;

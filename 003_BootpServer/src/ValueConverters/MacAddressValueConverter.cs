@@ -2,6 +2,7 @@
  * Formats a hardware address byte array for display as colon-separated uppercase hex, and only
  * converts one way.
  */
+using Common.Controls.ValueConverters;
 using System;
 using System.Globalization;
 using System.Linq;

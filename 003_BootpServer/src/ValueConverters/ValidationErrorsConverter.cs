@@ -2,6 +2,7 @@
  * Joins the error contents of a WPF validation error collection into one string, one error per
  * line.
  */
+using Common.Controls.ValueConverters;
 using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
