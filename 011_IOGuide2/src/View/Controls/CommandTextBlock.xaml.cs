@@ -1,7 +1,10 @@
 /*
- * User control whose content is defined only in its XAML.
+ * Shows the value of a command parameter (its DataContext) with a button that executes it.
  */
+using System.Windows;
 using System.Windows.Controls;
+
+using Common.SolmetorParam;
 
 namespace IOGuide2.View.Controls
 {
@@ -11,5 +14,7 @@ namespace IOGuide2.View.Controls
         {
             InitializeComponent();
         }
+
+        private void OnButtonClick(object sender, RoutedEventArgs e) => (DataContext as IParam)?.Execute();
     }
 }

@@ -1,7 +1,6 @@
 /*
  * A user control that exposes the HTML text as the HtmlDocument dependency property so a view
- * model can bind to it. The property defaults to null, and InitializeComponent loads the control's
- * markup.
+ * model can bind to it, and shows it in its browser once loaded and on every change.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -14,7 +13,7 @@ namespace IOGuide2.View.Controls
     public partial class HtmlDocumentViewer : UserControl
     {
         public static readonly DependencyProperty HtmlDocumentProperty = DependencyProperty.Register(
-            nameof(HtmlDocument), typeof(string), typeof(HtmlDocumentViewer), new PropertyMetadata(null));
+            nameof(HtmlDocument), typeof(string), typeof(HtmlDocumentViewer), new PropertyMetadata(null, (d, e) => ((HtmlDocumentViewer)d).ShowDocument()));
 
         public string HtmlDocument
         {
@@ -25,6 +24,16 @@ namespace IOGuide2.View.Controls
         public HtmlDocumentViewer()
         {
             InitializeComponent();
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e) => ShowDocument();
+
+        private void ShowDocument()
+        {
+            if (IsLoaded)
+            {
+                Browser.NavigateToString(HtmlDocument ?? "<html></html>");
+            }
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Interop;
 
 using IOGuide2.Core.Services;
@@ -18,7 +20,16 @@ namespace IOGuide2.View.Windows
             this.InitializeComponent();
 
             this.ManualBookmark = manualBookmark;
+            this.HelpButtonClicked += (s, e) => this.Context?.OnHelpButtonClicked(s, e);
         }
+
+        private IDialogContext? Context => this.DataContext as IDialogContext;
+
+        private void OnClosing(object sender, CancelEventArgs e) => this.Context?.OnWindowClosing(sender, e);
+
+        private void OnClosed(object sender, EventArgs e) => this.Context?.OnWindowClosed(sender, e);
+
+        private void OnKeyDown(object sender, KeyEventArgs e) => this.Context?.OnWindowKeyDown(sender, e);
 
         protected override void OnSourceInitialized(EventArgs e)
         {
