@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
@@ -9,7 +8,7 @@ using IOGuide2.Core.Utilities;
 
 namespace IOGuide2.View.Windows
 {
-    public partial class DialogWindow : Window, IHelpDialog
+    public partial class DialogWindow : DialogWindowBase, IHelpDialog
     {
         public event EventHandler<EventArgs>? HelpButtonClicked;
 
@@ -22,12 +21,6 @@ namespace IOGuide2.View.Windows
             this.ManualBookmark = manualBookmark;
             this.HelpButtonClicked += (s, e) => this.Context?.OnHelpButtonClicked(s, e);
         }
-
-        private IDialogContext? Context => this.DataContext as IDialogContext;
-
-        private void OnClosing(object sender, CancelEventArgs e) => this.Context?.OnWindowClosing(sender, e);
-
-        private void OnClosed(object sender, EventArgs e) => this.Context?.OnWindowClosed(sender, e);
 
         private void OnKeyDown(object sender, KeyEventArgs e) => this.Context?.OnWindowKeyDown(sender, e);
 

@@ -1,5 +1,3 @@
-using System;
-using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 
@@ -7,7 +5,7 @@ using IOGuide2.Core.Services;
 
 namespace IOGuide2.View.Windows
 {
-    public partial class ProgressSplashWindow : Window, IDialog
+    public partial class ProgressSplashWindow : DialogWindowBase
     {
         public ProgressSplashWindow()
         {
@@ -16,12 +14,6 @@ namespace IOGuide2.View.Windows
                 .OfType<Window>()?.SingleOrDefault(x => x.IsActive);
         }
 
-        private IDialogContext? Context => this.DataContext as IDialogContext;
-
         private void OnLoaded(object sender, RoutedEventArgs e) => ((dynamic)this.DataContext).OnWindowLoaded();
-
-        private void OnClosing(object sender, CancelEventArgs e) => this.Context?.OnWindowClosing(sender, e);
-
-        private void OnClosed(object sender, EventArgs e) => this.Context?.OnWindowClosed(sender, e);
     }
 }
