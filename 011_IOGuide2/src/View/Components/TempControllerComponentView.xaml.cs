@@ -1,7 +1,7 @@
 /*
  * A view for a temperature controller component. UpdateSourceExceptionHandler has the shape of a
- * binding's update-source exception filter and hands each exception to the shared LogService
- * handler, passing true.
+ * binding's update-source exception filter (the one of the project value column) and hands each
+ * exception to the shared LogService handler, passing true.
  */
 using IOGuide2.Core.Models;
 using System;
@@ -18,6 +18,7 @@ namespace IOGuide2.View.Components
         public TempControllerComponentView()
         {
             InitializeComponent();
+            ((System.Windows.Data.Binding)ProjectValueColumn.ValueBinding).UpdateSourceExceptionFilter = UpdateSourceExceptionHandler;
         }
 
         public object UpdateSourceExceptionHandler(object sender, Exception exception) => SingletonBase<Services.LogService>.This.UpdateSourceExceptionHandler(sender, exception, true);

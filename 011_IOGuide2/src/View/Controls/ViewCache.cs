@@ -1,6 +1,7 @@
 /*
  * On every Loaded event, sets its content to the instance of ContentType from the SimpleIoc
- * default container, so ContentType must be set before loading.
+ * default container, so ContentType must be set before loading. The one instance moves from the
+ * cache that held it before, as a template shown again builds a new cache.
  */
 using GalaSoft.MvvmLight.Ioc;
 using System;
@@ -20,7 +21,12 @@ namespace IOGuide2.View.Controls
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
-            Content = SimpleIoc.Default.GetInstance(ContentType);
+            var view = SimpleIoc.Default.GetInstance(ContentType);
+            if (view is FrameworkElement { Parent: ContentControl holder } && holder != this)
+            {
+                holder.Content = null;
+            }
+            Content = view;
         }
     }
 }

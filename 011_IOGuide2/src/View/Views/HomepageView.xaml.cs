@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace IOGuide2.View.Views
+{
+    public partial class HomepageView : UserControl
+    {
+        public HomepageView()
+        {
+            InitializeComponent();
+        }
+    }
+}
