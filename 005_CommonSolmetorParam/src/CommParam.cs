@@ -45,8 +45,10 @@ namespace Common.SolmetorParam
         public event CommParamValueChangedEvent OnlineValueChanged;
         public event CommParamValueChangedEvent ProjectValueChanged;
 
+        // A device parameter is editable unless its owner marks it read-only.
         protected CommParam(string name, T defaultValue) : base(name)
         {
+            IsEditable = true;
             DefaultValue = defaultValue;
             _projectRawValue = defaultValue;
             _onlineRawValue = defaultValue;
