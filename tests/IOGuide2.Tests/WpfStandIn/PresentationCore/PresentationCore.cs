@@ -1,6 +1,7 @@
 /*
- * Test-only stand-in for PresentationCore (Mono has no WPF): the image type that tool items and view models hold, and
- * the assembly attribute the WPF build gives the program for its content files (read by log4net).
+ * Test-only stand-in for PresentationCore (Mono has no WPF): the image type that tool items and view models hold, the
+ * assembly attribute the WPF build gives the program for its content files (read by log4net), and the command manager
+ * a project notifies when its communication starts or stops.
  */
 namespace System.Windows.Media
 {
@@ -15,5 +16,15 @@ namespace System.Windows.Resources
     public sealed class AssemblyAssociatedContentFileAttribute : Attribute
     {
         public AssemblyAssociatedContentFileAttribute(string relativeContentFilePath) { }
+    }
+}
+
+namespace System.Windows.Input
+{
+    public static class CommandManager
+    {
+        public static void InvalidateRequerySuggested()
+        {
+        }
     }
 }
