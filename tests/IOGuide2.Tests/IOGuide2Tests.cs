@@ -20,7 +20,7 @@ using Xunit;
 
 namespace IOGuide2.Tests
 {
-    public class IOGuide2Tests
+    public partial class IOGuide2Tests
     {
         static IOGuide2Tests()
         {

@@ -41,7 +41,18 @@ namespace IOGuide2.Services
 
         public abstract void SaveAs(Project project, string path);
 
-        public Task DocumentationAsync(Project project, string path) => Task.Run(() => SaveAs(project, path));
+        public Task DocumentationAsync(Project project, string path) => Task.Run(() =>
+        {
+            try
+            {
+                SaveAs(project, path);
+            }
+            catch (Exception ex) when (ex is not SolmetorException)
+            {
+                throw new SolmetorException(ex, DocumentServiceCode.CreateFailed, path);
+            }
+            LogService.This.AddLog(DocumentServiceCode.Created, path);
+        });
 
         protected abstract void ProjectOverviewPage(TDocument document, Project project);
 
@@ -82,26 +93,28 @@ namespace IOGuide2.Services
         /// </summary>
         protected System.Drawing.Bitmap GetNAListViewImage(SolmetorNA na)
         {
-            System.Drawing.Bitmap bitmap = null;
-            DispatcherUtility.Invoke(() =>
+            if (!DispatcherUtility.CheckAccess())
             {
-                _virtualNAListView.DataContext = na;
-                _virtualNAListView.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-                _virtualNAListView.Arrange(new Rect(_virtualNAListView.DesiredSize));
-                _virtualNAListView.UpdateLayout();
+                System.Drawing.Bitmap bitmap = null;
+                DispatcherUtility.Invoke(() => bitmap = GetNAListViewImage(na));
+                return bitmap;
+            }
 
-                var size = _virtualNAListView.DesiredSize;
-                var target = new RenderTargetBitmap(Math.Max(1, (int)Math.Ceiling(size.Width)), Math.Max(1, (int)Math.Ceiling(size.Height)), 96, 96, PixelFormats.Pbgra32);
-                target.Render(_virtualNAListView);
+            _virtualNAListView.DataContext = na;
+            _virtualNAListView.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            _virtualNAListView.Arrange(new Rect(_virtualNAListView.DesiredSize));
+            _virtualNAListView.UpdateLayout();
 
-                var encoder = new PngBitmapEncoder();
-                encoder.Frames.Add(BitmapFrame.Create(target));
-                using var stream = new MemoryStream();
-                encoder.Save(stream);
-                using var image = new System.Drawing.Bitmap(stream);
-                bitmap = new System.Drawing.Bitmap(image);
-            });
-            return bitmap;
+            var size = _virtualNAListView.DesiredSize;
+            var target = new RenderTargetBitmap(Math.Max(1, (int)Math.Ceiling(size.Width)), Math.Max(1, (int)Math.Ceiling(size.Height)), 96, 96, PixelFormats.Pbgra32);
+            target.Render(_virtualNAListView);
+
+            var encoder = new PngBitmapEncoder();
+            encoder.Frames.Add(BitmapFrame.Create(target));
+            using var stream = new MemoryStream();
+            encoder.Save(stream);
+            using var image = new System.Drawing.Bitmap(stream);
+            return new System.Drawing.Bitmap(image);
         }
 
         protected class TextTable

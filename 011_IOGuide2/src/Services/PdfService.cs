@@ -9,6 +9,7 @@ using MigraDoc.DocumentObjectModel;
 using MigraDoc.DocumentObjectModel.Shapes;
 using MigraDoc.DocumentObjectModel.Tables;
 using MigraDoc.Rendering;
+using PdfSharp.Fonts;
 using System.Linq;
 
 namespace IOGuide2.Services
@@ -28,6 +29,17 @@ namespace IOGuide2.Services
         private static readonly Color s_IOBackground = new Color(255, 255, 240);
 
         public override string FileFilter { get; } = $"PDF files (*.pdf)|*.pdf;";
+
+        /// <summary>
+        /// The fonts, set up once: Windows' own under Windows, else (and for families Windows' resolver doesn't know)
+        /// the TrueType files installed on the machine.
+        /// </summary>
+        static PdfService()
+        {
+            GlobalFontSettings.UseWindowsFontsUnderWindows = true;
+            GlobalFontSettings.FallbackFontResolver = new InstalledFontResolver(
+                Environment.GetFolderPath(Environment.SpecialFolder.Fonts), "/usr/share/fonts", "/usr/local/share/fonts");
+        }
 
         public PdfService(IImageService imageService, ISettingsService settingsService, VirtualNAListView virtualNAListView) :
             base(imageService, settingsService, virtualNAListView)

@@ -1,7 +1,8 @@
 /*
  * Test-only stand-in for the few PresentationFramework types that IOGuide2's non-WPF logic touches on its way, since
  * Mono has no WPF: an Application per thread, whose dispatcher (Mono's WindowsBase) is that thread, so work handed to
- * the UI thread runs in place, and collection synchronization that does nothing. Mono loads it (and the PresentationCore
+ * the UI thread runs in place, collection synchronization that does nothing, and user controls whose XAML loads
+ * nothing. Mono loads it (and the PresentationCore
  * beside it) from the test folder in place of the framework's assemblies.
  */
 using System.Collections;
@@ -24,6 +25,15 @@ namespace System.Windows
         public Window MainWindow { get; set; }
 
         public object TryFindResource(object key) => null;
+
+        public static void LoadComponent(object component, Uri resourceLocator)
+        {
+        }
+    }
+
+    public class FrameworkElement : UIElement
+    {
+        public object DataContext { get; set; }
     }
 
     public class Window
@@ -37,6 +47,17 @@ namespace System.Windows
     public enum MessageBoxResult { }
 
     public enum MessageBoxImage { }
+}
+
+namespace System.Windows.Controls
+{
+    public class Control : FrameworkElement
+    {
+    }
+
+    public class UserControl : Control
+    {
+    }
 }
 
 namespace System.Windows.Data
