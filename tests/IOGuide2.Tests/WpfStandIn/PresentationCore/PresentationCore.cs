@@ -1,6 +1,7 @@
 /*
  * Test-only stand-in for PresentationCore (Mono has no WPF): the image types that tool items, view models and the
- * document services hold, and elements whose rendering is a blank bitmap, which the encoder writes as a PNG.
+ * document services hold, elements whose rendering is a blank bitmap, which the encoder writes as a PNG, and the
+ * assembly attribute the WPF build gives the program for its content files (read by log4net).
  */
 using System.Collections.Generic;
 using System.IO;
@@ -88,5 +89,14 @@ namespace System.Windows.Media.Imaging
 
     public sealed class PngBitmapEncoder : BitmapEncoder
     {
+    }
+}
+
+namespace System.Windows.Resources
+{
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class AssemblyAssociatedContentFileAttribute : Attribute
+    {
+        public AssemblyAssociatedContentFileAttribute(string relativeContentFilePath) { }
     }
 }
