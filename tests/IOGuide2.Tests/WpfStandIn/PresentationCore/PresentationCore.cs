@@ -1,7 +1,8 @@
 /*
  * Test-only stand-in for PresentationCore (Mono has no WPF): the image types that tool items, view models and the
- * document services hold, elements whose rendering is a blank bitmap, which the encoder writes as a PNG, and the
- * assembly attribute the WPF build gives the program for its content files (read by log4net).
+ * document services hold, elements whose rendering is a blank bitmap, which the encoder writes as a PNG, the assembly
+ * attribute the WPF build gives the program for its content files (read by log4net), and the command manager a
+ * project notifies when its communication starts or stops.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -98,5 +99,15 @@ namespace System.Windows.Resources
     public sealed class AssemblyAssociatedContentFileAttribute : Attribute
     {
         public AssemblyAssociatedContentFileAttribute(string relativeContentFilePath) { }
+    }
+}
+
+namespace System.Windows.Input
+{
+    public static class CommandManager
+    {
+        public static void InvalidateRequerySuggested()
+        {
+        }
     }
 }
