@@ -53,6 +53,23 @@ namespace IOGuide2.View.Controls
         }
 
         /// <summary>
+        /// Shows an address in the hosted WebView2. A running one is told to navigate, as a source that differs only by
+        /// its fragment counts as unchanged.
+        /// </summary>
+        public void Navigate(System.Uri uri)
+        {
+            var webView = (Microsoft.Web.WebView2.Wpf.WebView2)Content;
+            if (webView.CoreWebView2 is null)
+            {
+                webView.Source = uri;
+            }
+            else
+            {
+                webView.CoreWebView2.Navigate(uri.AbsoluteUri);
+            }
+        }
+
+        /// <summary>
         /// Starts the link's URI through Process.Start and silently ignores any failure.
         /// </summary>
         private void OnHyperlinkRequestNavigate(object sender, RequestNavigateEventArgs e)
