@@ -57,7 +57,7 @@ namespace AvalonDock.Controls
 
         private static DependencyProperty Register(string name, System.Type type, System.Action<LayoutContent, object> write)
             => DependencyProperty.Register(name, type, typeof(LayoutItem), new FrameworkPropertyMetadata(type.IsValueType ? System.Activator.CreateInstance(type) : null,
-                FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => write(((LayoutItem)d).LayoutElement, e.NewValue)));
+                (d, e) => write(((LayoutItem)d).LayoutElement, e.NewValue)));
     }
 
     public class LayoutAnchorableItem : LayoutItem

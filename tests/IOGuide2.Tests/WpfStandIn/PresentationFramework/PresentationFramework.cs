@@ -1,8 +1,8 @@
 /*
  * Test-only stand-in for the few PresentationFramework types that IOGuide2's non-WPF logic touches on its way, since
  * Mono has no WPF: an Application per thread, whose dispatcher (Mono's WindowsBase) is that thread, so work handed to
- * the UI thread runs in place, collection synchronization that does nothing, and the theme attribute of the program's
- * assembly (read by log4net). Mono loads it (and the PresentationCore
+ * the UI thread runs in place, collection synchronization that does nothing, user controls whose XAML loads nothing,
+ * and the theme attribute of the program's assembly (read by log4net). Mono loads it (and the PresentationCore
  * beside it) from the test folder in place of the framework's assemblies.
  */
 using System.Collections;
@@ -25,6 +25,15 @@ namespace System.Windows
         public Window MainWindow { get; set; }
 
         public object TryFindResource(object key) => null;
+
+        public static void LoadComponent(object component, Uri resourceLocator)
+        {
+        }
+    }
+
+    public class FrameworkElement : UIElement
+    {
+        public object DataContext { get; set; }
     }
 
     public class Window
@@ -45,6 +54,17 @@ namespace System.Windows
     public sealed class ThemeInfoAttribute : Attribute
     {
         public ThemeInfoAttribute(ResourceDictionaryLocation themeDictionaryLocation, ResourceDictionaryLocation genericDictionaryLocation) { }
+    }
+}
+
+namespace System.Windows.Controls
+{
+    public class Control : FrameworkElement
+    {
+    }
+
+    public class UserControl : Control
+    {
     }
 }
 
