@@ -42,12 +42,6 @@ namespace IOGuide2.Properties
         [UserScopedSetting, DefaultSettingValue("600")]
         public double AutoScanViewHeight { get => (double)this[nameof(AutoScanViewHeight)]; set => this[nameof(AutoScanViewHeight)] = value; }
 
-        [UserScopedSetting, DefaultSettingValue("800")]
-        public double ConfigurationViewWidth { get => (double)this[nameof(ConfigurationViewWidth)]; set => this[nameof(ConfigurationViewWidth)] = value; }
-
-        [UserScopedSetting, DefaultSettingValue("600")]
-        public double ConfigurationViewHeight { get => (double)this[nameof(ConfigurationViewHeight)]; set => this[nameof(ConfigurationViewHeight)] = value; }
-
         [UserScopedSetting, DefaultSettingValue("600")]
         public double InquiryViewWidth { get => (double)this[nameof(InquiryViewWidth)]; set => this[nameof(InquiryViewWidth)] = value; }
 
