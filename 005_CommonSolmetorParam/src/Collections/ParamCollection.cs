@@ -1,49 +1,27 @@
-using System.Collections.ObjectModel;
-
 namespace Common.SolmetorParam.Collections
 {
-    public class ParamCollection : ObservableCollection<IParam>
+    // 다른 소유자의 항목도 받는다: 부모를 덮어쓰고, 뺄 때는 아직 내 것일 때만 해제한다
+    public class ParamCollection : HierarchicalObservableCollection<IParam, IParam>
     {
-        public IParam Owner { get; }
-
-        public ParamCollection(IParam owner)
+        public ParamCollection(IParam owner) : base(owner)
         {
-            Owner = owner;
         }
 
-        protected override void InsertItem(int index, IParam item)
-        {
-            SetParent(item, Owner);
-            base.InsertItem(index, item);
-        }
+        protected override bool CheckParent(IParam item) => true;
 
-        protected override void SetItem(int index, IParam item)
+        protected override void SetParent(IParam item)
         {
-            SetParent(this[index], null);
-            SetParent(item, Owner);
-            base.SetItem(index, item);
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            SetParent(this[index], null);
-            base.RemoveItem(index);
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (var item in this)
+            if (item is IParamInternal param)
             {
-                SetParent(item, null);
+                param.Parent = Owner;
             }
-            base.ClearItems();
         }
 
-        private void SetParent(IParam item, IParam parent)
+        protected override void ResetParent(IParam item)
         {
-            if (item is IParamInternal param && (parent != null || param.Parent == Owner))
+            if (item is IParamInternal param && param.Parent == Owner)
             {
-                param.Parent = parent;
+                param.Parent = null;
             }
         }
     }
