@@ -446,12 +446,12 @@ namespace IOGuide2.Core.Models
             }
         }
 
-        ///<inheritdoc/>
         /// <summary>
         /// The parameters hold values read from the device, until SetParameterOffline.
         /// </summary>
         public bool IsEditing => Parameters?.IsOnline == true;
 
+        ///<inheritdoc/>
         public override void SetParameterOffline()
         {
             if (Parameters != null)
