@@ -11,6 +11,7 @@ using System.Net.Sockets;
 using System.Threading;
 using BootpServer.Managers;
 using BootpServer.Models;
+using BootpServer.ViewModels;
 using Xunit;
 
 namespace BootpServer.Tests
@@ -104,6 +105,20 @@ namespace BootpServer.Tests
             var nak = _client.Receive(ref remote);
             Assert.Equal(DhcpMessageType.Nak, new DhcpPacket(nak, nak.Length).MessageType);
             Assert.Equal(IPAddress.Any, new DhcpPacket(nak, nak.Length).YIAddr);
+        }
+
+        [Fact]
+        public void ReplyDialogGivesTheFourDecimalNumbersTypedOrAnError()
+        {
+            var setup = new SetupViewModel(IPAddress.Loopback) { IPAddress = "10.0.0.010" };
+            Assert.Equal(IPAddress.Parse("10.0.0.10"), setup.Address);
+            setup.IPAddress = "10.0.0.08";
+            Assert.Equal(IPAddress.Parse("10.0.0.8"), setup.Address);
+            Assert.Null(setup[nameof(setup.IPAddress)]);
+
+            setup.IPAddress = "10.0.0.256";
+            Assert.Null(setup.Address);
+            Assert.NotNull(setup[nameof(setup.IPAddress)]);
         }
 
         [Fact]

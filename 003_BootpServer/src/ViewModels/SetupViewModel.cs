@@ -27,7 +27,7 @@ namespace BootpServer.ViewModels
 				var parts = _ipAddress?.Split('.');
 				if (parts == null || parts.Length != 4 || !parts.All(p => byte.TryParse(p, out _)))
 					return null;
-				return System.Net.IPAddress.Parse(_ipAddress);
+				return new System.Net.IPAddress(parts.Select(byte.Parse).ToArray());
 			}
 		}
 
