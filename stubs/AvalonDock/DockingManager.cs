@@ -1,8 +1,8 @@
 /*
  * Stand-in for the docking manager of the AvalonDock library, which is not served. It does not dock, float or drag:
  * it shows its layout as fixed rows or columns (a LayoutPanel's orientation) of tab controls, one per pane, with a
- * splitter between neighbours. Objects of AnchorablesSource and DocumentsSource become contents, placed by the
- * LayoutUpdateStrategy or else in the first pane of their kind. Each content gets a LayoutItem whose DataContext is
+ * splitter between neighbours. Objects of AnchorablesSource become contents, placed by the LayoutUpdateStrategy or
+ * else in the first anchorable pane. Each content gets a LayoutItem whose DataContext is
  * the item itself and whose Model is the object, styled by LayoutItemContainerStyleSelector; the tab shows the
  * object through LayoutItemTemplateSelector. ActiveContent follows the selected tab.
  */
@@ -23,7 +23,6 @@ namespace AvalonDock
     {
         public static readonly DependencyProperty LayoutProperty = Register(nameof(Layout), typeof(LayoutRoot));
         public static readonly DependencyProperty AnchorablesSourceProperty = Register(nameof(AnchorablesSource), typeof(IEnumerable));
-        public static readonly DependencyProperty DocumentsSourceProperty = Register(nameof(DocumentsSource), typeof(IEnumerable));
         public static readonly DependencyProperty LayoutUpdateStrategyProperty = Register(nameof(LayoutUpdateStrategy), typeof(ILayoutUpdateStrategy));
         public static readonly DependencyProperty LayoutItemTemplateSelectorProperty = Register(nameof(LayoutItemTemplateSelector), typeof(DataTemplateSelector));
         public static readonly DependencyProperty LayoutItemContainerStyleSelectorProperty = Register(nameof(LayoutItemContainerStyleSelector), typeof(StyleSelector));
@@ -34,7 +33,6 @@ namespace AvalonDock
 
         public LayoutRoot Layout { get => (LayoutRoot)GetValue(LayoutProperty); set => SetValue(LayoutProperty, value); }
         public IEnumerable AnchorablesSource { get => (IEnumerable)GetValue(AnchorablesSourceProperty); set => SetValue(AnchorablesSourceProperty, value); }
-        public IEnumerable DocumentsSource { get => (IEnumerable)GetValue(DocumentsSourceProperty); set => SetValue(DocumentsSourceProperty, value); }
         public ILayoutUpdateStrategy LayoutUpdateStrategy { get => (ILayoutUpdateStrategy)GetValue(LayoutUpdateStrategyProperty); set => SetValue(LayoutUpdateStrategyProperty, value); }
         public DataTemplateSelector LayoutItemTemplateSelector { get => (DataTemplateSelector)GetValue(LayoutItemTemplateSelectorProperty); set => SetValue(LayoutItemTemplateSelectorProperty, value); }
         public StyleSelector LayoutItemContainerStyleSelector { get => (StyleSelector)GetValue(LayoutItemContainerStyleSelectorProperty); set => SetValue(LayoutItemContainerStyleSelectorProperty, value); }
@@ -73,37 +71,23 @@ namespace AvalonDock
             }
             foreach (var item in AnchorablesSource?.Cast<object>() ?? Enumerable.Empty<object>())
             {
-                Insert(new LayoutAnchorable { Content = item });
-            }
-            foreach (var item in DocumentsSource?.Cast<object>() ?? Enumerable.Empty<object>())
-            {
-                Insert(new LayoutDocument { Content = item });
+                Insert(item);
             }
             Rebuild();
         }
 
-        private void Insert(LayoutContent content)
+        private void Insert(object item)
         {
-            if (Layout.Descendents().OfType<LayoutContent>().Any(x => x.Content == content.Content))
+            if (Layout.Descendents().OfType<LayoutContent>().Any(x => x.Content == item))
             {
                 return;
             }
-            if (content is LayoutAnchorable anchorable)
+            var anchorable = new LayoutAnchorable { Content = item };
+            if (LayoutUpdateStrategy?.BeforeInsertAnchorable(Layout, anchorable, null) != true)
             {
-                if (LayoutUpdateStrategy?.BeforeInsertAnchorable(Layout, anchorable, null) != true)
-                {
-                    FirstPane<LayoutAnchorablePane>().Children.Add(anchorable);
-                }
-                LayoutUpdateStrategy?.AfterInsertAnchorable(Layout, anchorable);
+                FirstPane<LayoutAnchorablePane>().Children.Add(anchorable);
             }
-            else if (content is LayoutDocument document)
-            {
-                if (LayoutUpdateStrategy?.BeforeInsertDocument(Layout, document, null) != true)
-                {
-                    FirstPane<LayoutDocumentPane>().Children.Add(document);
-                }
-                LayoutUpdateStrategy?.AfterInsertDocument(Layout, document);
-            }
+            LayoutUpdateStrategy?.AfterInsertAnchorable(Layout, anchorable);
         }
 
         private T FirstPane<T>() where T : LayoutElement, new()

@@ -1,11 +1,10 @@
 /*
  * Stand-in for AvalonDock's layout items: the element that stands for one content in the view, which a program
- * styles to bind Title, ContentId, IsSelected, IsActive, Visibility and IconSource to its object (Model). Its
+ * styles to bind Title, ContentId, IsSelected, IsActive and Visibility to its object (Model). Its
  * DataContext is the item itself. What it is given is written through to the layout content, which the layout
  * serializer keeps; ApplyLayout hands the content's kept selection and visibility back.
  */
 using System.Windows;
-using System.Windows.Media;
 using AvalonDock.Layout;
 
 namespace AvalonDock.Controls
@@ -16,13 +15,11 @@ namespace AvalonDock.Controls
         public static readonly DependencyProperty ContentIdProperty = Register(nameof(ContentId), typeof(string), (c, v) => c.ContentId = (string)v);
         public static readonly DependencyProperty IsSelectedProperty = Register(nameof(IsSelected), typeof(bool), (c, v) => c.IsSelected = (bool)v);
         public static readonly DependencyProperty IsActiveProperty = Register(nameof(IsActive), typeof(bool), (c, v) => c.IsActive = (bool)v);
-        public static readonly DependencyProperty IconSourceProperty = Register(nameof(IconSource), typeof(ImageSource), (c, v) => { });
 
         public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
         public string ContentId { get => (string)GetValue(ContentIdProperty); set => SetValue(ContentIdProperty, value); }
         public bool IsSelected { get => (bool)GetValue(IsSelectedProperty); set => SetValue(IsSelectedProperty, value); }
         public bool IsActive { get => (bool)GetValue(IsActiveProperty); set => SetValue(IsActiveProperty, value); }
-        public ImageSource IconSource { get => (ImageSource)GetValue(IconSourceProperty); set => SetValue(IconSourceProperty, value); }
 
         public LayoutContent LayoutElement { get; }
 
