@@ -15,14 +15,17 @@ namespace SelriLio
 
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            var data = item as IOData;
+            return Select(item, IntegratedHexTemplate, (item as IOData).DataType == DataType.Enum ? "EnumTemplate" : "InputTemplate");
+        }
 
-            if (data.DataType == DataType.ADD)
-                return IntegratedHexTemplate;
-            else if (data.DataType == DataType.Enum)
-                return (DataTemplate)PublicVar.MainWindow.FindResource("EnumTemplate");
-            else
-                return (DataTemplate)PublicVar.MainWindow.FindResource("InputTemplate");
+        /// <summary>
+        /// The ADD row's template, or else the window's template of that key.
+        /// </summary>
+        internal static DataTemplate Select(object item, DataTemplate addTemplate, string key)
+        {
+            if ((item as IOData).DataType == DataType.ADD)
+                return addTemplate;
+            return (DataTemplate)PublicVar.MainWindow.FindResource(key);
         }
     }
 
@@ -32,9 +35,7 @@ namespace SelriLio
 
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            if ((item as IOData).DataType == DataType.ADD)
-                return SpecialNameTemplate;
-            return (DataTemplate)PublicVar.MainWindow.FindResource("NameTemplate");
+            return TemplateSelector.Select(item, SpecialNameTemplate, "NameTemplate");
         }
     }
 
@@ -44,9 +45,7 @@ namespace SelriLio
 
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            if ((item as IOData).DataType == DataType.ADD)
-                return SpecialValueTemplate;
-            return (DataTemplate)PublicVar.MainWindow.FindResource("ValueTemplate");
+            return TemplateSelector.Select(item, SpecialValueTemplate, "ValueTemplate");
         }
     }
 }
