@@ -214,12 +214,12 @@ namespace IOGuide2.Core
 
         private void ValidateShortValue(IParam param, int value)
         {
-            if (value > MaxData || value < MinData) throw new SolmetorParamException(ParameterCode.InvalidData, param.Name, Description);
+            if (value > MaxData || value < MinData) throw new SolmetorParamException(ParameterCode.InvalidValue, param.Name, Description);
         }
 
         private void ValidateFloatValue(IParam param, float value)
         {
-            if (value > MaxRange || value < MinRange) throw new SolmetorParamException(ParameterCode.InvalidData, param.Name, Description);
+            if (value > MaxRange || value < MinRange) throw new SolmetorParamException(ParameterCode.InvalidValue, param.Name, Description);
         }
     }
 }

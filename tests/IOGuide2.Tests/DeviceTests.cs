@@ -11,6 +11,9 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Common.SolmetorParam;
+using Common.SolmetorParam.Clients;
+using Common.SolmetorParam.CommInfos;
+using Common.SolmetorParam.Ports;
 using IODeviceStandIn;
 using IOGuide2.Core.Extensions;
 using IOGuide2.Core.Models;
@@ -185,16 +188,21 @@ namespace IOGuide2.Tests
 
                 Assert.Equal(IPAddress.Parse("127.0.0.3"), currentIP);
                 Assert.Equal(new byte[] { 127, 0, 0, 4 }, na.IPAddressCommParam.OnlineRawValue);
+                // The adapter takes a moment to come back on its new address: scan it until it answers.
                 var moved = new TCPCommBus(IPAddress.Parse("127.0.0.4"));
-                try
+                NAScanItem scanned = null;
+                for (var watch = Stopwatch.StartNew(); scanned == null && watch.ElapsedMilliseconds < 5000; await Task.Delay(100))
                 {
-                    var scanned = await CommManager.This.ScanAsync(CommManager.This.AllocateCommPort(moved), moved, CancellationToken.None);
-                    Assert.Equal("NA-MT01", scanned.Name);
+                    try
+                    {
+                        scanned = await CommManager.This.ScanAsync(CommManager.This.AllocateCommPort(moved), moved, CancellationToken.None);
+                    }
+                    finally
+                    {
+                        await CommManager.This.ReleaseCommPortAsync(moved);
+                    }
                 }
-                finally
-                {
-                    await CommManager.This.ReleaseCommPortAsync(moved);
-                }
+                Assert.Equal("NA-MT01", scanned?.Name);
             }
             finally
             {
@@ -262,7 +270,10 @@ namespace IOGuide2.Tests
         {
             var na = NewLine();
             var component = (TempControllerComponent)na.IOExpansionSlot[2].Components[2];
+            var outOfRange = Record.Exception(() => component.SetValueParam.ProjectValue = "2600.0");
+            Assert.Equal("Invalid value (Set Value (SV)).", SolmetorLogCollection.GetExceptionMessage(outOfRange));
             component.SetValueParam.ProjectRawValue = (short)300;
+            CountingPort refused = null, unreachable = new CountingPort(null);
 
             // As the component splash and window do it, channel 3 being the module's third. Reading and writing all
             // parameters goes through their command providers, whose busy notices need a WPF dispatcher.
@@ -275,6 +286,10 @@ namespace IOGuide2.Tests
                 await TempControllerComponent.ReadParameterAsync(component.PIDControlParam, CancellationToken.None);
                 await TempControllerComponent.WriteParameterAsync(component.TuningControlParam, TempControllerComponent.AutoTuningRun, CancellationToken.None);
                 await TempControllerComponent.ReadParameterAsync(component.StatusParam, CancellationToken.None);
+                // A device's exception reply is final; a failure to reach it is tried again, three times in all.
+                refused = new CountingPort(na.CommPort);
+                await Assert.ThrowsAnyAsync<Exception>(() => TempControllerComponent.ReadParameterAsync(refused, new ModbusCommInfo(0x1300, 2), CancellationToken.None));
+                await Assert.ThrowsAnyAsync<Exception>(() => TempControllerComponent.ReadParameterAsync(unreachable, new ModbusCommInfo(0x1300, 2), CancellationToken.None));
             });
 
             Assert.Equal(3, component.CalculatedTempControllerChannel);
@@ -282,6 +297,22 @@ namespace IOGuide2.Tests
             Assert.Equal((ushort)1, component.ParameterLockParam.OnlineRawValue);
             Assert.Equal((byte)1, component.PIDStatusParam.OnlineRawValue);
             Assert.Equal((byte)1, component.AutoTuningStatusParam.OnlineRawValue);
+            Assert.Equal((1, 3), (refused.Reads, unreachable.Reads));
+        }
+
+        private sealed class CountingPort(ICommPort port) : ICommPort
+        {
+            public int Reads;
+
+            public IClient Client => port.Client;
+
+            public Task<byte[]> ReadAsync(ICommInfo info, CancellationToken cancellationToken)
+            {
+                Reads++;
+                return port.ReadAsync(info, cancellationToken);
+            }
+
+            public Task<byte[]> WriteAsync(ICommInfo info, object value, CancellationToken cancellationToken) => port.WriteAsync(info, value, cancellationToken);
         }
     }
 }

@@ -69,6 +69,7 @@ namespace IOGuide2.Tests
                 var header = overview.Cell("C2").Style;
                 Assert.Equal((true, XLColor.FromArgb(0xFF, 0xFF, 0x80)), (header.Font.Bold, header.Fill.BackgroundColor));
                 Assert.Single(workbook.Worksheet("NA1 Image").Pictures);
+                Assert.Equal("70(W) x 100(H) x 36(L) (mm)", workbook.Worksheet("NA1 Image").Cell("B2").GetString());
                 Assert.Equal(("0x0000/00", "0x0800/00"), (workbook.Worksheet("NA1 Address Map").Cell("G5").GetString(), workbook.Worksheet("NA1 Address Map").Cell("H7").GetString()));
             }
             Directory.Delete(folder, true);

@@ -13,7 +13,6 @@ namespace Common.SolmetorParam.Exceptions
         SetOnlineValueFailed,
         GetProjectValueFailed,
         SetProjectValueFailed,
-        ByteArrayLengthMismatch,
-        InvalidData = InvalidValue
+        ByteArrayLengthMismatch
     }
 }

@@ -276,7 +276,15 @@ namespace IOGuide2.Managers
 
         public void OpenParameterCopyOnlineValueSplashWindow(ISolmetorModule module, bool withIO) => DialogService.ShowDialog(new ParameterCopyOnlineValueSplashViewModel(module, withIO));
 
-        public void OpenChangeIPAddressSplashWindow(SolmetorNA na) => DialogService.ShowDialog(new ChangeIPAddressSplashViewModel(na));
+        public void OpenChangeIPAddressSplashWindow(SolmetorNA na)
+        {
+            var viewModel = new ChangeIPAddressSplashViewModel(na);
+            DialogService.ShowDialog(viewModel);
+            if (viewModel.NewIP is not null)
+            {
+                na.SetCommBus(new TCPCommBus(viewModel.NewIP));
+            }
+        }
 
         public CheckForUpdatesSplashViewModel OpenCheckForUpdatesSplashWindow()
         {

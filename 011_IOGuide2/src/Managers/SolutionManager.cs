@@ -836,7 +836,7 @@ namespace IOGuide2.Managers
             {
                 string oldName = module.Name;
                 string newName = SingletonBase<AppManager>.This.OpenRenameWindow(oldName);
-                if (oldName != newName)
+                if (newName is not null && oldName != newName)
                 {
                     module.Name = newName;
                 }

@@ -752,7 +752,7 @@ namespace IOGuide2.Core.Models
     {
       await TaskUtility.RetryAsync(
         () => commParam.ReadAsync(cancellationToken),
-        ex => ShouldRetryOnModbusException(ex),
+        ex => !ShouldRetryOnModbusException(ex),
         cancellationToken,
         3);
     }
@@ -764,7 +764,7 @@ namespace IOGuide2.Core.Models
     {
       await TaskUtility.RetryAsync(
         () => commParam.WriteAsync(cancellationToken, readAfterWrite),
-        ex => ShouldRetryOnModbusException(ex),
+        ex => !ShouldRetryOnModbusException(ex),
         cancellationToken,
         3);
     }
@@ -778,7 +778,7 @@ namespace IOGuide2.Core.Models
     {
       return await TaskUtility.RetryAsync(
         () => commPort.ReadAsync(commInfo, cancellationToken),
-        ex => ShouldRetryOnModbusException(ex),
+        ex => !ShouldRetryOnModbusException(ex),
         cancellationToken,
         3);
     }
@@ -793,7 +793,7 @@ namespace IOGuide2.Core.Models
     {
       return await TaskUtility.RetryAsync(
         () => commPort.WriteAsync(commInfo, value, cancellationToken),
-        ex => ShouldRetryOnModbusException(ex),
+        ex => !ShouldRetryOnModbusException(ex),
         cancellationToken,
         3);
     }
