@@ -73,7 +73,7 @@ namespace ModbusProtocolMessenger.Tests
             (string)new ResponseDisplayModeConverter().Convert([data, mode, trim, swap], typeof(string), null, CultureInfo.InvariantCulture);
 
         [Theory]
-        [InlineData(3, 0x1002, 2, null, "0A01 0102")]
+        [InlineData(3, 0x1002, 2, "XYZ", "0A01 0102")]
         [InlineData(4, 0x0001, 2, null, "00FA 00FA")]
         [InlineData(2, 0x0010, 16, null, "FA00")]
         [InlineData(8, 0x0000, 2, "ABCD 1234", "ABCD 1234")]
@@ -114,6 +114,7 @@ namespace ModbusProtocolMessenger.Tests
         [InlineData("TCP", "127.0.0.1", "Failed : ")]
         [InlineData("RTU", null, "Failed : ")]
         [InlineData("HEX", "127.0.0.1", "Invalid Value : ")]
+        [InlineData("EMPTY", "127.0.0.1", "Invalid Value : ")]
         [InlineData("COIL", "127.0.0.1", "Failed : The send data of function 5 must be 0xFF00(true) or 0x0000(false)")]
         public void FailuresAreReportedNotThrown(string kind, string ipAddress, string expected)
         {
@@ -124,7 +125,8 @@ namespace ModbusProtocolMessenger.Tests
                 _device.Stop();
             }
 
-            Assert.Equal("-", Send(kind == "COIL" ? (byte)5 : (byte)3, 0x1002, 1, kind == "HEX" ? "12G4" : "01"));
+            var functionCode = kind switch { "COIL" => (byte)5, "HEX" or "EMPTY" => (byte)16, _ => (byte)3 };
+            Assert.Equal("-", Send(functionCode, 0x1002, 1, kind switch { "HEX" => "12G4", "EMPTY" => "", _ => "01" }));
             Assert.StartsWith(expected, _status.Message);
         }
 

@@ -1,9 +1,8 @@
 /*
  * How typed values are turned into bytes and shown: LOW writes from the low byte and shows bytes in
- * pairs, SWAP swaps each pair of bytes. MainWindow names the same enum POINTVALUE.
+ * pairs, SWAP swaps each pair of bytes. MainWindow names the same enum POINTVALUE
+ * by a using alias.
  */
-global using POINTVALUE = SelriLio.ConversionMethod;
-
 namespace SelriLio
 {
     public enum ConversionMethod

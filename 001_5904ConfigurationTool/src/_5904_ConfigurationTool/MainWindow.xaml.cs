@@ -20,6 +20,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using SelriLio;
+using POINTVALUE = SelriLio.ConversionMethod;
 
 namespace _5904_ConfigurationTool
 {

@@ -38,7 +38,7 @@ namespace ModbusProtocolMessenger.Services
                     }
                 });
                 _logService.Info("Success", message);
-                return new CommResult(responseData, null);
+                return new CommResult(responseData);
             }
             catch (Exception ex)
             {
@@ -46,7 +46,7 @@ namespace ModbusProtocolMessenger.Services
                     ? text
                     : ex.Message;
                 _logService.Error("Failed", error);
-                return new CommResult(null, error);
+                return new CommResult(null);
             }
         }
     }

@@ -1,3 +1,6 @@
+/*
+ * Sends one request with a connection setting and returns its outcome; failures are logged, not thrown.
+ */
 using System.Threading.Tasks;
 using ModbusProtocolMessenger.Models;
 

@@ -1,3 +1,6 @@
+/*
+ * Takes the tool's log entries, each a header and a message, as information or as an error.
+ */
 namespace ModbusProtocolMessenger.Services
 {
     public interface ILogService

@@ -198,11 +198,16 @@ namespace ModbusProtocolMessenger.ViewModels
 
         public async void OnSend()
         {
-            byte[] sendData;
+            byte[] sendData = null;
             try
             {
-                // White space only separates the hex digits; the parser would read it as a digit.
-                sendData = ByteArrayUtility.FromHexString(Regex.Replace(SendData ?? string.Empty, @"\s", string.Empty));
+                // Only the functions that write send the data. White space only separates the hex digits; the parser
+                // would read it as a digit.
+                if (SelectedFunction.IsWritable)
+                {
+                    sendData = ByteArrayUtility.FromHexString(Regex.Replace(SendData ?? string.Empty, @"\s", string.Empty))
+                        ?? throw new FormatException("No send data.");
+                }
             }
             catch (FormatException ex)
             {

@@ -1,3 +1,6 @@
+/*
+ * Shows the TCP connection setting (IP address); the view edits the setting itself.
+ */
 using ModbusProtocolMessenger.Models;
 
 namespace ModbusProtocolMessenger.ViewModels

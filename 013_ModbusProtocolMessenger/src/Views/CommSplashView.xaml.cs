@@ -1,3 +1,6 @@
+/*
+ * The splash shown while a request runs: starts the request once loaded and hands close attempts to the view model.
+ */
 using System.ComponentModel;
 using System.Windows;
 using ModbusProtocolMessenger.ViewModels;

@@ -1,3 +1,6 @@
+/*
+ * Shows the RTU setting and hands the port-list update and the serial-line dialog to the view model.
+ */
 using System.Windows;
 using ModbusProtocolMessenger.ViewModels;
 

@@ -1,3 +1,6 @@
+/*
+ * The serial-line dialog: OK hands the confirmation to the view model.
+ */
 using System.Windows;
 using ModbusProtocolMessenger.ViewModels;
 

@@ -728,8 +728,8 @@ namespace Register_Configuration
                         int ByteOffset = data.ByteOffset;
                         int BitOffset = data.BitOffset;
                         int Length = data.Length;
-                        // The bit view is rebuilt from TxBYTE for each entry, so byte edits made
-                        // for earlier entries carry into it.
+                        // The bit view is rebuilt from TxBYTE for each entry, so the bit and byte
+                        // edits made for earlier entries carry into it.
                         TxBIT = new BitArray(TxBYTE);
 
                         if (data.Attribute == attribute)
@@ -783,8 +783,8 @@ namespace Register_Configuration
                                     Array.Copy(dataByte, 0, TxBYTE, ByteOffset, Length);
                                     TxBIT = new BitArray(TxBYTE);
                                 }
-                                TxBIT.CopyTo(TxBYTE, 0);
                             }
+                            TxBIT.CopyTo(TxBYTE, 0);
                         }
                     }
 
