@@ -34,7 +34,15 @@ namespace AutoUpdater.Client.Utilities
             process.Exited += (s, e) => tcs.TrySetResult(null);
 
             // Register cancellation callback
-            linkedCts.Token.Register(() => tcs.TrySetResult(null));
+            var registration = linkedCts.Token.Register(() => tcs.TrySetResult(null));
+
+            // Release the timer, the linked source and the registration once the wait ends.
+            tcs.Task.ContinueWith(_ =>
+            {
+                registration.Dispose();
+                linkedCts.Dispose();
+                timeoutCts.Dispose();
+            }, TaskScheduler.Default);
 
             return tcs.Task;
         }
