@@ -81,7 +81,10 @@ namespace Common.Controls
 				"Level",
 				typeof(int),
 				typeof(TreeGridConnectingLine),
-				new FrameworkPropertyMetadata(0));
+				new FrameworkPropertyMetadata(0)
+				{
+					AffectsRender = true,
+				});
 
 			LineBrushProperty = DependencyProperty.Register(
 				"LineBrush",
