@@ -61,6 +61,38 @@ namespace Common.Controls.TreeGridControl
 			BindingOperations.EnableCollectionSynchronization(this, _lock);
 		}
 
+		protected override void InsertItem(int index, TreeNode item)
+		{
+			lock (_lock)
+			{
+				base.InsertItem(index, item);
+			}
+		}
+
+		protected override void RemoveItem(int index)
+		{
+			lock (_lock)
+			{
+				base.RemoveItem(index);
+			}
+		}
+
+		protected override void SetItem(int index, TreeNode item)
+		{
+			lock (_lock)
+			{
+				base.SetItem(index, item);
+			}
+		}
+
+		protected override void ClearItems()
+		{
+			lock (_lock)
+			{
+				base.ClearItems();
+			}
+		}
+
 		protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
 		{
 			// Only Reset notifications move to a worker task, and only while IsAsync is set. Adds
