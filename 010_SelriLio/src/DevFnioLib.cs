@@ -71,9 +71,10 @@ namespace SelriLio
         public int DEV_OpenDeviceTCP(ref SYSTEMHANDLE stHandles, byte[] arrIpaddress)
         {
             short rtn = 0;
+            IntPtr pInforData = IntPtr.Zero;
             try
             {
-                IntPtr pInforData = Marshal.AllocHGlobal(arrIpaddress.Length);
+                pInforData = Marshal.AllocHGlobal(arrIpaddress.Length);
                 Marshal.Copy(arrIpaddress, 0, pInforData, arrIpaddress.Length);
 
                 for (int i = 0; i < 1; i++)
@@ -83,12 +84,15 @@ namespace SelriLio
                     if (!(rtn == -1 && rtn != 0)) break;
                     Thread.Sleep(100);
                 }
-                Marshal.FreeHGlobal(pInforData);
                 return rtn;
             }
             catch(Exception ex)
             {
                 throw;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pInforData);
             }
         }
         /// <summary>
@@ -98,25 +102,29 @@ namespace SelriLio
         /// </summary>
         public int DEV_OpenDevice232(ref SYSTEMHANDLE stHandles, string strComport, uint baudrate)
         {
+            IntPtr pInforData = IntPtr.Zero;
             try
             {
                 RS232SetOpenDevParam param = new RS232SetOpenDevParam();
                 param.strComportName = strComport;
                 param.BaudRate = baudrate; param.DataBit = 8; param.StopBit = 0; param.ParityBit = 0; param.NodeAddr = 1;
 
-                IntPtr pInforData = Marshal.AllocHGlobal(Marshal.SizeOf(param));
+                pInforData = Marshal.AllocHGlobal(Marshal.SizeOf(param));
                 // false because the block is freshly allocated and holds no earlier structure
                 // whose fields would need releasing.
                 Marshal.StructureToPtr(param, pInforData, false);
 
                 short rtn = m_CFniolibrary.FNIO_DevOpenDevice(stHandles.phsystem, pInforData, EvnedorFnIO.MODBUS_232, ref stHandles.hDevice);
-                Marshal.FreeHGlobal(pInforData);
 
                 return rtn;
             }
             catch (Exception ex)
             {
                 throw;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pInforData);
             }
         }
         public int DEV_CloseDevice(ref SYSTEMHANDLE stHandles)
