@@ -89,11 +89,11 @@ namespace IOGuide2.AttachedProperties
         {
             if (d is TreeView treeView)
             {
-                if (baseValue is string searchValue)
+                if (baseValue is string or null)
                 {
                     if (treeView.GetValue(CaseSensitiveProperty) is bool caseSensitive)
                     {
-                        SearchTreeView(treeView, searchValue, caseSensitive);
+                        SearchTreeView(treeView, (string)baseValue ?? string.Empty, caseSensitive);
                     }
                 }
             }
