@@ -370,8 +370,9 @@ namespace IOGuide2.Managers
                     }
                 }
             }
-            catch
+            catch (Exception e) when (e is not OperationCanceledException)
             {
+                LogService.This.AddLogWithException(CommManagerCode.ParameterUploadFailed, e, na?.DisplayName);
             }
             finally
             {
