@@ -248,6 +248,9 @@ namespace IOGuide2.Tests
             Assert.True(reads.Count >= 4, $"{reads.Count} reads");
             Assert.True((reads.Last() - reads.First()) / (reads.Count - 1) >= 80);
             Assert.Equal((ushort)25, Watchdog(na).OnlineRawValue);
+            // A module's firmware version is not changed while its adapter communicates.
+            Assert.Null(SolutionManager.This.IOUpdateVersion(na.IOExpansionSlot[0], new Revision(1, 0)));
+            Assert.Equal(3, na.IOExpansionSlot.Count);
 
             Watchdog(na).ProjectRawValue = (ushort)40;
             await CommManager.This.ParameterSynchronizeAsync(Watchdog(na), (ushort)25, CancellationToken.None);

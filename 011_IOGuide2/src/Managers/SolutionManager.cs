@@ -412,6 +412,10 @@ namespace IOGuide2.Managers
             foreach (Project project in saveProjects)
             {
                 SaveProject(project, project.FilePath);
+                if (HasUnsavedChanges(project))
+                {
+                    return false;
+                }
             }
 
             return true;
@@ -437,6 +441,10 @@ namespace IOGuide2.Managers
                     else if (result is MessageBoxResult.Yes)
                     {
                         SaveProject(project, project.FilePath);
+                        if (HasUnsavedChanges(project))
+                        {
+                            return false;
+                        }
                     }
                 }
 
@@ -936,7 +944,7 @@ namespace IOGuide2.Managers
             try
             {
                 SolmetorNA na = io.NA;
-                if (na is not null)
+                if (na is not null && !na.IsCommunicating)
                 {
                     SolmetorIO clone = _productService.IOGetClone(io.RepositoryValue, firmwareVersion);
                     if (clone is not null)
