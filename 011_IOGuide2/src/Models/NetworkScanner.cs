@@ -37,8 +37,17 @@ namespace IOGuide2.Models
                 using (CancellationTokenSource timeoutCts = new CancellationTokenSource(ScanTimeout))
                 using (CancellationTokenSource linkedCts = CancellationTokenSource.CreateLinkedTokenSource(cancelToken, timeoutCts.Token))
                 {
-                    UpdateProgressAsync(progress, ScanTimeout, linkedCts.Token);
-                    await DiscoverNetworkAdapterAsync(linkedCts, cancelToken);
+                    Task progressTask = UpdateProgressAsync(progress, ScanTimeout, linkedCts.Token);
+                    try
+                    {
+                        await DiscoverNetworkAdapterAsync(linkedCts, cancelToken);
+                    }
+                    finally
+                    {
+                        linkedCts.Cancel();
+                        try { await progressTask; }
+                        catch (OperationCanceledException) { }
+                    }
                 }
             }
             catch (OperationCanceledException) { return; }
@@ -121,7 +130,11 @@ namespace IOGuide2.Models
                     }
                 }
             }
-            catch { }
+            catch (OperationCanceledException) { }
+            catch (Exception e)
+            {
+                LogService.This.AddLogWithException(AutoScanCode.ScanFailed, e, Name);
+            }
             finally
             {
                 if (tcpCommBus != null) await CommManager.This.ReleaseCommPortAsync(tcpCommBus);
