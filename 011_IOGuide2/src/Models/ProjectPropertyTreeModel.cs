@@ -28,8 +28,8 @@ namespace IOGuide2.Models
         {
             if (IsEditable)
             {
-                Root.MonitoringInterval = MonitoringIntervalProperty.RawValue;
-                Root.PowerModuleConfigurationValidation = PowerModuleConfigurationValidationProperty.RawValue;
+                project.MonitoringInterval = MonitoringIntervalProperty.RawValue;
+                project.PowerModuleConfigurationValidation = PowerModuleConfigurationValidationProperty.RawValue;
             }
             return true;
         }
