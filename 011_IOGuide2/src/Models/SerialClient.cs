@@ -241,6 +241,9 @@ namespace IOGuide2.Models
                     }
                     catch (OperationCanceledException)
                     {
+                        // The abandoned read stays pending on the port, so the port is closed
+                        // before the caller's cancellation is rethrown.
+                        Close();
                         cancellationToken.ThrowIfCancellationRequested();
                     }
                     catch (Exception) { }

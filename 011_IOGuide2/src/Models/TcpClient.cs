@@ -256,6 +256,9 @@ namespace IOGuide2.Models
                     }
                     catch (OperationCanceledException)
                     {
+                        // The abandoned receive stays pending on the socket, so the link is closed
+                        // before the caller's cancellation is rethrown.
+                        Close();
                         cancellationToken.ThrowIfCancellationRequested();
                     }
                     catch (Exception) { }
