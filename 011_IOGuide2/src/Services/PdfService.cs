@@ -507,7 +507,9 @@ namespace IOGuide2.Services
             {
                 Paragraph paragraph = document.Sections[index].Footers.Primary.AddParagraph();
                 paragraph.Format.Alignment = ParagraphAlignment.Center;
-                paragraph.AddText($"{index + 1} of {sectionCount}");
+                paragraph.AddPageField();
+                paragraph.AddText(" of ");
+                paragraph.AddNumPagesField();
             }
         }
 
@@ -663,9 +665,9 @@ namespace IOGuide2.Services
                 AddIconParagraph(paragraph, level, param.Name, TagIcon);
 
                 if (param.Representation == Common.SolmetorParam.Enumerations.Representation.COMBO)
-                    row.Cells[1].AddParagraph(param.ProjectEnumValue);
+                    row.Cells[1].AddParagraph(param.ProjectEnumValue ?? "");
                 else
-                    row.Cells[1].AddParagraph(param.ProjectValue?.ToString());
+                    row.Cells[1].AddParagraph(param.ProjectValue?.ToString() ?? "");
             }
         }
 
