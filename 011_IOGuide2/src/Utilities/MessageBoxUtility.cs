@@ -21,7 +21,7 @@ namespace IOGuide2.Utilities
                 return Show(solmetorParamException, button);
             }
 
-            return ShowErrorMessageBox(ex.Message);
+            return InternalShowMessageBox(ex.Message, "IOGuide2", button, MessageBoxImage.Error);
         }
 
         internal static MessageBoxResult Show(SolmetorException solmetorException, MessageBoxButton button = MessageBoxButton.OK)
