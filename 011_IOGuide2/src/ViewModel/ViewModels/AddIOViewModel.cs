@@ -88,7 +88,11 @@ namespace IOGuide2.ViewModel.ViewModels
         public string SearchText
         {
             get => _searchText;
-            set => Set(ref _searchText, value);
+            set
+            {
+                if (Set(ref _searchText, value))
+                    RaisePropertyChanged(nameof(IsConnectingLineVisible));
+            }
         }
 
         public bool CaseSensitive
