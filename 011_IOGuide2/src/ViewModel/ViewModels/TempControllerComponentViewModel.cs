@@ -636,6 +636,9 @@ namespace IOGuide2.ViewModel.ViewModels
                     AddLogWithMessageBox(Commands.FileOpened, filePath);
                 }
             }
+            catch (OperationCanceledException)
+            {
+            }
             catch (Exception ex)
             {
                 if (!string.IsNullOrWhiteSpace(filePath))
@@ -694,7 +697,7 @@ namespace IOGuide2.ViewModel.ViewModels
             if (_allComponents.Length != jArray.Count &&
                 !ConfirmChannelsMismatch())
             {
-                return;
+                throw new OperationCanceledException();
             }
 
             int populateCount = Math.Min(_allComponents.Length, jArray.Count);
@@ -1016,17 +1019,17 @@ namespace IOGuide2.ViewModel.ViewModels
 
         private async Task RunPIDAsync()
         {
+            lock (_lockObject)
+            {
+                if (!CanExecuteRunPID())
+                {
+                    return;
+                }
+                IsCommunicating = true;
+            }
+
             try
             {
-                lock (_lockObject)
-                {
-                    if (!CanExecuteRunPID())
-                    {
-                        return;
-                    }
-                    IsCommunicating = true;
-                }
-
                 await Component.SetPIDRunStateAsync(true, CancellationToken);
                 await UpdatePIDRunStateAsync();
             }
@@ -1045,17 +1048,17 @@ namespace IOGuide2.ViewModel.ViewModels
 
         private async Task StopPIDAsync()
         {
+            lock (_lockObject)
+            {
+                if (!CanExecuteStopPID())
+                {
+                    return;
+                }
+                IsCommunicating = true;
+            }
+
             try
             {
-                lock (_lockObject)
-                {
-                    if (!CanExecuteStopPID())
-                    {
-                        return;
-                    }
-                    IsCommunicating = true;
-                }
-
                 await Component.SetPIDRunStateAsync(false, CancellationToken);
                 await UpdatePIDRunStateAsync();
             }
@@ -1074,17 +1077,17 @@ namespace IOGuide2.ViewModel.ViewModels
 
         private async Task SavePIDAsync()
         {
+            lock (_lockObject)
+            {
+                if (!CanExecuteSavePID())
+                {
+                    return;
+                }
+                IsCommunicating = true;
+            }
+
             try
             {
-                lock (_lockObject)
-                {
-                    if (!CanExecuteSavePID())
-                    {
-                        return;
-                    }
-                    IsCommunicating = true;
-                }
-
                 await Component.SavePIDRunStateAsync(IsPIDRunning, CancellationToken);
                 await UpdatePIDRunStateAsync();
             }
