@@ -17,7 +17,7 @@ namespace IOGuide2.Core.Extensions
                 {
                     DependencyObject child = VisualTreeHelper.GetChild(o, i);
                     var childElement = child as FrameworkElement;
-                    if (childElement.GetType() == typeof(T) && childElement.Name == name)
+                    if (childElement?.GetType() == typeof(T) && childElement.Name == name)
                     {
                         result = (T)Convert.ChangeType(childElement, typeof(T));
                         break;
