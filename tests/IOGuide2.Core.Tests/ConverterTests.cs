@@ -8,6 +8,16 @@ namespace IOGuide2.Core.Tests
     public class ConverterTests
     {
         [Fact]
+        public void ByteSwapConverterShowsAndStoresTheSwappedBytes()
+        {
+            var param = new ByteArrayCommParam("Serial", new byte[] { 0x12, 0x34 }) { Converter = ConverterUtility.Parse("ByteSwap") };
+
+            Assert.Equal("34 12", param.ProjectValue);
+            param.ProjectValue = param.ProjectValue;
+            Assert.Equal(new byte[] { 0x12, 0x34 }, param.ProjectRawValue);
+        }
+
+        [Fact]
         public void LinearConverterBothWays()
         {
             var param = new ShortCommParam("Offset", 0) { Converter = ConverterUtility.Parse("Linear(1,0,1000,0,100)") };

@@ -9,7 +9,7 @@ namespace IOGuide2.Core.Models
 
     public override string Convert(Common.SolmetorParam.IParam param, byte[] value, object rawValue)
     {
-      return ParamUtility.ByteArrayToHexString(value);
+      return ParamUtility.ByteArrayToHexString(ParamUtility.ByteSwap(value));
     }
 
     public override byte[] ConvertBack(Common.SolmetorParam.IParam param, string value, object rawValue)
