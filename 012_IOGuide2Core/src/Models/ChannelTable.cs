@@ -55,7 +55,7 @@ namespace IOGuide2.Core.Models
 
         public int GetPrevChannelTotalMaxSize(Channel channel)
         {
-            byte max = 0;
+            int max = 0;
             foreach (var item in this)
             {
                 if (item == channel)
@@ -69,7 +69,7 @@ namespace IOGuide2.Core.Models
 
         public int GetPrevChannelTotalCurrentSize(Channel channel)
         {
-            byte size = 0;
+            int size = 0;
             foreach (var item in this)
             {
                 if (item == channel)
