@@ -19,7 +19,7 @@ namespace IOGuide2.Core.Models
 
         #region <<< Fields >>>
 
-        private bool _synchronizeInit;
+        private volatile bool _synchronizeInit;
         private readonly WaitHandle[] _waitHandles;
         private readonly AutoResetEvent _commIntervalInitEvent;
 
@@ -88,6 +88,7 @@ namespace IOGuide2.Core.Models
             if (_thread != null)
             {
                 _thread.Join();
+                _commIntervalInitEvent.Dispose();
                 _commService.ReleaseCommPort(NA.CommBus);
                 NA.SetCommPort(null);
             }
@@ -164,12 +165,12 @@ namespace IOGuide2.Core.Models
             // SynchronizeInit 상태에서는 Sync 수행
             if (Project.IsSyncMode && _synchronizeInit)
             {
+                _synchronizeInit = false;
+
                 if (!SyncInitialize())
                 {
                     NA.CommStatus.Value |= CommStatusValue.SynchronizeFailed;
                 }
-
-                _synchronizeInit = false;
             }
         }
 
