@@ -12,7 +12,7 @@ namespace IOGuide2.Core.Models
     {
         private IModbusCommBus _commBus;
 
-        public override int Length => Marshal.SizeOf(typeof(CommBusType));
+        public override int Length => Marshal.SizeOf(Enum.GetUnderlyingType(typeof(CommBusType)));
 
         public IModbusCommBus CommBus
         {

@@ -10,7 +10,7 @@ namespace IOGuide2.Core.Models
     {
         #region â— Properties â—
 
-        public override int Length => System.Runtime.InteropServices.Marshal.SizeOf(typeof(DisplayMode));
+        public override int Length => System.Runtime.InteropServices.Marshal.SizeOf(System.Enum.GetUnderlyingType(typeof(DisplayMode)));
         public static readonly EnumSet<DisplayMode> DisplayModeEnumSet = new EnumSet<DisplayMode>
         {
             { DisplayMode.Converted, string.Empty },
