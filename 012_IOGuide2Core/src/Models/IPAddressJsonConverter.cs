@@ -7,7 +7,7 @@ namespace IOGuide2.Core.Models
     {
         public override IPAddress ReadJson(JsonReader reader, System.Type objectType, IPAddress existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
-            return IPAddress.Parse(reader.Value.ToString());
+            return reader.Value == null ? null : IPAddress.Parse(reader.Value.ToString());
         }
 
         public override void WriteJson(JsonWriter writer, IPAddress value, JsonSerializer serializer)
