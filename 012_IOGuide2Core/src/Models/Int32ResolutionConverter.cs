@@ -125,7 +125,7 @@ namespace IOGuide2.Core.Models
         /// <param name="param">파라메터 정보</param>
         /// <param name="value">변환값(10진수)</param>
         /// <returns>원본</returns>
-        public override int ConvertedConvertBack(IParam param, string value) => (int)Math.Round(float.Parse(value) / Resolution, DecimalPlaces);
+        public override int ConvertedConvertBack(IParam param, string value) => (int)Math.Round(float.Parse(value) / Resolution);
 
         #endregion
 
