@@ -41,6 +41,7 @@ namespace IOGuide2.Core.Models
                 catch
                 {
                     Message = null;
+                    return false;
                 }
                 return true;
             }
