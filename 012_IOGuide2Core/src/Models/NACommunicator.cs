@@ -317,7 +317,7 @@ namespace IOGuide2.Core.Models
             }
             catch (Exception ex)
             {
-                this.NA.SetParameterOffline();
+                this.NA.SetProcessImageOffline();
                 cancelToken.ThrowIfCancellationRequested();
                 _logService.AddLogWithException(CommManagerCode.ProcessImageUploadFailed, ex, this.NA.DisplayName);
             }
