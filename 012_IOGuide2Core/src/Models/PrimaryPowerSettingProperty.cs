@@ -16,7 +16,7 @@ public class PrimaryPowerSettingProperty : SpecParam<PrimaryPowerSetting>
         { PrimaryPowerSetting.Reset, nameof(PrimaryPowerSetting.Reset) },
     };
 
-    public override int Length => System.Runtime.InteropServices.Marshal.SizeOf(typeof(PrimaryPowerSetting));
+    public override int Length => System.Runtime.InteropServices.Marshal.SizeOf(System.Enum.GetUnderlyingType(typeof(PrimaryPowerSetting)));
 
     public PrimaryPowerSettingProperty(PrimaryPowerSetting value) : base(SingletonBase<LanguageManager>.This?.UI?["Model.IO.Property.PrimaryPowerSetting.Name"], value)
     {
