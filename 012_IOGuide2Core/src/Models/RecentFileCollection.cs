@@ -21,6 +21,12 @@ public class RecentFileCollection : ObservableCollection<RecentFile>
 
     protected override void InsertItem(int index, RecentFile item)
     {
+        RecentFile? existing = this.FirstOrDefault(x => string.Compare(x.FilePath, item.FilePath, true) == 0);
+        if (existing != null && IndexOf(existing) < index)
+        {
+            --index;
+        }
+
         Remove(item.FilePath);
 
         base.InsertItem(index, item);
