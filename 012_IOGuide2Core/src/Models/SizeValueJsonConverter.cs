@@ -11,6 +11,8 @@ namespace IOGuide2.Core.Models
     {
         public override ISizeValue ReadJson(JsonReader reader, Type objectType, ISizeValue existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+                return null;
             return SizeValue.Parse(reader.Value.ToString());
         }
 
