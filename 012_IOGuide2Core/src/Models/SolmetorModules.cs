@@ -17,7 +17,7 @@ namespace IOGuide2.Core.Models
     {
         public override byte[] ReadJson(JsonReader reader, Type objectType, byte[] existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
-            string stringValue = reader.Value.ToString();
+            string stringValue = reader.Value?.ToString();
             if (string.IsNullOrEmpty(stringValue)) throw new ArgumentNullException(nameof(stringValue));
 
             byte[] buffer = ParamUtility.HexStringToByteArray(stringValue);
