@@ -132,7 +132,7 @@ public class FilePathProperty : StringSpecParam
 
 public class IODataSizeProperty : SpecParam<IDataSize>
 {
-    public override int Length => System.Runtime.InteropServices.Marshal.SizeOf(typeof(IDataSize));
+    public override int Length => 0;
 
     public IODataSizeProperty(IDataSize dataSize) : base(SingletonBase<LanguageManager>.This?.UI["Model.IO.Property.IODataSize.Name"], dataSize)
     {
