@@ -63,6 +63,10 @@ namespace IOGuide2.Core.Models
             if (!IsThreadAlive)
             {
                 IsThreadAlive = true;
+                if (_thread.ThreadState != ThreadState.Unstarted)
+                {
+                    _thread = new Thread(ThreadRun) { IsBackground = true };
+                }
                 _thread.Start();
             }
         }
