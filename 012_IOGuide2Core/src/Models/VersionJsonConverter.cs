@@ -20,6 +20,11 @@ namespace IOGuide2.Core.Models
         /// <returns>Version Type 의 버전 정보 입니다.</returns>
         public override Version ReadJson(JsonReader reader, Type objectType, Version existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null || reader.Value == null)
+            {
+                return null;
+            }
+
             return Version.Parse(reader.Value.ToString());
         }
 
