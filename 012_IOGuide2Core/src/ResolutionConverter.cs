@@ -63,7 +63,7 @@ namespace IOGuide2.Core
         public override int ConvertedConvertBack(IParam param, string value)
         {
             float floatValue = float.Parse(value);
-            int convertedValue = (int)Math.Round(floatValue / Resolution, DecimalPlaces);
+            int convertedValue = (int)Math.Round(floatValue / Resolution);
             return convertedValue;
         }
 

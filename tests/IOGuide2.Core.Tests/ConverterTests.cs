@@ -42,6 +42,11 @@ namespace IOGuide2.Core.Tests
 
             param.ProjectRawValue = -32768;
             Assert.Equal("[OPEN or OVER-RANGED]", param.ProjectValue);
+
+            // A value between two steps is stored as the nearest step.
+            param.Converter = ConverterUtility.Parse("Resolution(2,0.25)");
+            param.ProjectValue = "0.40";
+            Assert.Equal((short)2, param.ProjectRawValue);
         }
     }
 }
