@@ -57,15 +57,24 @@ namespace ModbusProtocolMessenger.Models
         {
             var tcpClient = new TcpClient();
             var asyncResult = tcpClient.BeginConnect(IPAddress, Port, null, null);
-            // Waits at most ConnectTimeout milliseconds; on timeout the pending connect is
-            // abandoned and an exception is thrown.
+            // Waits at most ConnectTimeout milliseconds; on timeout the client is closed, which
+            // ends the pending connect, and an exception is thrown.
             if (!asyncResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(ConnectTimeout)))
             {
+                tcpClient.Close();
                 throw new Exception("Failed to connect to " + IPAddress);
             }
 
             // EndConnect rethrows a failed connect, such as a refused connection.
-            tcpClient.EndConnect(asyncResult);
+            try
+            {
+                tcpClient.EndConnect(asyncResult);
+            }
+            catch
+            {
+                tcpClient.Close();
+                throw;
+            }
             return ModbusExtendUtility.Factory.CreateMaster(tcpClient);
         }
     }
