@@ -63,6 +63,8 @@ namespace _5904_ConfigurationTool.Tests
         [Fact]
         public void UnknownModuleReturnsFalse()
         {
+            // A file without '-' in its name is passed over.
+            ModuleFolder.Put("Notes.xml", "<Notes />");
             Assert.False(parser.XML_PARSE(new[] { "9999", "GT-9999" }));
             Assert.Equal("Not exist matched module", MessageBox.LastText);
         }

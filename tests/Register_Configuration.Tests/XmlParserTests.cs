@@ -59,6 +59,8 @@ namespace Register_Configuration.Tests
         [Fact]
         public void UnknownModuleIsReported()
         {
+            // A file without '-' in its name is passed over.
+            ModuleFolder.Put("Notes.xml", "<Notes />");
             Assert.False(vm.XML.XML_PARSE(new[] { "9999", "GT-9999" }));
             Assert.Equal("Not exist matched module", MessageBox.LastText);
         }

@@ -364,8 +364,10 @@ namespace _5904_ConfigurationTool
                     string _Module_Name = string.Empty;
                     if (ModuleInfos[1].Substring(0, 1).Equals("G"))
                     {
-                        // '-' 뒤의 이름 (확장자 제외)
-                        _Module_Name = _Config_FileInfo.Name.Split('-')[1].Split('.')[0];
+                        // '-' 뒤의 이름 (확장자 제외), '-' 없는 파일은 건너뜀
+                        string[] _Name_Parts = _Config_FileInfo.Name.Split('-');
+                        if (_Name_Parts.Length < 2) continue;
+                        _Module_Name = _Name_Parts[1].Split('.')[0];
                     }
                     else
                     {

@@ -153,9 +153,11 @@ namespace Register_Configuration
                     string name = string.Empty; 
                     if(ModuleInfos[1].Substring(0,1).Equals("G"))
                     {
-                        // A file whose name has no '-' makes this index throw, which stops the
-                        // search for all files.
-                        name = file.Name.Split('-')[1].Split('.')[0];
+                        // A file whose name has no '-' is skipped.
+                        string[] parts = file.Name.Split('-');
+                        if (parts.Length < 2)
+                            continue;
+                        name = parts[1].Split('.')[0];
                     }
                     else
                     {
