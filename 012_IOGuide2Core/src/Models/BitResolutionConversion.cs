@@ -4,7 +4,6 @@ namespace IOGuide2.Core.Models
 {
     /// <summary>
     /// [재사용 클래스] SF/SDS용 해상도 변환
-    /// 참조: SPEC-541
     ///
     /// SF/SDS 제품에 대해 Hz, kHz, MHz, GHz 각각의 단위에 대해 내부 Resolution을 다르게 설정하여, 같은 해상도를 사용하도록 처리
     /// 예시) 해상도 0.5Hz : 1Hz ->안됨, 1kHz -> 됨, 1MHz -> 됨
