@@ -18,7 +18,7 @@ namespace IOGuide2.Core.Localizes
                 {
                     try
                     {
-                        var token = (JToken)JObject?.SelectToken(index);
+                        var token = JObject?.SelectToken(index);
                         if(token is not null)
                             return token.ToString();
                     }

@@ -80,7 +80,7 @@ namespace IOGuide2.Core.Models
     {
       int index = 0;
       var array = (JArray)jObject["MultiChannelSize"];
-      foreach (var item in (JArray)array)
+      foreach (var item in array)
       {
         ChannelTable[index++].RawSize = (byte)item;
       }
