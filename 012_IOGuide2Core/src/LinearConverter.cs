@@ -180,8 +180,7 @@ namespace IOGuide2.Core
         {
             float floatValue = float.Parse(value);
             ValidateFloatValue(param, floatValue);
-            int convertedValue = (int)(Math.Round((floatValue - MinRange) / Resolution, 2) + CalculatedMinData);
-            return convertedValue;
+            return (int)(Math.Round((floatValue - MinRange) / Resolution, 2) + CalculatedMinData);
         }
 
         /// <summary>

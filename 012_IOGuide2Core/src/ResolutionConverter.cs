@@ -37,8 +37,7 @@ namespace IOGuide2.Core
         public override int HexConvertBack(IParam param, string value)
         {
             if (value.ToLower().StartsWith("0x")) value = value.Substring(2, value.Length - 2);
-            int result = int.Parse(value, System.Globalization.NumberStyles.HexNumber);
-            return result;
+            return int.Parse(value, System.Globalization.NumberStyles.HexNumber);
         }
 
         public override string DecConvert(IParam param, int value)
@@ -63,8 +62,7 @@ namespace IOGuide2.Core
         public override int ConvertedConvertBack(IParam param, string value)
         {
             float floatValue = float.Parse(value);
-            int convertedValue = (int)Math.Round(floatValue / Resolution);
-            return convertedValue;
+            return (int)Math.Round(floatValue / Resolution);
         }
 
         public static string ResolutionConvert(int value, float resolution, int decimalPlaces)

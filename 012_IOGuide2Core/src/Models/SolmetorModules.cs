@@ -20,8 +20,7 @@ namespace IOGuide2.Core.Models
             string stringValue = reader.Value?.ToString();
             if (string.IsNullOrEmpty(stringValue)) throw new ArgumentNullException(nameof(stringValue));
 
-            byte[] buffer = ParamUtility.HexStringToByteArray(stringValue);
-            return buffer;
+            return ParamUtility.HexStringToByteArray(stringValue);
         }
 
         public override void WriteJson(JsonWriter writer, byte[] value, JsonSerializer serializer)

@@ -810,8 +810,7 @@ namespace IOGuide2.Core.Models
 
     private IEnumerable<ICommParam> GetAllChildren(IEnumerable<IParam> commParams)
     {
-      var result = commParams.Flatten(x => x.Children).OfType<ICommParam>();
-      return result;
+      return commParams.Flatten(x => x.Children).OfType<ICommParam>();
     }
 
     private static bool ShouldRetryOnModbusException(Exception ex)
