@@ -1,6 +1,7 @@
 using Common.SolmetorParam;
 using Common.SolmetorParam.Ports;
 using GalaSoft.MvvmLight;
+using IOGuide2.Core.Configs;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Services;
 using IOGuide2.Core.Utilities;
@@ -36,7 +37,7 @@ namespace IOGuide2.Core.Models
 
         #region â— Constructors â—
 
-        public NACommunicator(ILogService logService, ICommService commService, SolmetorNA na, int connCheckInterval = 1000)
+        public NACommunicator(ILogService logService, ICommService commService, SolmetorNA na, int connCheckInterval = NetworkConfig.CONN_CHECK_INTERVAL)
         {
             _logService = logService ?? throw new ArgumentNullException(nameof(logService));
             _commService = commService ?? throw new ArgumentNullException(nameof(commService));

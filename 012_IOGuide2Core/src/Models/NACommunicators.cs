@@ -3,6 +3,7 @@
  * stop and cycle resets out to all of them. The list is fixed at construction, so adapters added
  * later, or whose CanCommunicate changes, are picked up only by a new instance.
  */
+using IOGuide2.Core.Configs;
 using IOGuide2.Core.Utilities;
 using System.Linq;
 using System.Threading.Tasks;
@@ -20,7 +21,7 @@ namespace IOGuide2.Core.Models
             Project = project ?? throw new System.ArgumentNullException(nameof(project));
             _list = project.NAList
                 .Where(na => na.CanCommunicate)
-                .Select(na => new NACommunicator(logService, commService,na, 1000))
+                .Select(na => new NACommunicator(logService, commService,na, NetworkConfig.CONN_CHECK_INTERVAL))
                 .ToList();
         }
 

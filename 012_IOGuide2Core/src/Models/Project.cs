@@ -178,7 +178,7 @@ namespace IOGuide2.Core.Models
             Description =
                 LanguageManager.This.UI[nameof(UIMessageCode.Model) + "." + nameof(Project) + "." + nameof(Description)];
             FilePathProperty = new FilePathProperty();
-            MonitoringIntervalProperty = new MonitoringIntervalProperty(500);
+            MonitoringIntervalProperty = new MonitoringIntervalProperty(MonitoringIntervalProperty.DefaultValue);
             NumberOfNetworkAdapterProperty = new NumberOfNetworkAdaptersProperty();
             PowerModuleConfigurationValidationProperty = new PowerModuleConfigurationValidationProperty(true);
         }

@@ -722,7 +722,7 @@ namespace IOGuide2.Core.Models
 
     public async Task SetLockAsync(bool isLocked, CancellationToken cancellationToken)
     {
-      ushort value = isLocked ? (ushort)1 : (ushort)0;
+      ushort value = isLocked ? ParameterLock : ParameterUnlock;
       await WriteParameterAsync(ParameterLockParam, value, cancellationToken);
     }
 

@@ -11,7 +11,7 @@ namespace IOGuide2.Core.Models
         /// </summary>
         public override int PacketLength => MinimumFrameSize;
         public override int MinimumFrameSize => 6;
-        public override byte FunctionCode => 16;
+        public override byte FunctionCode => (byte)ModbusFunctionCode.WriteMultipleRegisters;
         public ushort StartingAddress { get; set; }
         public ushort QuantityOfRegisters { get; set; }
         #endregion
