@@ -10,13 +10,13 @@ namespace IOGuide2.Core
     {
         public override string Convert(IParam param, byte[] value, object rawValue)
         {
-            if (param is IOImage converter) value = value.Take((int)converter.ImageLength).ToArray();
+            if (param is IOImage ioImage) value = value.Take((int)ioImage.ImageLength).ToArray();
             return ParamUtility.ByteArrayToHexString(value);
         }
         public override byte[] ConvertBack(IParam param, string value, object rawValue)
         {
             var data = ParamUtility.HexStringToByteArray(value);
-            if (param is IOImage converter) data = ParamUtility.Resize(data, ((Param)converter).Length);
+            if (param is IOImage ioImage) data = ParamUtility.Resize(data, ((Param)ioImage).Length);
             return data;
         }
     }

@@ -32,12 +32,12 @@ namespace IOGuide2.Core.Extensions
             if (ipAdressBytes.Length != subnetMaskBytes.Length)
                 return null;
 
-            byte[] broadcastAddress = new byte[ipAdressBytes.Length];
-            for (int i = 0; i < broadcastAddress.Length; i++)
+            byte[] networkAddress = new byte[ipAdressBytes.Length];
+            for (int i = 0; i < networkAddress.Length; i++)
             {
-                broadcastAddress[i] = (byte)(ipAdressBytes[i] & (subnetMaskBytes[i]));
+                networkAddress[i] = (byte)(ipAdressBytes[i] & (subnetMaskBytes[i]));
             }
-            return new IPAddress(broadcastAddress);
+            return new IPAddress(networkAddress);
         }
 
         static public bool IsInSubnet(this IPAddress address2, IPAddress address, IPAddress subnetMask)

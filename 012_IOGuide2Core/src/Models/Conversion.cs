@@ -37,13 +37,13 @@ namespace IOGuide2.Core.Models
                 // "BitShift[2]:4" gives "BitShift[2]", which splits into "BitShift", "2" and an
                 // empty tail, and so yields a BitShiftConversion of 4 with priority 2. Any other
                 // bracket layout changes the count and fails.
-                var values2 = values[0].Split('[', ']');
-                if (values2.Length == 3)
+                var nameAndPriority = values[0].Split('[', ']');
+                if (nameAndPriority.Length == 3)
                 {
                     // A non-integer priority throws from int.Parse rather than reaching the
                     // FormatException below.
-                    var priority = int.Parse(values2[1]);
-                    switch (values2[0])
+                    var priority = int.Parse(nameAndPriority[1]);
+                    switch (nameAndPriority[0])
                     {
                         case "Flag":
                             // Enum.Parse is case-sensitive here and throws for an unknown flag

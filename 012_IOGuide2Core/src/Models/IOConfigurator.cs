@@ -156,19 +156,19 @@ public class IOConfigurator : Validatable<IOValidationCodes>
 
             if (!skipCheckRedundancy && !isolated && IO.AllowPowerRedundancy)
             {
-                var isNextNotPrimary = ioConfigurators.GetNextItem(this)?.IO.IsPrimaryPower;
+                var isNextPrimary = ioConfigurators.GetNextItem(this)?.IO.IsPrimaryPower;
 
-                bool isPrimaryPower = false;
-                if (IO.IsPrimaryPower == true && isNextNotPrimary == false)
+                bool isRedundantPair = false;
+                if (IO.IsPrimaryPower == true && isNextPrimary == false)
                 {
-                    isPrimaryPower = true;
+                    isRedundantPair = true;
                 }
-                else if (IO.IsPrimaryPower == false && isNextNotPrimary == true)
+                else if (IO.IsPrimaryPower == false && isNextPrimary == true)
                 {
-                    isPrimaryPower = true;
+                    isRedundantPair = true;
                 }
 
-                if (isPrimaryPower)
+                if (isRedundantPair)
                 {
                     expansion_power = false;
                     skipCheckRedundancy = true;

@@ -145,7 +145,7 @@ namespace IOGuide2.Core.Models
             while (!cancelToken.IsCancellationRequested)
             {
                 // RemoteIO parameters are uploaded once per monitoring cycle, so again after a reconnection.
-                bool parameterUploaded = true;
+                bool parameterUploadPending = true;
                 try
                 {
                     lock (this._lockObject)
@@ -159,10 +159,10 @@ namespace IOGuide2.Core.Models
                         var nextMonitoringTime = stopwatch.ElapsedMilliseconds;
                         while (this.NA.IsConnected && this.Project.IsMonitoring)
                         {
-                            if (parameterUploaded)
+                            if (parameterUploadPending)
                             {
                                 await IOParameterUploadAsync(linkedCts.Token);
-                                parameterUploaded = false;
+                                parameterUploadPending = false;
                             }
 
                             nextMonitoringTime += this.MonitoringInterval;

@@ -107,16 +107,16 @@ namespace IOGuide2.Core.Models
 
             var inputSize = 0;
             var outputSize = 0;
-            var hasVariableSize = false;
+            var skipCheckRedundancy = false;
 
             var powerDissipation = NA.IOPowerDissipation;
             var totalPowerSupply = NA.CurrentForIO;
-            var maxCurrentIO = -1;
+            var fieldPower = -1;
 
             // The adapter itself counts as a power source when it supplies I/O current, matching
             // the Expansion entry added below.
             var powerCount = NA.CurrentForIO > 0 ? 1 : 0;
-            var b2BVoltage = 0;
+            var tempControllerChannel = 0;
 
             var totalWidth = NA.ModuleSize.Width;
             var totalHeight = NA.ModuleSize.Height;
@@ -144,7 +144,7 @@ namespace IOGuide2.Core.Models
                 // Each module receives the ID-type modules (NonIDType excluded), the shared
                 // PowerCombinations list and every accumulator by ref, so totals flow from one
                 // module into the next in list order.
-                x.Calculate(IOConfigurators.Where(y => !y.IO.NonIDType).ToList(), PowerCombinations, PowerIsolated, ref totalWidth, ref totalHeight, ref totalLength, ref inputSize, ref outputSize, ref powerDissipation, ref totalPowerSupply, ref maxCurrentIO, ref powerCount, ref hasVariableSize, ref b2BVoltage);
+                x.Calculate(IOConfigurators.Where(y => !y.IO.NonIDType).ToList(), PowerCombinations, PowerIsolated, ref totalWidth, ref totalHeight, ref totalLength, ref inputSize, ref outputSize, ref powerDissipation, ref totalPowerSupply, ref fieldPower, ref powerCount, ref skipCheckRedundancy, ref tempControllerChannel);
             }
 
             // Runs only after every module has added to the running totals, so each configurator

@@ -28,16 +28,16 @@ namespace IOGuide2.Core.Models
 
         public override void CheckDuplicates()
         {
-            var duplicates1 = this.Categories
+            var duplicatedCategoryCodes = this.Categories
                 .GroupBy(category => category.SeriesCode)
                 .Where(categoryGroup => categoryGroup.Count() > 1)
                 .Select(categoryGroup => categoryGroup.Key);
-            if (duplicates1.Any())
-                throw new SolmetorException(ProductServiceCode.NASeriesDuplicated, duplicates1.First());
+            if (duplicatedCategoryCodes.Any())
+                throw new SolmetorException(ProductServiceCode.NASeriesDuplicated, duplicatedCategoryCodes.First());
 
-            var duplicates2 = GetDuplicatedSeries(GetAllSeries());
-            if (duplicates2.Any())
-                throw new SolmetorException(ProductServiceCode.NASeriesDuplicated, duplicates2.First());
+            var duplicatedSeriesCodes = GetDuplicatedSeries(GetAllSeries());
+            if (duplicatedSeriesCodes.Any())
+                throw new SolmetorException(ProductServiceCode.NASeriesDuplicated, duplicatedSeriesCodes.First());
         }
 
         public void ParseXml(string filePath)

@@ -653,16 +653,16 @@ namespace IOGuide2.Core.Models
 
     public override void SetCommPorts(ICommPort commPort)
     {
-      int tempControllerChannel = IO.NA.RepositoryValue.Series.TCAddressOffset;
+      int tcAddressOffset = IO.NA.RepositoryValue.Series.TCAddressOffset;
 
-      ActiveChCommInfo = commPort != null ? new ModbusCommInfo((ushort)(0x400F + tempControllerChannel), 2) : null;
+      ActiveChCommInfo = commPort != null ? new ModbusCommInfo((ushort)(0x400F + tcAddressOffset), 2) : null;
 
       // For TLC-1000-12 only (자동 튜닝 특수 명령어 처리)
-      PIDWriteCommInfo = commPort != null ? new ModbusCommInfo((ushort)(0x4180 + tempControllerChannel), 4) : null;
+      PIDWriteCommInfo = commPort != null ? new ModbusCommInfo((ushort)(0x4180 + tcAddressOffset), 4) : null;
 
       foreach (var commParam in AllCommmParameters)
       {
-        SetCommPort(commParam, commPort, tempControllerChannel);
+        SetCommPort(commParam, commPort, tcAddressOffset);
       }
     }
 

@@ -92,9 +92,9 @@ public static class PathUtility
             return false;
         }
 
-        string directorySeparator1 = $".{Path.AltDirectorySeparatorChar}";
-        string directorySeparator2 = $".{Path.DirectorySeparatorChar}";
+        string currentDirAltPrefix = $".{Path.AltDirectorySeparatorChar}";
+        string currentDirPrefix = $".{Path.DirectorySeparatorChar}";
 
-        return path.StartsWith(directorySeparator2) || path.StartsWith(directorySeparator1);
+        return path.StartsWith(currentDirPrefix) || path.StartsWith(currentDirAltPrefix);
     }
 }
