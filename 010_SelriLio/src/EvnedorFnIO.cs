@@ -178,8 +178,8 @@ namespace SelriLio
             // After the call, the characters are turned into bytes and decoded again, and the
             // result is split on NUL; str is replaced by the text before the first NUL, so its
             // length usually shrinks.
-            byte[] utf8Bytes = System.Text.Encoding.Unicode.GetBytes(str);
-            string[] spl = System.Text.Encoding.Default.GetString(utf8Bytes, 0, utf8Bytes.Length - 1).Split(new string[] { "\0" }, StringSplitOptions.None);
+            byte[] unicodeBytes = System.Text.Encoding.Unicode.GetBytes(str);
+            string[] spl = System.Text.Encoding.Default.GetString(unicodeBytes, 0, unicodeBytes.Length - 1).Split(new string[] { "\0" }, StringSplitOptions.None);
             str = spl[0].ToCharArray();
             return _result;
         }
@@ -249,10 +249,10 @@ namespace SelriLio
             Marshal.Copy(pData, str, 0, str.Length);
             Marshal.FreeHGlobal(pData);
 
-            byte[] utf8Bytes = System.Text.Encoding.Unicode.GetBytes(str);
+            byte[] unicodeBytes = System.Text.Encoding.Unicode.GetBytes(str);
             // Unlike the device overload, empty pieces are dropped here, so leading NULs are
             // skipped and str receives the first non-empty run of text.
-            string[] spl = System.Text.Encoding.Default.GetString(utf8Bytes, 0, utf8Bytes.Length - 1).Split(new string[] { "\0" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] spl = System.Text.Encoding.Default.GetString(unicodeBytes, 0, unicodeBytes.Length - 1).Split(new string[] { "\0" }, StringSplitOptions.RemoveEmptyEntries);
             str = spl[0].ToCharArray();
             return _result;
         }
