@@ -114,9 +114,7 @@ namespace SelriLio
                 // whose fields would need releasing.
                 Marshal.StructureToPtr(param, pInforData, false);
 
-                short rtn = m_CFniolibrary.FNIO_DevOpenDevice(stHandles.phsystem, pInforData, EvnedorFnIO.MODBUS_232, ref stHandles.hDevice);
-
-                return rtn;
+                return m_CFniolibrary.FNIO_DevOpenDevice(stHandles.phsystem, pInforData, EvnedorFnIO.MODBUS_232, ref stHandles.hDevice);
             }
             catch (Exception ex)
             {
