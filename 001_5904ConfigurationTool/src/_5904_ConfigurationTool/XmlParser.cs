@@ -171,13 +171,13 @@ namespace _5904_ConfigurationTool
                             {
                                 if (bitOffset.Value.Contains(':'))
                                 {
-                                    string[] _ByteOffst_Arr = bitOffset.Value.Split(':');
-                                    int[] _Inner_ByteOffst_Arr = new int[_ByteOffst_Arr.Length];
-                                    for (int i=0; i< _Inner_ByteOffst_Arr.Length; i++)
+                                    string[] _BitOffset_Arr = bitOffset.Value.Split(':');
+                                    int[] _Inner_BitOffset_Arr = new int[_BitOffset_Arr.Length];
+                                    for (int i=0; i< _Inner_BitOffset_Arr.Length; i++)
                                     {
-                                        _Inner_ByteOffst_Arr[i] = Convert.ToInt32(_ByteOffst_Arr[i], 10);
+                                        _Inner_BitOffset_Arr[i] = Convert.ToInt32(_BitOffset_Arr[i], 10);
                                     }
-                                    newdata_tmp.BitOffsetList = _Inner_ByteOffst_Arr;
+                                    newdata_tmp.BitOffsetList = _Inner_BitOffset_Arr;
                                 }
                                 else
                                 {
