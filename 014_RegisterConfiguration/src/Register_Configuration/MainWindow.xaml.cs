@@ -284,13 +284,13 @@ namespace Register_Configuration
             try
             {
                 var ByteOffset = ViewModel.AttributeInfo.ByteOffset;
-                var BitOLength = ViewModel.AttributeInfo.BitOffset;
+                var BitOffset = ViewModel.AttributeInfo.BitOffset;
                 var Length = ViewModel.AttributeInfo.Length;
 
                 var attBit = new BitArray(BitConverter.GetBytes(Index));
                 for (var i = 0; i < Length; i++)
                 {
-                    txBitArray.Set((ByteOffset * 8) + BitOLength + i, attBit[i]);
+                    txBitArray.Set((ByteOffset * 8) + BitOffset + i, attBit[i]);
                 }
 
                 return txBitArray;
