@@ -253,16 +253,16 @@ namespace Register_Configuration
                 // The library reports the size in bits; dividing by 8 gives the byte count, so 64
                 // bits means an 8-byte buffer.
                 var inputSize = Convert.ToInt16(BitConverter.ToInt32(datasize, 0) / 8);
-                var text = new byte[inputSize];
+                var inputSlotData = new byte[inputSize];
                 var txBYTE = new byte[1];
 
                 if (
-                    FNIO.DEV_GetIoParamToObject(ref handle, FNIO_IO_CMD.IO_INPUT_SLOT_DATA, ref text, ref inputSize) != 0)
+                    FNIO.DEV_GetIoParamToObject(ref handle, FNIO_IO_CMD.IO_INPUT_SLOT_DATA, ref inputSlotData, ref inputSize) != 0)
                 {
                     throw new Exception(ViewModel.Name + " Failed to read \"ACK\" value");
                 }
 
-                Array.Copy(text, InputPos, txBYTE, 0, txBYTE.Length);
+                Array.Copy(inputSlotData, InputPos, txBYTE, 0, txBYTE.Length);
                 Thread.Sleep(30);
                 var txBIT = new BitArray(txBYTE);
 
@@ -843,11 +843,11 @@ namespace Register_Configuration
                 int index = 0;
                 int key = 0;
 
-                foreach (var value in obj.EntryList.Keys)
+                foreach (var entryKey in obj.EntryList.Keys)
                 {
                     if (index == combo.SelectedIndex)
                     {
-                        key = value;
+                        key = entryKey;
                         break;
                     }
                     index++;
