@@ -161,8 +161,7 @@ namespace Register_Configuration
                 {
                     throw new Exception("Failed to get \"MODULEID\"");
                 }
-                var date = BitConverter.ToInt32(moduleID, 0).ToString("X");
-                str[0] = date;
+                str[0] = BitConverter.ToInt32(moduleID, 0).ToString("X");
 
                 // Get Module Description
                 var description = new char[255];
@@ -174,8 +173,7 @@ namespace Register_Configuration
                 }
                 // Trailing NUL padding left in the 255-char buffer is trimmed so the string ends
                 // with the text.
-                var stg = new string(description).Trim('\0');
-                str[1] = stg;
+                str[1] = new string(description).Trim('\0');
                 // Set only after every step succeeded; it also flips the button caption and locks
                 // the connection controls.
                 ViewModel.IsConnected = true;
