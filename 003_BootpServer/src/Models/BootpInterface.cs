@@ -80,7 +80,7 @@ namespace BootpServer.Models
             // nothing.
             try
             {
-                Server = new SolmetorBootpServer(IPAddress, 67);
+                Server = new SolmetorBootpServer(IPAddress, SolmetorBootpServer.BootpServerPort);
                 Server.PacketReceived += OnPacketReceived;
             }
             catch
