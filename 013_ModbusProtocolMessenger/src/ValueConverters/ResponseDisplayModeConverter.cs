@@ -37,22 +37,22 @@ namespace ModbusProtocolMessenger.ValueConverters
                 {
                     if (values[1] is DisplayMode displayMode)
                     {
-                        if (values[2] is ushort startAddress)
+                        if (values[2] is ushort trimLength)
                         {
                             if (values[3] is bool swapWord)
                             {
                                 // The offset counts bytes, not words: with 6 bytes and an offset
                                 // of 2, bytes 2 to 5 are kept; with an offset of 6 or more, "-" is
                                 // returned; an offset of 0 leaves the data as it is.
-                                if (startAddress > 0)
+                                if (trimLength > 0)
                                 {
-                                    if (startAddress >= responseData.Length)
+                                    if (trimLength >= responseData.Length)
                                     {
                                         return Empty;
                                     }
                                     else
                                     {
-                                        responseData = responseData.Skip(startAddress).ToArray();
+                                        responseData = responseData.Skip(trimLength).ToArray();
                                     }
                                 }
 
