@@ -8,7 +8,6 @@ using IOGuide2.Managers;
 using IOGuide2.Models;
 using IOGuide2.Services;
 using IOGuide2.Utilities;
-using Newtonsoft.Json.Linq;
 
 namespace IOGuide2.Managers;
 
@@ -243,7 +242,7 @@ internal class ClipboardManager : SingletonBase<ClipboardManager>
     {
         if (TempControllerCopyValue != null)
         {
-            using var reader = ((JToken)TempControllerCopyValue.Value).CreateReader();
+            using var reader = TempControllerCopyValue.Value.CreateReader();
             JsonParserUtility.PopulateObject(component, reader);
         }
     }

@@ -114,7 +114,7 @@ namespace IOGuide2.Services
         {
             var autoUpdaterCommandLine = GetDefaultAutoUpdaterCommandLine(versionManifest);
 
-            var result = new Process
+            return new Process
             {
                 StartInfo = {
                     FileName = fileName,
@@ -123,8 +123,6 @@ namespace IOGuide2.Services
                     Verb = "runas",
                 }
             };
-
-            return result;
         }
     }
 }

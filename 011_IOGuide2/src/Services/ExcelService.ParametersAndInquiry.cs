@@ -14,7 +14,7 @@ namespace IOGuide2.Services
         protected override void ParametersPage(Microsoft.Office.Interop.Excel.Workbook workbook, int index, SolmetorNA na)
         {
             string worksheetName = GetParametersHeader(index);
-            var worksheet = AddWorksheet(workbook, worksheetName) as Microsoft.Office.Interop.Excel.Worksheet;
+            var worksheet = AddWorksheet(workbook, worksheetName);
 
             worksheet.Columns[4].HorizontalAlignment = Microsoft.Office.Interop.Excel.XlHAlign.xlHAlignLeft;
             worksheet.Range[worksheet.Cells[2, 1], worksheet.Cells[2, 3]].Merge();
@@ -36,7 +36,7 @@ namespace IOGuide2.Services
         protected override void InquiryPage(Microsoft.Office.Interop.Excel.Workbook workbook, int index, SolmetorNA na)
         {
             string worksheetName = GetInquiryHeader(index);
-            var worksheet = AddWorksheet(workbook, worksheetName) as Microsoft.Office.Interop.Excel.Worksheet;
+            var worksheet = AddWorksheet(workbook, worksheetName);
 
             worksheet.Columns[1].HorizontalAlignment = Microsoft.Office.Interop.Excel.XlHAlign.xlHAlignCenter;
             worksheet.Columns[2].HorizontalAlignment = Microsoft.Office.Interop.Excel.XlHAlign.xlHAlignCenter;

@@ -88,26 +88,22 @@ namespace IOGuide2.ViewModel
         {
             var serialSetting = GetScanSerialSetting();
             var scanNodeRange = new NodeRange(MinNodeAddress, MaxNodeAddress);
-            var serialCommBus = new RTUCommBus(scanNodeRange, serialSetting)
+            return new RTUCommBus(scanNodeRange, serialSetting)
             {
                 ComPort = comPort,
                 NodeAddress = nodeAddress
             };
-
-            return serialCommBus;
         }
 
         private SerialSetting GetScanSerialSetting()
         {
-            var serialSetting = new SerialSetting()
+            return new SerialSetting()
             {
                 BaudRate = BaudRate,
                 DataBits = DataBits,
                 Parity = Parity,
                 StopBits = StopBits
             };
-
-            return serialSetting;
         }
     }
 }

@@ -171,9 +171,8 @@ namespace IOGuide2.ViewModel.ViewModels
             {
                 SingletonBase<CommMgr>.This.AllocateCommPorts(project.NAList);
 
-                var result = SingletonBase<AppManager>.This.OpenOnlineComparisonSplashWindow(project, 
+                return SingletonBase<AppManager>.This.OpenOnlineComparisonSplashWindow(project, 
                                                                                              compareOptions);
-                return result;
             }
             catch (Exception ex)
             {
@@ -192,9 +191,8 @@ namespace IOGuide2.ViewModel.ViewModels
             {
                 na.SetCommPort(SingletonBase<CommMgr>.This.AllocateCommPort(na.CommBus));
 
-                var result = SingletonBase<AppManager>.This.OpenOnlineComparisonSplashWindow(na, 
+                return SingletonBase<AppManager>.This.OpenOnlineComparisonSplashWindow(na, 
                                                                                              compareOptions);
-                return result;
             }
             catch (Exception ex)
             {
