@@ -64,7 +64,7 @@ namespace IOGuide2.Bootstrappers
 
         public override nint WndProc(nint hWnd, int msg, nint wParam, nint lParam, ref bool handled)
         {
-            if (msg == 0x004A/* WM_COPYDATA */)
+            if (msg == Win32Utility.WM_COPYDATA)
             {
                 try
                 {

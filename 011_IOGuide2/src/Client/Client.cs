@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using Common.SolmetorParam.Clients;
+using IOGuide2.Core.Configs;
 
 namespace IOGuide2.Models;
 
@@ -17,11 +18,11 @@ public abstract class Client : IClient
     /// <inheritdoc />
     public SemaphoreSlim Semaphore { get; } = new(1, 1);
     /// <inheritdoc />
-    public int CommTimeout { get; set; } = 500;
+    public int CommTimeout { get; set; } = NetworkConfig.COMM_TIMEOUT;
     /// <inheritdoc />
-    public int ConnectTimeout { get; set; } = 3000;
+    public int ConnectTimeout { get; set; } = NetworkConfig.CLIENT_CONNECT_TIMEOUT;
     /// <inheritdoc />
-    public int ConnectCheckInterval { get; set; } = 1000;
+    public int ConnectCheckInterval { get; set; } = NetworkConfig.CONN_CHECK_INTERVAL;
 
     /// <summary>
     /// 再接続の遅延。

@@ -1,5 +1,6 @@
 using IOGuide2.AppResources;
 using IOGuide2.Core;
+using IOGuide2.Core.Configs;
 using IOGuide2.Core.Extensions;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Models;
@@ -841,7 +842,7 @@ namespace IOGuide2.Managers
 
             if (scanOption.HasFlag(ScanOptions.TCP))
             {
-                scanResult.Add(new TcpScanInterface(3000, 6012, 8000));
+                scanResult.Add(new TcpScanInterface(NetworkConfig.TCP_SCAN_TIME, NetworkConfig.SOLMETOR_UDP_LOCAL_PORT, NetworkConfig.SOLMETOR_UDP_REMOTE_PORT));
             }
 
             if (scanOption.HasFlag(ScanOptions.Serial))

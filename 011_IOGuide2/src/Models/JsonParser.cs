@@ -17,7 +17,7 @@ namespace IOGuide2.Models
         public override Project ReadJson(JsonReader reader, Type objectType, Project existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
             var jObj = JObject.Load(reader);
-            var monitoringInterval = jObj.GetValue<int>("MonitoringInterval", 500);
+            var monitoringInterval = jObj.GetValue<int>("MonitoringInterval", MonitoringIntervalProperty.DefaultValue);
             var powerModuleConfigurationValidation = jObj.GetValue<bool>("PowerModuleConfigurationValidation", true);
 
             var retProject = new Project()

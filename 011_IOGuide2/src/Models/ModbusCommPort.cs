@@ -10,6 +10,7 @@ using Common.SolmetorParam.Clients;
 using Common.SolmetorParam.CommInfos;
 using Common.SolmetorParam.Ports;
 using Common.SolmetorParam.Utilities;
+using IOGuide2.Core.Configs;
 using IOGuide2.Core.Models;
 using IOGuide2.Core.Utilities;
 using System;
@@ -84,7 +85,7 @@ namespace IOGuide2.Models
                         () => InternalReadAsync(separatedCommInfo, cancellationToken),
                         ShouldNotRetryOnModbusException,
                         cancellationToken,
-                        3);
+                        NetworkConfig.COMM_RETRY);
                     // The chunk's reply is copied to its own offset in the result. This expects
                     // the reply to hold at least length bytes.
                     Buffer.BlockCopy(readData, 0, _recvBuff, offset, length);
@@ -131,7 +132,7 @@ namespace IOGuide2.Models
                         () => InternalWriteAsync(separatedCommInfo, buff, cancellationToken),
                         ShouldNotRetryOnModbusException,
                         cancellationToken,
-                        3);
+                        NetworkConfig.COMM_RETRY);
                     // A chunk whose response carries no data adds nothing. If no chunk returned
                     // data, the whole call returns null rather than an empty array.
                     if (resultData is not null)

@@ -1,3 +1,4 @@
+using IOGuide2.Core.Configs;
 using IOGuide2.Core.Managers;
 using IOGuide2.Core.Models;
 using IOGuide2.Services;
@@ -18,7 +19,7 @@ namespace IOGuide2.Models
         public int RemotePort { get; }
         
 
-        public TcpScanInterface(int scanTime = 3000, int localPort = 6012, int remotePort = 8000) : base(LanguageManager.This.UI["Model.ScanOptions.TCP"])
+        public TcpScanInterface(int scanTime = NetworkConfig.TCP_SCAN_TIME, int localPort = NetworkConfig.SOLMETOR_UDP_LOCAL_PORT, int remotePort = NetworkConfig.SOLMETOR_UDP_REMOTE_PORT) : base(LanguageManager.This.UI["Model.ScanOptions.TCP"])
         {
             ScanTime = scanTime;
             LocalPort = localPort;

@@ -55,9 +55,9 @@ namespace IOGuide2.Services
 
             worksheet_index.Columns.AutoFit();
             //MEMO: モジュール名欄の幅は固定
-            worksheet_index.Columns[1].ColumnWidth = 2;
-            worksheet_index.Columns[2].ColumnWidth = 2;
-            worksheet_index.Columns[3].ColumnWidth = 2;
+            worksheet_index.Columns[1].ColumnWidth = COLUMN_INDENT_WIDTH;
+            worksheet_index.Columns[2].ColumnWidth = COLUMN_INDENT_WIDTH;
+            worksheet_index.Columns[3].ColumnWidth = COLUMN_INDENT_WIDTH;
             worksheet_index.Columns[4].ColumnWidth = NAME_COLUMN_WIDTH;
 
             AddWorksheetHeader(worksheet_index, index_header);

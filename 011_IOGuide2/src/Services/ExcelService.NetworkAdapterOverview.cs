@@ -60,7 +60,7 @@ namespace IOGuide2.Services
             }
 
             worksheet.Columns.AutoFit();
-            worksheet.Columns[1].ColumnWidth = 2;
+            worksheet.Columns[1].ColumnWidth = COLUMN_INDENT_WIDTH;
             worksheet.Columns[2].ColumnWidth = NAME_COLUMN_WIDTH;
 
             AddWorksheetHeader(worksheet, networkAdapterHeader);

@@ -25,8 +25,8 @@ namespace IOGuide2.Services
             int rowIndex = 3;
             AddParameterNARow(worksheet.Cells, na, ref rowIndex);
             worksheet.Columns.AutoFit();
-            worksheet.Columns[1].ColumnWidth = 2;
-            worksheet.Columns[2].ColumnWidth = 2;
+            worksheet.Columns[1].ColumnWidth = COLUMN_INDENT_WIDTH;
+            worksheet.Columns[2].ColumnWidth = COLUMN_INDENT_WIDTH;
             worksheet.Columns[3].ColumnWidth = NAME_COLUMN_WIDTH;
             worksheet.Columns[4].ColumnWidth = NAME_COLUMN_WIDTH;
 
