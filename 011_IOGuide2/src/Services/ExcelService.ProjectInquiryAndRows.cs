@@ -53,7 +53,7 @@ namespace IOGuide2.Services
         private void SetColumnHeaderStyle(Range range)
         {
             range.Font.Bold = true;
-            range.EntireRow.RowHeight = WM_QUIT;
+            range.EntireRow.RowHeight = COLUMN_HEADER_HEIGHT;
             range.Interior.Color = COLUMN_HEADER_COLOR;
             range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
         }

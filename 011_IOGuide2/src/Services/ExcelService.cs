@@ -24,6 +24,7 @@ namespace IOGuide2.Services
         public const int DESC_COLUMN_WIDTH = 70;
         public const int COLUMN_INDENT_WIDTH = 2;
         public const int COLUMN_HEADER_COLOR = 0x80FFFF;
+        public const int COLUMN_HEADER_HEIGHT = 18;
         #endregion
 
         [DllImport("User32.Dll", EntryPoint = "PostMessage")]
