@@ -422,12 +422,12 @@ namespace IOGuide2.Managers
                     data = await commPort.ReadAsync(MODBUSCommInfo.GetIOCommInfo(i, 0x2017, 4), cancelToken);
 
                     // UI情報
-                    var ioInputStartNo = (ushort)((ToInt32(data, 0) >> 16 & 0xff) << 8 | (ToInt32(data, 0) & 0xff));
+                    var ioRevision = (ushort)((ToInt32(data, 0) >> 16 & 0xff) << 8 | (ToInt32(data, 0) & 0xff));
 
                     // デバイス情報
                     var ioDevice = _productService.IORepository.GetByDeviceID(ioProductCode, naDevice?.NASeriesCategory);
 
-                    naScanedItem.IOList.Add(new IOScanItem(ioProductCode, ioInputStartNo, ioDevice));
+                    naScanedItem.IOList.Add(new IOScanItem(ioProductCode, ioRevision, ioDevice));
                 }
 
                 return naScanedItem;

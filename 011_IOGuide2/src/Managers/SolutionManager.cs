@@ -552,10 +552,10 @@ namespace IOGuide2.Managers
                     return;
                 }
 
-                int num = list.IndexOf(target);
-                if (num >= 1)
+                int index = list.IndexOf(target);
+                if (index >= 1)
                 {
-                    list.Move(num, num - 1);
+                    list.Move(index, index - 1);
                 }
             }
         }
@@ -569,10 +569,10 @@ namespace IOGuide2.Managers
                     return;
                 }
 
-                int num = list.IndexOf(target);
-                if (list.Count > num + 1)
+                int index = list.IndexOf(target);
+                if (list.Count > index + 1)
                 {
-                    list.Move(num, num + 1);
+                    list.Move(index, index + 1);
                 }
             }
         }
@@ -976,9 +976,9 @@ namespace IOGuide2.Managers
 
         public List<InquiryItem> GetInquiryItems(Project project)
         {
-            var list1 = project.NAList.GroupBy(na => na.ModelName).Select(c => new InquiryItem(c.Key, c.Count(), c.OrderByDescending(x => x.FirmwareVersion).First().Description));
-            var list2 = project.NAList.SelectMany(na => na.IOExpansionSlot, (na, io) => new { na, io }).GroupBy(c => c.io.ModelName, c => c.io).Select(c => new InquiryItem(c.Key, c.Count(), c.OrderByDescending(x => x.FirmwareVersion).First().Description));
-            return list1.Concat(list2).OrderBy(x => x.ModelName).ToList();
+            var naInquiryItems = project.NAList.GroupBy(na => na.ModelName).Select(c => new InquiryItem(c.Key, c.Count(), c.OrderByDescending(x => x.FirmwareVersion).First().Description));
+            var ioInquiryItems = project.NAList.SelectMany(na => na.IOExpansionSlot, (na, io) => new { na, io }).GroupBy(c => c.io.ModelName, c => c.io).Select(c => new InquiryItem(c.Key, c.Count(), c.OrderByDescending(x => x.FirmwareVersion).First().Description));
+            return naInquiryItems.Concat(ioInquiryItems).OrderBy(x => x.ModelName).ToList();
         }
 
         public bool IsAnyProjectCommunicating()

@@ -23,9 +23,9 @@ namespace IOGuide2.Models
         public List<IScanItem> GetAllScanItems()
         {
             var items = new List<IScanItem>();
-            foreach (var netInfo in this)
+            foreach (var scanInterface in this)
             {
-                foreach (var scanner in netInfo.Scanners)
+                foreach (var scanner in scanInterface.Scanners)
                 {
                     // The typed foreach casts each entry. Any entry of ScannedNAList that is not
                     // an NAScanItem throws InvalidCastException.

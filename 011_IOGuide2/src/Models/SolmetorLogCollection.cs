@@ -63,9 +63,9 @@ namespace IOGuide2.Models
 
         public void Add(Exception ex)
         {
-            if (ex is SolmetorException cvse)
+            if (ex is SolmetorException solmetorException)
             {
-                Add(cvse.MessageCode, cvse.InnerException, cvse.Parameters);
+                Add(solmetorException.MessageCode, solmetorException.InnerException, solmetorException.Parameters);
             }
             else if (ex is SolmetorParamException cpe)
             {
@@ -129,9 +129,9 @@ namespace IOGuide2.Models
 
         public static string GetExceptionMessage(Exception ex)
         {
-            if (ex is SolmetorException cvse)
+            if (ex is SolmetorException solmetorException)
             {
-                return GetMessage(cvse.MessageCode, cvse.Parameters);
+                return GetMessage(solmetorException.MessageCode, solmetorException.Parameters);
             }
             else if (ex is SolmetorParamException cpe)
             {

@@ -26,11 +26,11 @@ internal class TempControllerComponentParser : JsonConverter<TempControllerCompo
         // AutoTuningSettings
         if (jobj["AutoTuningSettings"] is JObject autoTuningSettingsJObj)
         {
-            Expression<Func<ICommParam>> setpointPropertyAccessor = () => existingValue!.TuningPIDParam;
+            Expression<Func<ICommParam>> tuningPIDPropertyAccessor = () => existingValue!.TuningPIDParam;
             Expression<Func<ICommParam>> tuningPointPropertyAccessor = () => existingValue!.TuningPointParam;
 
             // Deserialize into existing instance.
-            JsonParserUtility.ReadCommParamValue(autoTuningSettingsJObj, serializer, setpointPropertyAccessor);
+            JsonParserUtility.ReadCommParamValue(autoTuningSettingsJObj, serializer, tuningPIDPropertyAccessor);
             JsonParserUtility.ReadCommParamValue(autoTuningSettingsJObj, serializer, tuningPointPropertyAccessor);
         }
 
@@ -125,10 +125,10 @@ internal class TempControllerComponentParser : JsonConverter<TempControllerCompo
         writer.WritePropertyName("AutoTuningSettings");
         writer.WriteStartObject();
         {
-            Expression<Func<ICommParam>> setpointPropertyAccessor = () => value!.TuningPIDParam;
+            Expression<Func<ICommParam>> tuningPIDPropertyAccessor = () => value!.TuningPIDParam;
             Expression<Func<ICommParam>> tuningPointPropertyAccessor = () => value!.TuningPointParam;
 
-            JsonParserUtility.WriteCommParamValue(writer, serializer, setpointPropertyAccessor);
+            JsonParserUtility.WriteCommParamValue(writer, serializer, tuningPIDPropertyAccessor);
             JsonParserUtility.WriteCommParamValue(writer, serializer, tuningPointPropertyAccessor);
         }
         writer.WriteEndObject();

@@ -70,9 +70,9 @@ public class ImageService : ILoadableService, IImageService
         }
         DispatcherUtility.Invoke(() =>
         {
-          var bitmap2 = new BitmapImage(new Uri(path));
-          bitmap2.Freeze();
-          dictionary.Add(module.Image, bitmap2);
+          var bitmap = new BitmapImage(new Uri(path));
+          bitmap.Freeze();
+          dictionary.Add(module.Image, bitmap);
         }, DispatcherPriority.Send);
       }
       catch (Exception e)

@@ -68,8 +68,8 @@ namespace IOGuide2.Services
 
             if (File.Exists (path))
             {
-               var obj1 = Newtonsoft.Json.Linq.JToken.Parse (File.ReadAllText (path));
-               if (Newtonsoft.Json.Linq.JToken.DeepEquals (obj1, jToken))
+               var savedToken = Newtonsoft.Json.Linq.JToken.Parse (File.ReadAllText (path));
+               if (Newtonsoft.Json.Linq.JToken.DeepEquals (savedToken, jToken))
                {
                   Save = false;
                }

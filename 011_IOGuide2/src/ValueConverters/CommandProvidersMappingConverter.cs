@@ -13,11 +13,11 @@ namespace IOGuide2.ValueConverters
         {
             object value = values[0];
 
-            if (value is ICommParam iface)
+            if (value is ICommParam commParam)
             {
                 if (values[1] is IEnumerable<ICommCommandProvider> providers)
                 {
-                    return providers.FirstOrDefault(x => x.CommParam == iface);
+                    return providers.FirstOrDefault(x => x.CommParam == commParam);
                 }
             }
 

@@ -81,8 +81,8 @@ namespace IOGuide2.ViewModel
 
             if (module != null)
             {
-                var sender = new SelectionSyncMessage(this, module);
-                Messenger.Default.Send<SelectionSyncMessage, ProjectExplorerViewModel>(sender);
+                var message = new SelectionSyncMessage(this, module);
+                Messenger.Default.Send<SelectionSyncMessage, ProjectExplorerViewModel>(message);
             }
         }
 

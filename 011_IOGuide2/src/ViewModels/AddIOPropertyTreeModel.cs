@@ -22,9 +22,9 @@ public class AddIOPropertyTreeModel : IOPropertyTreeModel
         try
         {
             var targetNode = NATreeViewNode.IOList.FirstOrDefault(x => x.Module == io);
-            if (targetNode is not null && io.RepositoryValue.FirmwareVersions.TryGetValue(firmwareVersion, out var version))
+            if (targetNode is not null && io.RepositoryValue.FirmwareVersions.TryGetValue(firmwareVersion, out var versionIO))
             {
-                var newModule = version.Clone();
+                var newModule = versionIO.Clone();
                 var index = NATreeViewNode.IOList.IndexOf(targetNode);
                 NATreeViewNode.IOList.RemoveAt(index);
                 NATreeViewNode.IOList.Insert(index, new IOTreeViewNode(newModule, false));

@@ -269,10 +269,10 @@ namespace IOGuide2.View.Controls
                     {
                         if (node.Tag is ByteCommParam byteCommParam)
                         {
-                            if (byteCommParam.ProjectValueConverter is ASCIIConverter evenCommValueConverter)
+                            if (byteCommParam.ProjectValueConverter is ASCIIConverter asciiConverter)
                             {
                                 textBox.Text = 
-                                   evenCommValueConverter.HexConvert(byteCommParam, byteCommParam.ProjectRawValue, Marshal.SizeOf(byteCommParam.ProjectRawValue.GetType()));
+                                   asciiConverter.HexConvert(byteCommParam, byteCommParam.ProjectRawValue, Marshal.SizeOf(byteCommParam.ProjectRawValue.GetType()));
                             }
                         }
                     }

@@ -234,9 +234,9 @@ namespace IOGuide2.ViewModel.ViewModels
                 if (!result) return;
             }
 
-            var NA = TargetNA.IOExpansionSlot.Select(io => io).ToArray();
-            var New = TargetNANode.IOList.Select(node => node.Module).ToArray();
-            var isEqual = NA.SequenceEqual(New);
+            var currentIOs = TargetNA.IOExpansionSlot.Select(io => io).ToArray();
+            var newIOs = TargetNANode.IOList.Select(node => node.Module).ToArray();
+            var isEqual = currentIOs.SequenceEqual(newIOs);
 
             if (!isEqual)
             {
@@ -299,9 +299,9 @@ namespace IOGuide2.ViewModel.ViewModels
 
         private void OnPropertyExecuted(object obj)
         {
-            if (obj is ITreeViewNode pinNode)
+            if (obj is ITreeViewNode treeViewNode)
             {
-                OnPropertyExecuted(pinNode.Module);
+                OnPropertyExecuted(treeViewNode.Module);
             }
             else if (obj is Common.Controls.TreeGridControl.TreeNode treeNode)
             {
@@ -313,8 +313,8 @@ namespace IOGuide2.ViewModel.ViewModels
             }
             else if (obj is SolmetorIO solmetorIO)
             {
-                var treeTree = new AddIOPropertyTreeModel(TargetNANode, solmetorIO, isVersionEditable: true, isPropertiesEditable: true);
-                var result = SingletonBase<AppManager>.This.OpenPropertyWindow(treeTree);
+                var treeModel = new AddIOPropertyTreeModel(TargetNANode, solmetorIO, isVersionEditable: true, isPropertiesEditable: true);
+                var result = SingletonBase<AppManager>.This.OpenPropertyWindow(treeModel);
                 if (result is true)
                 {
                     TargetNANode.IOList.UpdateConfigurator();

@@ -477,17 +477,17 @@ namespace IOGuide2.ViewModel.ViewModels
 
             var naList = new List<SolmetorNA>();
 
-            foreach (var ipolNA in scannedNAItems)
+            foreach (var scannedNAItem in scannedNAItems)
             {
-                if (ipolNA.RepositoryValue != null)
+                if (scannedNAItem.RepositoryValue != null)
                 {
                     try
                     {
-                        naList.Add(CopyConfiguration(ipolNA));
+                        naList.Add(CopyConfiguration(scannedNAItem));
                     }
                     catch (Exception ex)
                     {
-                        SingletonBase<LogService>.This.AddLogWithException(AutoScanCode.CopyConfigurationFailed, ex, ipolNA.Name);
+                        SingletonBase<LogService>.This.AddLogWithException(AutoScanCode.CopyConfigurationFailed, ex, scannedNAItem.Name);
                     }
                 }
             }

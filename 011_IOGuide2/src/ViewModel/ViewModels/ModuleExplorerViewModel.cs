@@ -162,9 +162,9 @@ namespace IOGuide2.ViewModel.ViewModels
             {
                 return m.SearchModule(SearchText, CaseSensitive);
             }
-            else if (obj is ISeries c)
+            else if (obj is ISeries series)
             {
-                return c.SearchSeries(SearchText, CaseSensitive);
+                return series.SearchSeries(SearchText, CaseSensitive);
             }
             else if (obj is ISeriesCategory cat)
             {

@@ -216,10 +216,10 @@ namespace IOGuide2.ViewModel.ViewModels
         {
             if (obj is SolmetorNA na)
             {
-                var isSync = AppManager.This.OpenScopeSettingWindow(LanguageManager.This.UI["View.Parameter.ToolBar.CopyOnlineValue.Header"], na);
-                if (isSync.HasValue)
+                var withIO = AppManager.This.OpenScopeSettingWindow(LanguageManager.This.UI["View.Parameter.ToolBar.CopyOnlineValue.Header"], na);
+                if (withIO.HasValue)
                 {
-                    AppManager.This.OpenParameterCopyOnlineValueSplashWindow(na, isSync.Value);
+                    AppManager.This.OpenParameterCopyOnlineValueSplashWindow(na, withIO.Value);
                 }
             }
             else if (obj is SolmetorIO io)

@@ -96,10 +96,10 @@ namespace IOGuide2.ViewModel.ViewModels
         {
             if (message.Sender != this)
             {
-                if (message.Item is ISolmetorModel c)
+                if (message.Item is ISolmetorModel model)
                 {
                     _notifySelectionSync = false;
-                    c.IsSelected = true;
+                    model.IsSelected = true;
                     _notifySelectionSync = true;
                 }
             }
@@ -109,10 +109,10 @@ namespace IOGuide2.ViewModel.ViewModels
         {
             if (message.Sender != this)
             {
-                if (message.Item is ISolmetorModel c)
+                if (message.Item is ISolmetorModel model)
                 {
                     _notifySelectedItemUpdate = false;
-                    c.IsSelected = true;
+                    model.IsSelected = true;
                     _notifySelectedItemUpdate = true;
                 }
             }

@@ -27,7 +27,7 @@ using Comm = IOGuide2.Core.Models.TempControllerComponent;
 
 namespace IOGuide2.ViewModel.ViewModels
 {
-    using Commands = IOGuide2.Core.Models.TempControllerComponentCode;
+    using TempControllerCode = IOGuide2.Core.Models.TempControllerComponentCode;
 
     [ManualHyperlink("ko-KR", "온도 제어기 컴포넌트")]
     [ManualHyperlink("en-US", "Temp-Controller Component")]
@@ -628,12 +628,12 @@ namespace IOGuide2.ViewModel.ViewModels
                             break;
 
                         default:
-                            throw new SolmetorException(Commands.NotSupportedExtension, Path.GetExtension(filePath).ToLower());
+                            throw new SolmetorException(TempControllerCode.NotSupportedExtension, Path.GetExtension(filePath).ToLower());
                     }
 
                     SingletonBase<SolutionManager>.This.RecentTempControllerFiles.Insert(0, new RecentFile(filePath));
 
-                    AddLogWithMessageBox(Commands.FileOpened, filePath);
+                    AddLogWithMessageBox(TempControllerCode.FileOpened, filePath);
                 }
             }
             catch (OperationCanceledException)
@@ -646,7 +646,7 @@ namespace IOGuide2.ViewModel.ViewModels
                     SingletonBase<SolutionManager>.This.RecentTempControllerFiles.Remove(filePath);
                 }
 
-                var criticalException = new SolmetorException(ex, Commands.FileOpenFailed, filePath);
+                var criticalException = new SolmetorException(ex, TempControllerCode.FileOpenFailed, filePath);
                 ExceptionHandler(criticalException);
             }
         }
@@ -673,7 +673,7 @@ namespace IOGuide2.ViewModel.ViewModels
                         break;
 
                     default:
-                        throw new SolmetorException(Commands.NotSupportedExtension, Path.GetExtension(savePath).ToLower());
+                        throw new SolmetorException(TempControllerCode.NotSupportedExtension, Path.GetExtension(savePath).ToLower());
                 }
 
                 EnsureFileDirectoryExists(savePath);
@@ -681,11 +681,11 @@ namespace IOGuide2.ViewModel.ViewModels
 
                 SingletonBase<SolutionManager>.This.RecentTempControllerFiles.Insert(0, new RecentFile(savePath));
 
-                AddLogWithMessageBox(Commands.FileSaved, savePath);
+                AddLogWithMessageBox(TempControllerCode.FileSaved, savePath);
             }
             catch (Exception ex)
             {
-                var criticalException = new SolmetorException(ex, Commands.FileSaveFailed, savePath);
+                var criticalException = new SolmetorException(ex, TempControllerCode.FileSaveFailed, savePath);
                 ExceptionHandler(criticalException);
             }
         }
@@ -766,7 +766,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
             catch (Exception ex)
             {
-                throw new SolmetorException(ex, Commands.CriticalError);
+                throw new SolmetorException(ex, TempControllerCode.CriticalError);
             }
             finally
             {
@@ -804,7 +804,7 @@ namespace IOGuide2.ViewModel.ViewModels
                 {
                     await PullOnlineValuesAllChannelsParameterAsync(CancellationToken);
 
-                    LogCollection.Add(Commands.ReadAllChannelsCompleted);
+                    LogCollection.Add(TempControllerCode.ReadAllChannelsCompleted);
                     SaveFile(savePath);
                 });
             }
@@ -865,7 +865,7 @@ namespace IOGuide2.ViewModel.ViewModels
                 await ActionAsync(async () =>
                 {
                     await WriteAllChannelsParameterAsync(CancellationToken);
-                    AddLogWithMessageBox(Commands.WriteAllChannelsCompleted);
+                    AddLogWithMessageBox(TempControllerCode.WriteAllChannelsCompleted);
                 });
             }
             catch (Exception ex)
@@ -903,7 +903,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
             catch (Exception ex)
             {
-                throw new SolmetorException(ex, Commands.ReadAllChannelsFailed);
+                throw new SolmetorException(ex, TempControllerCode.ReadAllChannelsFailed);
             }
         }
 
@@ -924,7 +924,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
             catch (Exception ex)
             {
-                throw new SolmetorException(ex, Commands.WriteAllChannelsFailed);
+                throw new SolmetorException(ex, TempControllerCode.WriteAllChannelsFailed);
             }
         }
         #endregion
@@ -1183,7 +1183,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
             catch (Exception ex)
             {
-                var criticalException = new SolmetorException(ex, Commands.MonitoringAborted);
+                var criticalException = new SolmetorException(ex, TempControllerCode.MonitoringAborted);
                 ExceptionHandler(criticalException);
             }
         }
@@ -1301,13 +1301,13 @@ namespace IOGuide2.ViewModel.ViewModels
                     if (completed)
                     {
                         AutoTuningMessage = SingletonBase<LanguageManager>.This.UI["Component.TempController.Text.Completed"];
-                        AddLogWithMessageBox(Commands.AutoTuningCompleted);
+                        AddLogWithMessageBox(TempControllerCode.AutoTuningCompleted);
                     }
                 }
             }
             catch (Exception ex)
             {
-                var criticalException = new SolmetorException(ex, Commands.AutoTuningAborted);
+                var criticalException = new SolmetorException(ex, TempControllerCode.AutoTuningAborted);
                 ExceptionHandler(criticalException);
             }
         }
@@ -1528,7 +1528,7 @@ namespace IOGuide2.ViewModel.ViewModels
         private void OnCopyExecuted()
         {
             SingletonBase<ClipboardManager>.This.CopyTempController(Component);
-            LogCollection.Add(Commands.Copied);
+            LogCollection.Add(TempControllerCode.Copied);
             NotifyCanExecuteChangedAllCommands();
         }
 
@@ -1540,7 +1540,7 @@ namespace IOGuide2.ViewModel.ViewModels
             }
 
             SingletonBase<ClipboardManager>.This.PasteTempController(Component);
-            LogCollection.Add(Commands.Pasted);
+            LogCollection.Add(TempControllerCode.Pasted);
         }
 
         #endregion
@@ -1613,7 +1613,7 @@ namespace IOGuide2.ViewModel.ViewModels
             return IsEditable && !IsCommunicating;
         }
 
-        private bool CanExecuteRunAutoTuning(bool? c)
+        private bool CanExecuteRunAutoTuning(bool? isAlreadyRunning)
         {
             return IsEditable && !IsAutoTuning && !IsLocked && !IsCommunicating;
         }
