@@ -378,8 +378,6 @@ namespace IOGuide2.Managers
             finally
             {
                 // 比較終了したら編集中フラグを落とす。
-                // NullReferenceExceptionがスローされている報告があったので
-                // nullチェック追加
                 na?.SetParameterOffline();
             }
         }
