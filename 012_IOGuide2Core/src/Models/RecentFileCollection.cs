@@ -22,12 +22,14 @@ public class RecentFileCollection : ObservableCollection<RecentFile>
     protected override void InsertItem(int index, RecentFile item)
     {
         RecentFile? existing = this.FirstOrDefault(x => string.Compare(x.FilePath, item.FilePath, true) == 0);
-        if (existing != null && IndexOf(existing) < index)
+        if (existing != null)
         {
-            --index;
+            if (IndexOf(existing) < index)
+            {
+                --index;
+            }
+            base.Remove(existing);
         }
-
-        Remove(item.FilePath);
 
         base.InsertItem(index, item);
 
