@@ -248,7 +248,7 @@ namespace IOGuide2.Managers
             }
         }
 
-        public void SaveProject(Project project, string path)
+        public bool SaveProject(Project project, string path)
         {
             try
             {
@@ -260,6 +260,7 @@ namespace IOGuide2.Managers
                     project.Update(path, json);
                     UpdateRecentFiles(path);
                     SingletonBase<LogService>.This.AddLog(SolutionManagerCode.ProjectSaved, project.Name, path);
+                    return true;
                 }
                 catch (Exception exp)
                 {
@@ -270,6 +271,7 @@ namespace IOGuide2.Managers
             {
                 SingletonBase<LogService>.This.AddLog(exp, false);
                 MessageBoxUtility.Show(exp, MessageBoxButton.OK);
+                return false;
             }
         }
 
@@ -411,8 +413,7 @@ namespace IOGuide2.Managers
 
             foreach (Project project in saveProjects)
             {
-                SaveProject(project, project.FilePath);
-                if (HasUnsavedChanges(project))
+                if (!SaveProject(project, project.FilePath))
                 {
                     return false;
                 }
@@ -440,8 +441,7 @@ namespace IOGuide2.Managers
                     }
                     else if (result is MessageBoxResult.Yes)
                     {
-                        SaveProject(project, project.FilePath);
-                        if (HasUnsavedChanges(project))
+                        if (!SaveProject(project, project.FilePath))
                         {
                             return false;
                         }
