@@ -523,10 +523,9 @@ namespace _5904_ConfigurationTool
                         // 데이터 크기에 맞게 Array를 생성
                         if (DataLength > 1)
                         {
-                            // Example with DataLength 2 and LOW: "A" gets full "000" and the loop
-                            // runs once, giving "000A" and bytes 00 0A. Outside LOW, "A" becomes
-                            // "0A", full is "00", and "0A00" gives 0A 00. With LOW, "5A" gets full
-                            // "00" and becomes "005A".
+                            // Example with DataLength 2: "A" becomes "0A" and full is "00"; the
+                            // loop runs once, giving "000A" (bytes 00 0A) with LOW and "0A00"
+                            // (0A 00) outside it. "5A" likewise becomes "005A" or "5A00".
                             string full = string.Empty;
                             // 1자리의 크기
                             if (value.Length < 2)
@@ -534,7 +533,8 @@ namespace _5904_ConfigurationTool
                                 // 0x5A -> 005A  
                                 if (ViewModel.MethodValue == POINTVALUE.LOW)
                                 {
-                                    full = "00" + "0";
+                                    value = "0" + value;
+                                    full = "00";
                                 }
                                 // 0x5A -> A500
                                 else
@@ -545,10 +545,7 @@ namespace _5904_ConfigurationTool
                             }
                             else
                             {
-                                if (ViewModel.MethodValue == POINTVALUE.LOW)
-                                {
-                                    full = "00";
-                                }
+                                full = "00";
                             }
 
                             // 전체 계산
