@@ -116,7 +116,8 @@ namespace SelriLio {
                 // The reply comes from the direction's vendor-parameter command into a buffer of
                 // the same length as the request, with m_IO_Size as its byte count.
                 FNIO_IO_CMD m_ReadSizeCMD = IsOutput ? FNIO_IO_CMD.IO_OUTPUT_MODULE_VENDER_PARAMETER : FNIO_IO_CMD.IO_INPUT_MODULE_VENDER_PARAMETER;
-                var retWrite = this.Main.FNIO.DEV_GetIoParamToObject(ref m_handle, m_ReadSizeCMD, ref m_wBuffer, ref m_IO_Size); // reads value in output module
+                if (this.Main.FNIO.DEV_GetIoParamToObject(ref m_handle, m_ReadSizeCMD, ref m_wBuffer, ref m_IO_Size) != 0) // reads value in output module
+                    throw new Exception("Failed to get \"Input Data\"");
 
                 return m_wBuffer;
             }
@@ -184,7 +185,8 @@ namespace SelriLio {
                 // STEP7 - Read Input Data
                 byte[] m_wBuffer = new byte[m_rBuffer.Length];
                 FNIO_IO_CMD m_ReadSizeCMD = IsOutput ? FNIO_IO_CMD.IO_OUTPUT_MODULE_VENDER_PARAMETER : FNIO_IO_CMD.IO_INPUT_MODULE_VENDER_PARAMETER;
-                var retWrite = this.Main.FNIO.DEV_GetIoParamToObject(ref m_handle, m_ReadSizeCMD, ref m_wBuffer, ref m_IO_Size); // reads value in output module
+                if (this.Main.FNIO.DEV_GetIoParamToObject(ref m_handle, m_ReadSizeCMD, ref m_wBuffer, ref m_IO_Size) != 0) // reads value in output module
+                    throw new Exception("Failed to get \"Input Data\"");
             
                 #region Set Read Value
 
