@@ -251,9 +251,9 @@ namespace SelriLio
 
             byte[] unicodeBytes = System.Text.Encoding.Unicode.GetBytes(str);
             // Unlike the device overload, empty pieces are dropped here, so leading NULs are
-            // skipped and str receives the first non-empty run of text.
+            // skipped and str receives the first non-empty run of text, or none if all are NUL.
             string[] spl = System.Text.Encoding.Default.GetString(unicodeBytes, 0, unicodeBytes.Length - 1).Split(new string[] { "\0" }, StringSplitOptions.RemoveEmptyEntries);
-            str = spl[0].ToCharArray();
+            str = spl.Length > 0 ? spl[0].ToCharArray() : new char[0];
             return _result;
         }
         /// <summary>
