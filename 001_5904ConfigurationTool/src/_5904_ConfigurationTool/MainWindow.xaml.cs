@@ -1234,7 +1234,14 @@ namespace _5904_ConfigurationTool
             catch(Exception ex)
             {
                 Timer.Stop();
-                this.FNIO_CLOSE();
+                try
+                {
+                    this.FNIO_CLOSE();
+                }
+                catch (Exception closeException)
+                {
+                    this.LogEvent?.Invoke(this, new LogExecuteEventArgs(LogState.Error, closeException.Message, DateTime.Now.ToString("HH:mm:ss"), closeException.StackTrace));
+                }
 
                 // Display Enable false(Connect 버튼만 활성화)
                 ViewModel.IsButtonEnabled = false;

@@ -907,7 +907,14 @@ namespace Register_Configuration
             catch (Exception ex)
             {
                 Timer.Stop();
-                this.FNIO_CLOSE();
+                try
+                {
+                    this.FNIO_CLOSE();
+                }
+                catch (Exception closeException)
+                {
+                    MessageBox.Show(closeException.Message);
+                }
                 MessageBox.Show(ex.Message);
             }
             
