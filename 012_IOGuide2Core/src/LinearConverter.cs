@@ -213,7 +213,7 @@ namespace IOGuide2.Core
 
         private void ValidateShortValue(IParam param, int value)
         {
-            if (value > MaxData || value < MinData) throw new SolmetorParamException(ParameterCode.InvalidValue, param.Name, Description);
+            if (value > CalculatedMaxData || value < CalculatedMinData) throw new SolmetorParamException(ParameterCode.InvalidValue, param.Name, Description);
         }
 
         private void ValidateFloatValue(IParam param, float value)

@@ -20,7 +20,8 @@ namespace IOGuide2.Core.Tests
         [Fact]
         public void LinearConverterBothWays()
         {
-            var param = new ShortCommParam("Offset", 0) { Converter = ConverterUtility.Parse("Linear(1,0,1000,0,100)") };
+            var converter = (LinearConverter)ConverterUtility.Parse("Linear(1,0,1000,0,100)");
+            var param = new ShortCommParam("Offset", 0) { Converter = converter };
 
             param.ProjectValue = "25.0";
             Assert.Equal((short)250, param.ProjectRawValue);
@@ -29,6 +30,10 @@ namespace IOGuide2.Core.Tests
             param.ProjectRawValue = 1001;
             Assert.Equal("[OVERRUN]", param.ProjectValue);
             Assert.Throws<SolmetorParamException>(() => param.ProjectValue = "100.5");
+
+            // A raw value is checked against the shifted range that the decimal description shows.
+            converter.BitShift = 2;
+            Assert.Equal(4000, converter.DecConvertBack(param, "4000"));
         }
 
         [Fact]
