@@ -7,7 +7,7 @@ namespace IOGuide2.Core.Models
 {
     public class CompatibleFWVersionProperty : SpecParam<Revision>
     {
-        public override int Length => Marshal.SizeOf(typeof(Revision));
+        public override int Length => Marshal.SizeOf(typeof(ushort));
 
         public CompatibleFWVersionProperty(ISolmetorModule module, bool isEditale) : base(
             LanguageManager.This?.UI["Common.Text.CompatibleFWVersion"], module.FirmwareVersion)

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using Common.SolmetorParam;
 using Common.SolmetorParam.Converters;
 using Common.SolmetorParam.Enumerations;
@@ -11,7 +10,7 @@ namespace IOGuide2.Core.Models
 {
     public class FieldPowerProperty : SpecParam<FieldPower>
     {
-        public override int Length => Marshal.SizeOf(typeof(FieldPower));
+        public override int Length => 0;
 
         public FieldPowerProperty(FieldPower fieldPower) : base(
             LanguageManager.This.UI[nameof(UIMessageCode.Model) + "." + nameof(IO) + "." +

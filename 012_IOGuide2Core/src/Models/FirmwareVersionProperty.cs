@@ -15,7 +15,7 @@ namespace IOGuide2.Core.Models
         /// <summary>
         /// Revision(filmware version)의 길이
         /// </summary>
-        public override int Length => Marshal.SizeOf(typeof(Revision));
+        public override int Length => Marshal.SizeOf(typeof(ushort));
 
         /// <summary>
         /// FirmwareVersionProperty 클래스의 새 인스턴스를 호출합니다.

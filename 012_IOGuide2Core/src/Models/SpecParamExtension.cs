@@ -11,7 +11,7 @@ namespace IOGuide2.Core.Models;
 public abstract class IODataSizeEditProperty<T> : SpecParam<T>, IIODataSizeEditProperty where T : IVariableDataSize
 {
     public T VariableDataSize => RawValue;
-    public override int Length => System.Runtime.InteropServices.Marshal.SizeOf(typeof(T));
+    public override int Length => 0;
     public abstract void SetValue(T variableDataSize);
 
     #region explicit
@@ -95,7 +95,7 @@ public class DescFileFWVersionProperty : SpecParam<Revision>
 {
     private static readonly RevisionConverter s_revisionConverter = new RevisionConverter();
 
-    public override int Length => System.Runtime.InteropServices.Marshal.SizeOf(typeof(Revision));
+    public override int Length => System.Runtime.InteropServices.Marshal.SizeOf(typeof(ushort));
     public DescFileFWVersionProperty(ISolmetorModule module) : base("Desc File F/W Version", module.FirmwareVersion)
     {
         IsEditable = false;
