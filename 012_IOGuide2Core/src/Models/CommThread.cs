@@ -136,7 +136,7 @@ namespace IOGuide2.Core.Models
             }
             catch (Exception ex)
             {
-                var e = new SolmetorException(ex, CommManagerCode.CommThreadAborted, NA.DisplayName);
+                var e = new SolmetorException(ex, CommManagerCode.CommunicationAborted, NA.DisplayName);
 
                 _logService.AddLog(e);
             }
@@ -169,7 +169,7 @@ namespace IOGuide2.Core.Models
 
                 if (!SyncInitialize())
                 {
-                    NA.CommStatus.Value |= CommStatusValue.SynchronizeFailed;
+                    NA.CommStatus.SetFlag(CommStatusValue.ParameterSyncError);
                 }
             }
         }
@@ -226,7 +226,7 @@ namespace IOGuide2.Core.Models
             }
             catch (Exception ex)
             {
-                _logService.AddLogWithException(CommManagerCode.SynchronizeFailed, ex, NA.DisplayName);
+                _logService.AddLogWithException(CommManagerCode.ParameterSynchronizeFailed, ex, NA.DisplayName);
             }
 
             return false;
